@@ -1,0 +1,71 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+namespace Game.Cutscene
+{
+    /// <summary>
+    /// Plays the cutscenes on this object one after another as a single enumerator that a coroutine
+    /// can run.
+    /// </summary>
+    public class CutsceneManager : AbstractCutscene, IEnumerator
+    {
+        private IEnumerator _currentCutscene;
+        private int index = -1;
+        [SerializeField]
+        protected readonly List<AbstractCutscene> Cutscenes = new List<AbstractCutscene>();
+
+        /// <summary>
+        /// GetComponents includes this manager itself, since it is also an AbstractCutscene.
+        /// </summary>
+        protected void Initialize()
+        {
+            Cutscenes.Clear();
+            Cutscenes.AddRange(gameObject.GetComponents<AbstractCutscene>());
+        }
+
+        public override void SetActive(bool state)
+        {
+        }
+
+        protected internal override IEnumerator MainCoroutine(object data = null)
+        {
+            yield return this;
+        }
+
+        /// <summary>
+        /// When one cutscene ends, moves on to the next and advances it at once, so there is no
+        /// empty frame between them.
+        /// </summary>
+        public bool MoveNext()
+        {
+            if (_currentCutscene == null || !_currentCutscene.MoveNext())
+            {
+                index++;
+                if (index < Cutscenes.Count)
+                {
+                    _currentCutscene = Cutscenes[index].MainCoroutine();
+                }
+            }
+            return _currentCutscene != null && _currentCutscene.MoveNext();
+        }
+
+        public void Reset()
+        {
+            index = -1;
+            _currentCutscene = null;
+        }
+
+        /// <summary>
+        /// Gives back the inner enumerator itself, not the value it yielded.
+        /// </summary>
+        public object Current
+        {
+            get
+            {
+                return _currentCutscene;
+            }
+        }
+    }
+}

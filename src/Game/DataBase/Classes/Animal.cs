@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace Game.DataBase.Classes
+{
+    [Serializable]
+    public class Animal : BalanceBase
+    {
+        public string AnimalId { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using Game.Player;
+using Game.Tips;
+using Patterns.Portable.Singletons;
+using Systems.SceneLoader;
+using UnityEngine;
+using Game.UI;
+using Game.GlobalMap;
+
+namespace Game.Interaction.GameInteractables
+{
+    public class BoatInteractable : InteractableObject<BoatController>
+    {
+        public override bool IsActive => base.IsActive;
+        /// <summary>
+        /// Places the player on the deck, then loads the global map scene and opens its UI once
+        /// loading finishes.
+        /// </summary>
+        public override void Use()
+        {
+            PlayerObject.Instance.Input._controller.transform.position = transform.position + transform.up * Entity._boxCollider.size.y;
+            AutoMonoSingleton<TipsManager>.Instance.AddTip("Tap the screen to move.", 3, Tip.TipPosition.Center);
+            StartCoroutine(SceneLoader.Loading("GlobalMap", () => 
+            {
+                GameUIManager.Instance.SetActiveController<GlobalMapUIController>(true);
+            }));
+        }
+    }
+}

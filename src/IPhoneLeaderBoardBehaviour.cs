@@ -1,0 +1,6 @@
+internal class IPhoneLeaderBoardBehaviour : DummyLeaderBoardBehaviour
+{
+    public IPhoneLeaderBoardBehaviour(LeaderBoardManager entity) : base(entity)
+    {
+    }
+}

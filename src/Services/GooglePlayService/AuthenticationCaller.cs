@@ -1,0 +1,15 @@
+using Patterns.Modularity;
+using UnityEngine;
+using Services.GooglePlayService;
+
+namespace Services.GooglePlayService
+{
+    public class AuthenticationCaller : MonoModule<AuthenticationManager>
+    {
+        public bool ConnectOnStart = false;
+        void Start()
+        {
+            Entity.Behaviour.Connect();
+        }
+    }
+}

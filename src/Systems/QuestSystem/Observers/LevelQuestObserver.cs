@@ -1,0 +1,17 @@
+using Systems.QuestSystem.Configurations;
+using UnityEngine;
+using Zenject;
+
+namespace Systems.QuestSystem.Observers
+{
+    /// <summary>
+    /// Does only the base setup. It subscribes to no signal and never updates progress.
+    /// </summary>
+    public class LevelQuestObserver : QuestAbstractObserver
+    {
+        public override void SetObservableQuest(QuestUnit quest, QuestCondition condition)
+        {
+            base.SetObservableQuest(quest, condition);
+        }
+    }
+}
