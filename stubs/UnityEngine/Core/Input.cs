@@ -1,0 +1,60 @@
+// Stand-in for Unity's UnityEngine.Input: keys, mouse buttons and touches set by the host from typed commands.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftShift = 304, LeftControl = 306,
+        Mouse0 = 323, Mouse1, Mouse2,
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly Dictionary<KeyCode, (bool held, int downFrame, int upFrame)> _keys = new Dictionary<KeyCode, (bool, int, int)>();
+        static readonly List<Touch> _touches = new List<Touch>();
+        static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+
+        public static bool simulateMouseWithTouches { get; set; } = true;
+        public static Vector3 mousePosition { get; set; }
+
+        /// <summary>Host side: a key (or mouse button as Mouse0..2) goes down or up; the edge counts in the next frame.</summary>
+        public static void SetKey(KeyCode key, bool down)
+        {
+            _keys.TryGetValue(key, out var k);
+            int next = Time.frameCount + 1;
+            _keys[key] = down ? (true, k.held ? k.downFrame : next, k.upFrame) : (false, k.downFrame, k.held ? next : k.upFrame);
+        }
+        /// <summary>Host side: sets a named axis for GetAxis.</summary>
+        public static void SetAxis(string name, float value) => _axes[name] = value;
+        /// <summary>Host side: the touches on the screen from now on.</summary>
+        public static void SetTouches(params Touch[] touches) { _touches.Clear(); _touches.AddRange(touches); }
+        internal static void BeginFrame() { }
+
+        public static bool GetKey(KeyCode key) => _keys.TryGetValue(key, out var k) && k.held;
+        public static bool GetKeyDown(KeyCode key) => _keys.TryGetValue(key, out var k) && k.downFrame == Time.frameCount;
+        public static bool GetKeyUp(KeyCode key) => _keys.TryGetValue(key, out var k) && k.upFrame == Time.frameCount;
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button) || (button == 0 && simulateMouseWithTouches && _touches.Count > 0);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+        public static float GetAxis(string axisName) => _axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
+        public static int touchCount => _touches.Count;
+        public static Touch GetTouch(int index) => _touches[index];
+        public static Touch[] touches => _touches.ToArray();
+        public static bool anyKey { get { foreach (var k in _keys.Values) if (k.held) return true; return _touches.Count > 0; } }
+    }
+}
