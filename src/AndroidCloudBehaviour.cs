@@ -7,8 +7,6 @@ using SA.Android.GMS.Common;
 using SA.Android.Content;
 using SA.Android.Utilities;
 using Services.GooglePlayService;
-using Plugins.Localization;
-using Services.Cloud.Data;
 using Patterns.Portable.Singletons;
 
 internal class AndroidCloudBehaviour : CloudBehaviour

@@ -1,6 +1,4 @@
 using System;
-using Plugins.Localization;
-using Services.Cloud.Data;
 using UnityEngine;
 
 public abstract class CloudBehaviour

@@ -6,7 +6,7 @@
  * table keyed by ErrorType.
  */
 using Patterns;
-using Patterns.Base;
+using Patterns;
 using Patterns.Portable.UI.UIController;
 using System;
 using System.Collections;

@@ -2,11 +2,8 @@ using SA.iOS.GameKit;
 
 using System;
 using System.Text;
-using Plugins.Localization;
-using Services.Cloud.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utility.Extensions;
 
 #if UNITY_IOS
 #endif

@@ -3,6 +3,7 @@ using Game.Constants;
 using Game.DataBase;
 using Game.DataBase.Classes;
 using Game.Shop;
+using Game.Tips;
 using Patterns.Portable.SQLiteDatabase;
 using Patterns.Portable.UI.UISlot;
 using Patterns.Portable.UI.UISlot.Modules;

@@ -5,11 +5,8 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Patterns.RangedFloat;
 using Patterns;
-using Patterns.Portable.Visual;
-using Patterns.Portable.Tween;
 using Patterns.Portable.Singletons;
 using Patterns.Modularity.ScriptableModularSystem;
 

@@ -1,7 +1,6 @@
 #region
 
 using System.Linq;
-using Utils.BuildingCreator;
 
 #endregion
 

@@ -69,7 +69,7 @@ namespace Game
                     SetOnlySettings(0);
                     SetShaderLOD(100);
                     Debug.Log("[SettingsController] Device Name: " + SystemInfo.deviceName);
-                    Singleton<AndroidNotificationManager>.Instance.ShowToastNotification(LocalizationManager.GetTip("Extra low settings."));
+                    SA.Common.Pattern.Singleton<AndroidNotificationManager>.Instance.ShowToastNotification(LocalizationManager.GetTip("Extra low settings."));
                 }
 
                 // Saved after the override so the next launch loads the reduced values and skips

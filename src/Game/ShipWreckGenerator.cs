@@ -6,7 +6,6 @@ using Patterns.Portable.Singletons;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
 using Patterns.SaveSystems;
 using Patterns.SaveSystems.Obsolete;
-using Systems.GameLogger;
 using Systems.Pool;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using Patterns;
 using Patterns.Portable.Singletons;
-using Patterns.Portable.Structures;
 using Systems.Pool;
 using UnityEngine;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using HelperSystem.Containers;
 using HelperSystem.Data;
 using HelperSystem.Conditions;
 using HelperSystem.Conditions.Tutorial;
-using Patterns.Base;
+using static Patterns.Base;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
 using Patterns.SaveSystems;

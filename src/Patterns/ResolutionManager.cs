@@ -17,7 +17,7 @@ namespace Patterns
         [SerializeField] private int _defaultHeight;
         [SerializeField] private int _defaultWidth;
         public RangedFloatValue _width = new RangedFloatValue(860, 1, 1);
-        public RangedFloat _limits = new RangedFloat(33, 59);
+        public RangedFloat.RangedFloat _limits = new RangedFloat.RangedFloat(33, 59);
 
         private float _changeStep = 0.1f;
 

@@ -7,7 +7,6 @@ using Game.BuildSystem.Matrix;
 using Game.Environment;
 using Game.Interaction;
 using Game.Player;
-using Game.States;
 using static Patterns.Base;
 using Patterns.Portable.Extensions;
 using Patterns.Portable.Singletons;

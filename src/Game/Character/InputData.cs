@@ -3,7 +3,6 @@ using Game.Player;
 using Game.Character.PlayerAttack;
 using Game.DataBase;
 using Game.UI.Player;
-using Game.UI.SPC;
 using Patterns.Modularity;
 using Patterns.RangedFloat;
 using Patterns.Portable;

@@ -1,5 +1,4 @@
-using Game.GooglePlay;
-using Game.Services.GooglePlayService;
+using Services.GooglePlayService;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

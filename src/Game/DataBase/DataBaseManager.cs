@@ -8,7 +8,7 @@ using Game.DataBase.Classes;
 using Game.Environment.SmartAI.Modules;
 using Game.Shop;
 using Game.SmartAI;
-using Game.Statistic.PlayerLevelStatistic;
+using static Game.Statistic.PlayerLevelStatistic;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.SQLiteDatabase;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;

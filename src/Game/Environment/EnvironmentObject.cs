@@ -1,11 +1,9 @@
 using System;
-using Game.DataBase.Data.Enums;
 using System.Linq;
 using Game.CombatSystem;
 using Game.Environment.Effector;
 using Game.Interaction.GameInteractables;
 using Game.Player;
-using Game.Services;
 using Game.UI;
 using Patterns;
 using Patterns.Modularity;

@@ -1,9 +1,7 @@
 using System;
-using Game.DataBase.Data.Enums;
 using Game.Environment.Effector;
 using Game.Interaction.GameInteractables;
 using Game.Player;
-using Game.Services;
 using Patterns;
 using Patterns.Modularity;
 using Patterns.Portable.Singletons;

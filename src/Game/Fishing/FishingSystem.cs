@@ -14,7 +14,7 @@ using Patterns.RangedFloat;
 using Services.Analytics;
 using Game.UI;
 using Game.DataBase.Classes;
-using Patterns.Portable.Extensions.TransformExtensions;
+using static Patterns.Portable.Extensions.TransformExtensions;
 
 namespace Game.Fishing
 {

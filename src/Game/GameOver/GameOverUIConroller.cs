@@ -1,7 +1,6 @@
 using Game.DataBase;
 using Game.GameOver;
 using Game.UI;
-using Game.UI.Menu;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.UI.UIController;
 using Patterns.SaveSystems;

@@ -1,15 +1,11 @@
 using Game.UI;
 using Patterns.Portable;
 using Patterns.Portable.Singletons;
-using Patterns.Portable.Singletons.Localizers;
-using Patterns.Portable.Time;
 using Patterns.Portable.UI.UIController;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Systems.Localizer;
-using SimpleDiskUtils;
 using Systems.SceneLoader;
 using System;
 using Systems.TimeManager;

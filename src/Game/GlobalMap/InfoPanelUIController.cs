@@ -5,15 +5,12 @@ using Game.Player;
 using Game.UI;
 using Patterns.Portable;
 using Patterns.Portable.Singletons;
-using Systems.Helper;
 using Systems.Pool;
 using Systems.TimeManager;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Systems.Canvases.Dialogs;
 using Game.DataBase;
-using Systems.ADS;
 
 namespace Game.GlobalMap
 {

@@ -6,7 +6,6 @@ using Game.GlobalMap.Path;
 using Game.UI;
 using Game.Player;
 using System;
-using Systems.Canvases.Dialogs;
 
 namespace Game.GlobalMap
 {

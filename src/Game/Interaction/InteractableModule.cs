@@ -6,11 +6,8 @@
  * object.
  */
 using UnityEngine;
-using DG.Tweening;
-using Patterns.Portable.UI.Pops;
 using Game.Environment;
 using Game.Environment.Effector;
-using PixelCrushers;
 using UnityEngine.SceneManagement;
 using SciptableObjects.SerializableList;
 using Patterns.Modularity;

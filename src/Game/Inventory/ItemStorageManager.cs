@@ -4,7 +4,7 @@ using Game.Character.PersonEquip;
 using Game.Constants;
 using Game.DataBase;
 using Game.DataBase.Classes;
-using Game.Systems.Wallet;
+using Systems.Wallet;
 using Patterns.Portable.Singletons;
 using UnityEngine;
 

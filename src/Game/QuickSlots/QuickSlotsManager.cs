@@ -6,9 +6,8 @@ using Game.DataBase;
 using Game.DataBase.Classes;
 using Game.Interaction;
 using Game.Inventory;
-using Game.Systems.Wallet;
 using Game.UI;
-using Patterns.Base;
+using static Patterns.Base;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
 using Patterns.Portable.UI.UISlot;
@@ -43,7 +42,7 @@ namespace Game.QuickSlots
             SaveController.OnLoad                            += OnLoadHandler;
             SaveController.OnSave                            += OnSaveHandler;
             EquipController.OnRecordEquiped                  += HandleEquip;
-            GameInteractables.DropModule.OnGotDrop           += AddUsableFromList;
+            Interaction.GameInteractables.DropModule.OnGotDrop           += AddUsableFromList;
             // These per-storage subscriptions have no matching removal, and they are bound to
             // whichever storage exists when the manager is enabled.
             ItemStorageManager.Instance.inventoryStorage.OnRecordDelete  += ListenRecordDelete;
@@ -60,7 +59,7 @@ namespace Game.QuickSlots
             SaveController.OnLoad                            -= OnLoadHandler;
             SaveController.OnSave                            -= OnSaveHandler;
             EquipController.OnRecordEquiped                  -= HandleEquip;
-            GameInteractables.DropModule.OnGotDrop           -= AddUsableFromList;
+            Interaction.GameInteractables.DropModule.OnGotDrop           -= AddUsableFromList;
             ItemStorageManager.OnRecordDelete                -= ListenRecordDelete;
             ItemStorageManager.OnRecordUpdated               -= ListenUpdateRecord;
         }

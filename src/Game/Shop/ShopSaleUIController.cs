@@ -1,4 +1,3 @@
-using Game.Utils;
 using System;
 using Systems.TimeManager;
 using UnityEngine;
@@ -7,7 +6,6 @@ using TimeManager = Systems.TimeManager.TimeManager;
 namespace Game.Shop
 {
     using UnityEngine;
-    using UnityEngine.Assertions;
 
     /// <summary>
     /// Counts down a sale lasting 24 hours from first launch and hides itself once it ends.

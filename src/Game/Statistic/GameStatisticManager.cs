@@ -1,5 +1,4 @@
 using Patterns.Portable.Singletons;
-using Systems.DevToDev;
 using System;
 using UnityEngine;
 namespace Game.Statistic

@@ -1,7 +1,6 @@
 using System.Linq;
 using Game.DataBase;
 using Game.DataBase.Classes;
-using Game.Level;
 using Patterns.Portable.Singletons;
 using UnityEngine;
 

@@ -25,6 +25,7 @@ namespace Game.Tips
       {
          AddTip(new GameTip(message, expirationTime, priority));
       }
+      public void AddTip(string message, Care care, float expirationTime = 3f) { AddTip(message, expirationTime, (int)care); }
       
       /// <summary>
       /// A tip whose message is already queued is dropped, even if its priority or expiry differs.

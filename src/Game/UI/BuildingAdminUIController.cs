@@ -1,4 +1,3 @@
-using Patterns.Portable.Colllections;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.UI.UIController;
 using UnityEngine.UI;

@@ -3,14 +3,12 @@ using Game.Inventory;
 using Game.Constants;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.UI.UISlot;
-using Patterns.Portable.UI.UIWindow.Controller;
 using System.Collections.Generic;
 using UnityEngine;
 using Patterns.Portable.UI.UISlot.Modules;
 using Systems.Pool;
 using Game.Shop;
 using Game.Player;
-using Patterns.Portable.EventSystem;
 
 namespace Game.UI
 {

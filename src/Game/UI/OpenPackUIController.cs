@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Constants;
 using Game.DataBase.Classes;
-using OnBoardSDK;
 using Patterns;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.UI.UIController;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Patterns.Portable.Singletons;
 using GALMEZA.Portable;
-using OnBoardSDK;
 using Game.Constants;
 
 namespace Game.UI

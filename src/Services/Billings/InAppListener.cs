@@ -4,7 +4,6 @@ using Game.GameSetups;
 using Game.Shop;
 using PG.Billing.Interface;
 using Patterns.Portable.Singletons;
-using Plugins.InAppsManager;
 using UnityEngine;
 
 namespace Services.Billings

@@ -1,5 +1,4 @@
 using Services.GooglePlayService;
-using Terminals;
 using UnityEngine;
 using UnityEngine.UI;
 using Patterns.Portable.Singletons;

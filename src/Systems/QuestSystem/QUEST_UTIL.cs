@@ -50,15 +50,15 @@ namespace Systems.QuestSystem
 
 			// Enum values are written as names so the printed JSON matches config files read by
 			// name.
-			Debug.Log(Plugins.JsonDotNet.Source.JsonConvert.SerializeObject(
+			Debug.Log(Newtonsoft.Json.JsonConvert.SerializeObject(
 				new System.Collections.Generic.List<QuestConfig> {q},
-				Plugins.JsonDotNet.Source.Formatting.Indented,
-				new Plugins.JsonDotNet.Source.JsonSerializerSettings
+				Newtonsoft.Json.Formatting.Indented,
+				new Newtonsoft.Json.JsonSerializerSettings
 				{
-					TypeNameHandling = Plugins.JsonDotNet.Source.TypeNameHandling.None,
-					Converters = new System.Collections.Generic.List<Plugins.JsonDotNet.Source.JsonConverter>()
+					TypeNameHandling = Newtonsoft.Json.TypeNameHandling.None,
+					Converters = new System.Collections.Generic.List<Newtonsoft.Json.JsonConverter>()
 					{
-						new Plugins.JsonDotNet.Source.Converters.StringEnumConverter()
+						new Newtonsoft.Json.Converters.StringEnumConverter()
 					}
 				}));
 		}
@@ -78,14 +78,14 @@ namespace Systems.QuestSystem
 			};
 			list.Add(qg);
 
-			Debug.Log(Plugins.JsonDotNet.Source.JsonConvert.SerializeObject(list,
-				Plugins.JsonDotNet.Source.Formatting.Indented,
-				new Plugins.JsonDotNet.Source.JsonSerializerSettings
+			Debug.Log(Newtonsoft.Json.JsonConvert.SerializeObject(list,
+				Newtonsoft.Json.Formatting.Indented,
+				new Newtonsoft.Json.JsonSerializerSettings
 				{
-					TypeNameHandling = Plugins.JsonDotNet.Source.TypeNameHandling.None,
-					Converters = new System.Collections.Generic.List<Plugins.JsonDotNet.Source.JsonConverter>()
+					TypeNameHandling = Newtonsoft.Json.TypeNameHandling.None,
+					Converters = new System.Collections.Generic.List<Newtonsoft.Json.JsonConverter>()
 					{
-						new Plugins.JsonDotNet.Source.Converters.StringEnumConverter()
+						new Newtonsoft.Json.Converters.StringEnumConverter()
 					}
 				}));
 		}

@@ -12,8 +12,6 @@ using Systems.QuestSystem.Rewards;
 using Game.DataBase.Classes;
 using Game.DataBase;
 using Game.Character;
-using SQLiteMaster;
-using Game.Creative;
 using Systems.QuestSystem.Zenject.Signals;
 
 namespace Systems.QuestSystem

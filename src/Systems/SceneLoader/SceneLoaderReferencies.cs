@@ -6,7 +6,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Game.GameSetups;
-using Logs;
 using Patterns.Portable.Singletons;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -73,6 +73,28 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>What Unity's serializer does to a new script: serialized lists, arrays and plain serializable
+        /// objects (UnityEvents among them) are never null.</summary>
+        public static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 3) return;
+            foreach (var f in Fields(target.GetType()))
+            {
+                if (f.IsInitOnly || f.GetValue(target) != null || target.GetType().Assembly == typeof(Object).Assembly) continue;
+                var t = f.FieldType;
+                object value = null;
+                if (t.IsArray && t.GetArrayRank() == 1) value = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
+                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && t.IsDefined(typeof(SerializableAttribute), false)
+                    && !t.ContainsGenericParameters && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    value = Activator.CreateInstance(t, true);
+                    FillSerializedDefaults(value, depth + 1);
+                }
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+
         static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (var t = type; t != null && t != typeof(object) && !CoreTypes.Contains(t); t = t.BaseType)

@@ -81,6 +81,7 @@ namespace UnityEngine
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerializedDefaults(c);
             c._gameObject = this;
             ComponentList.Add(c);
             Engine.ComponentAdded(c);

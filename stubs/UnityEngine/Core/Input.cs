@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Minus = 45, Equals = 61,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftShift = 304, LeftControl = 306,
@@ -47,6 +47,10 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => _keys.TryGetValue(key, out var k) && k.held;
         public static bool GetKeyDown(KeyCode key) => _keys.TryGetValue(key, out var k) && k.downFrame == Time.frameCount;
         public static bool GetKeyUp(KeyCode key) => _keys.TryGetValue(key, out var k) && k.upFrame == Time.frameCount;
+        public static bool GetKey(string name) => GetKey(KeyName(name));
+        public static bool GetKeyDown(string name) => GetKeyDown(KeyName(name));
+        public static bool GetKeyUp(string name) => GetKeyUp(KeyName(name));
+        static KeyCode KeyName(string name) => name == "=" ? KeyCode.Equals : name == "-" ? KeyCode.Minus : System.Enum.TryParse<KeyCode>(name, true, out var k) ? k : KeyCode.None;
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button) || (button == 0 && simulateMouseWithTouches && _touches.Count > 0);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);

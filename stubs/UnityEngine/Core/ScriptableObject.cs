@@ -10,6 +10,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = string.Empty;
+            Cloner.FillSerializedDefaults(so);
             Engine.CallMessage(so, "Awake");
             Engine.CallMessage(so, "OnEnable");
             return so;

@@ -38,7 +38,7 @@ namespace Game.BuildSystem.Matrix
         /// is 3 cells in the grid and 4 units in the world.
         /// </summary>
         public const int WORLD_SIZE_Y  = 4;
-        public List<global::Matrix<BuildObject>> MatrixList = new List<global::Matrix<BuildObject>>();
+        public List<Matrix<BuildObject>> MatrixList = new List<Matrix<BuildObject>>();
 
    
         /// <summary>
@@ -46,9 +46,9 @@ namespace Game.BuildSystem.Matrix
         /// rotation as the grid rotation. The piece is tagged with the same id so later lookups by
         /// MatrixId find this grid.
         /// </summary>
-        public global::Matrix<BuildObject> NewMatrix(BuildData placeItem)
+        public Matrix<BuildObject> NewMatrix(BuildData placeItem)
         {
-            global::Matrix<BuildObject> matrix = new global::Matrix<BuildObject>(placeItem.GetInstanceID(), placeItem, placeItem.transform.rotation);
+            Matrix<BuildObject> matrix = new Matrix<BuildObject>(placeItem.GetInstanceID(), placeItem, placeItem.transform.rotation);
             Debug.LogWarning("[MatrixManager] Creating New Matrix: " + placeItem.GetInstanceID());
             placeItem.MatrixId = placeItem.GetInstanceID();
             MatrixList.Add(matrix);
@@ -61,7 +61,7 @@ namespace Game.BuildSystem.Matrix
         /// Linear search by Id that returns the first match. It returns null when no grid matches,
         /// and several callers dereference the result without checking.
         /// </summary>
-        public global::Matrix<BuildObject> FindMatrixById(int id)
+        public Matrix<BuildObject> FindMatrixById(int id)
         {
             for (int i = 0; i < MatrixList.Count; i++)
             {
@@ -154,7 +154,7 @@ namespace Game.BuildSystem.Matrix
                 Debug.LogWarning("[MatrixManager] CREATE NEW MATRIX! NO CarcassDot");
             }
             
-            global::Matrix<BuildObject> matrix = default;
+            Matrix<BuildObject> matrix = default;
             if (dot == null || rootItem == null)
             {
                 if (placeItem as BuildData)
@@ -180,7 +180,7 @@ namespace Game.BuildSystem.Matrix
         /// root and the grid. If the element is not yet in the grid, FirstOrDefault yields
         /// Vector3.zero, so the neighbour check runs around the origin cell.
         /// </summary>
-        public void InitialzeElement(global::Matrix<BuildObject> matrix, BuildObject element, BuildData root)
+        public void InitialzeElement(Matrix<BuildObject> matrix, BuildObject element, BuildData root)
         {
             DeactivateCombines(matrix, element, matrix.Elements.FindIndexes(element).FirstOrDefault());
 
@@ -190,7 +190,7 @@ namespace Game.BuildSystem.Matrix
 
         public void DeleteElement(BuildObject placeItem)
         {
-            global::Matrix<BuildObject> matrix = FindMatrixById(placeItem.MatrixId);
+            Matrix<BuildObject> matrix = FindMatrixById(placeItem.MatrixId);
             
             matrix.RemoveElement(placeItem);
         }
@@ -201,7 +201,7 @@ namespace Game.BuildSystem.Matrix
         /// </summary>
         public void ReplaceElementWith(BuildObject placedObject, BuildObject replaceWith)
         {
-            global::Matrix<BuildObject> matrix = FindMatrixById(placedObject.MatrixId);
+            Matrix<BuildObject> matrix = FindMatrixById(placedObject.MatrixId);
 
             if (matrix == null)
             {
@@ -221,7 +221,7 @@ namespace Game.BuildSystem.Matrix
         /// is read before removal because FindIndexes can no longer find the piece afterwards. A
         /// MatrixId of 0 means the piece was never added to a grid.
         /// </summary>
-        public void DeleteElementWithDependencies(BuildObject buildObject, global::Matrix<BuildObject> matrix = null)
+        public void DeleteElementWithDependencies(BuildObject buildObject, Matrix<BuildObject> matrix = null)
         {
             if (buildObject.MatrixId == 0)
             {
@@ -249,7 +249,7 @@ namespace Game.BuildSystem.Matrix
         /// pieces that are not BuildData. The second drops unsupported BuildData pieces and their
         /// dependants. Running the destroy pass first means the drop pass sees the cleared cells.
         /// </summary>
-        public void DeleteDependencies(BuildData buildData, Vector3 buildDataMatrixPosition, global::Matrix<BuildObject> matrix = null)
+        public void DeleteDependencies(BuildData buildData, Vector3 buildDataMatrixPosition, Matrix<BuildObject> matrix = null)
         {
             if (buildData == null)
             {
@@ -300,7 +300,7 @@ namespace Game.BuildSystem.Matrix
         /// Moves a piece one storey down if the cell 3 below it is empty, and otherwise destroys
         /// it. The piece is written to every cell of its height, starting at the new base.
         /// </summary>
-        public void DropDownElement(global::Matrix<BuildObject> matrix, BuildObject buildData, Vector3 buildDataMatrixPosition)
+        public void DropDownElement(Matrix<BuildObject> matrix, BuildObject buildData, Vector3 buildDataMatrixPosition)
         {
             Vector3 freePosition =  buildDataMatrixPosition - Vector3.up * MATRIX_SIZE_Y;
             BuildObject freeSpaceFinder = matrix.Elements.GetElement(freePosition);
@@ -329,7 +329,7 @@ namespace Game.BuildSystem.Matrix
         /// Recursively drops every unstable piece that rests on buildData. Each dropped piece is
         /// then treated as a new base. The recursion ends when no unstable dependants are left.
         /// </summary>
-        public void MoveDependencies(BuildObject buildData, Vector3 buildDataMatrixPosition, global::Matrix<BuildObject> matrix)
+        public void MoveDependencies(BuildObject buildData, Vector3 buildDataMatrixPosition, Matrix<BuildObject> matrix)
         {
             List<BuildObject> dependencies = FindDependencies(matrix, buildData, buildDataMatrixPosition);
             
@@ -353,7 +353,7 @@ namespace Game.BuildSystem.Matrix
         /// corner (position + Size). Walls and poles check a flat layer. Stairs, roofs and unknown
         /// types return null, meaning nothing depends on them.
         /// </summary>
-        public List<BuildObject> FindDependencies(global::Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
+        public List<BuildObject> FindDependencies(Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
         {
             switch (buildObject.BuildType)
             {
@@ -403,7 +403,7 @@ namespace Game.BuildSystem.Matrix
         }
 
         [Obsolete]
-        public bool IsStable(global::Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition) => IsStable(matrix, buildObject.BuildType, matrixPosition);
+        public bool IsStable(Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition) => IsStable(matrix, buildObject.BuildType, matrixPosition);
         
         /// <summary>
         /// Support rules by piece type. Foundations need something within a 2-cell horizontal area.
@@ -411,7 +411,7 @@ namespace Game.BuildSystem.Matrix
         /// filled cells in the 1x1 area below. Null, Stairs, FarmFence and unknown types always
         /// count as stable.
         /// </summary>
-        public bool IsStable(global::Matrix<BuildObject> matrix, BuildType BuildType, Vector3 matrixPosition)
+        public bool IsStable(Matrix<BuildObject> matrix, BuildType BuildType, Vector3 matrixPosition)
         {
             switch (BuildType)
             {
@@ -476,7 +476,7 @@ namespace Game.BuildSystem.Matrix
         /// which includes the piece's own cell. Offsets are rotated into world space by the grid
         /// rotation. The returned array has one entry per neighbour, but it is left at zero.
         /// </summary>
-        public static Vector3[] DeactivateCombines(global::Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
+        public static Vector3[] DeactivateCombines(Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
         {
             List<Pair<BuildObject, Vector3>> elements = matrix.NotNullElementsPositions((matrixPosition), (Vector3.right + Vector3.forward) * 2).Where(x => (x.value - matrixPosition).x != (x.value - matrixPosition).z).ToList();
             Vector3[] positions = new Vector3[elements.Count];
@@ -493,7 +493,7 @@ namespace Game.BuildSystem.Matrix
         /// <summary>
         /// Same neighbour search as DeactivateCombines, but only hides buildObject's own side.
         /// </summary>
-        public static void DeactivateCombinesNearby(global::Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
+        public static void DeactivateCombinesNearby(Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
         {
             List<Pair<BuildObject, Vector3>> elements = BuildExtensions.NotNullElementsPositions(matrix, (matrixPosition), (Vector3.right + Vector3.forward) * 2).Where(x => (x.value - matrixPosition).x != (x.value - matrixPosition).z).ToList();
 
@@ -545,7 +545,7 @@ namespace Game.BuildSystem.Matrix
                     continue;
                 }
                 
-                global::Matrix<BuildObject> M = new global::Matrix<BuildObject>(matrix, elements.ToArray(), matrix.MatrixId);
+                Matrix<BuildObject> M = new Matrix<BuildObject>(matrix, elements.ToArray(), matrix.MatrixId);
                 
                 MatrixList.Add(M);
             }

@@ -3,8 +3,6 @@
  * equipped weapon's attack type is bow.
  */
 using System;
-using Game.Animations;
-using Game.Common;
 using Game.Constants;
 using Game.DataBase.Classes;
 using UnityEngine;

@@ -3,8 +3,6 @@
  * equipped attack type.
  */
 using System;
-using Game.Animations;
-using Game.Common;
 using Game.Constants;
 using UnityEngine;
 

@@ -5,15 +5,11 @@
  * system's break event, and it despawns the float and takes one durability from the rod.
  */
 using System;
-using Game.Animations;
 using Game.Character.PersonEquip;
-using Game.Common;
 using Game.Constants;
 using Game.DataBase.Classes;
-using Game.Debugging;
 using Game.Fishing;
 using Game.Interaction.GameInteractables;
-using Main.FlowGame;
 using Patterns.Portable.Singletons;
 using Systems.Pool;
 using UnityEngine;

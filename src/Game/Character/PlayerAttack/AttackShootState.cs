@@ -3,8 +3,6 @@
  * type.
  */
 using System;
-using Game.Animations;
-using Game.Common;
 using Game.Constants;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using Game.DataBase.Classes;
 using Game.CombatSystem;
 using Patterns.Portable.SimpleStateMachine;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DevToDev.Analytics;
 using Game.Character.PersonEquip;
 using Game.Character.PlayerAttack;
 using Game.CombatSystem;

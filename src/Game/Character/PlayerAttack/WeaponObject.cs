@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Game.Character.Extensions;
 
 namespace Game.Character.PlayerAttack
 {

@@ -10,17 +10,11 @@ using Game.Inventory;
 using Patterns.SaveSystems;
 using UnityEngine;
 
-using Ballancer;
-using Game.UI.View;
-using Game.Use.Actions;
 
 using Patterns.Portable.Singletons;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
-using Server;
 using Services.Analytics;
 using Game.DataBase.Classes;
-using Systems.Multiplayer.Helpers.API.Responses;
-using Systems.Multiplayer.Multiplayer;
 
 namespace Game.Character.PlayerStats
 {

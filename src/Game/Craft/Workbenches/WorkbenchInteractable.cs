@@ -14,11 +14,7 @@ using Patterns.Portable.Singletons;
 using Game.Inventory;
 using UnityEngine;
 using Game.Modules.Pickupable;
-using Game.Modules.Pickupable.Init;
-using Constants;
-using Patterns.BinarySerializer;
 using System.Xml.Serialization;
-using Patterns.BalanceDataSheets.Equipment;
 using System.Linq;
 
 namespace Game.Craft.Workbenches

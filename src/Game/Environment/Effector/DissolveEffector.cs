@@ -2,18 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using Systems.SoundService.Playables;
-using Systems.SoundService;
 using Systems;
 using Patterns;
-using Patterns.Coroutines;
 using Patterns.Interfaces;
-using Patterns.Unity.Helpers;
-using Systems.CoroutineService;
-using Systems.Scriptable.Playables;
-using Patterns.Portable.Disposable;
 using System.Linq;
-using Patterns.Registries;
 
 namespace Game.Environment.Effector
 {

@@ -1,5 +1,4 @@
 using Patterns;
-using Patterns.Unity.Helpers;
 using System;
 using System.Collections.Generic;
 using Systems;

@@ -1,9 +1,7 @@
-using Systems.Analytics;
 using System.Collections.Generic;
 using System.Linq;
 using GALMEZA.Plugins.Splunk;
 using Patterns.Portable.Singletons;
-using Patterns.Unity.Helpers;
 using UnityEngine;
 
 namespace Game.Environment.Effector

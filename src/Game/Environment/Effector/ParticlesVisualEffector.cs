@@ -1,6 +1,5 @@
 using Systems.Pool;
 using Patterns.Portable.Singletons;
-using Patterns.Unity.Helpers;
 using UnityEngine;
 
 namespace Game.Environment.Effector

@@ -11,7 +11,6 @@ using System;
 using UnityEngine;
 using UnityEngine.AI;
 using Game.CombatSystem;
-using Game.CombatSystem.CombatBehaviours;
 using Game.Environment.SmartAI.Modules;
 using Game.Interaction.GameInteractables;
 using Game.SmartAI;

@@ -1,7 +1,6 @@
 using Game.BuildSystem;
 using Game.Environment;
 using Game.Player;
-using Game.Player.Movements;
 using Patterns.Modularity;
 using Patterns.Portable.Singletons;
 using Patterns.SaveSystems;

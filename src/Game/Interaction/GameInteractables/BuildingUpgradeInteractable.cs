@@ -6,7 +6,6 @@ using Patterns.Portable.SQLiteDatabase;
 using System;
 using System.Linq;
 using UnityEngine;
-using Game.UI.UpgradeSystem;
 
 namespace Game.Interaction.GameInteractables
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Systems.SceneLoader;
 using Game.Environment;
-using Game.Storages;
 using Game.Player;
 using Game.BuildSystem;
 using Patterns.Portable.Singletons;

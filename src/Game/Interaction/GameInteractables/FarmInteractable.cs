@@ -5,8 +5,6 @@ using Game.Environment;
 using Game.Player;
 using Game.UI;
 using Game.UI.Player;
-using Game.UI.Views;
-using Patterns.Base.ListExtensions;
 using Patterns.Portable.Singletons;
 using UnityEngine;
 

@@ -8,7 +8,6 @@
  */
 using Game.Environment;
 using Game.UI;
-using Patterns.Portable.Loader;
 using Patterns.Portable.SQLiteDatabase;
 using Patterns.SaveSystems;
 using Services.Analytics;
@@ -84,7 +83,7 @@ namespace Game.Interaction.GameInteractables
             {
                 // The saved key alone decides whether the plot is growing, so the state survives
                 // scene reloads.
-                return DatabasePrefs.DataBasePrefs.HasKey(FARM_KEY + ConstantInstanceId.HandlerId);
+                return Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.HasKey(FARM_KEY + ConstantInstanceId.HandlerId);
             }
         }
 
@@ -169,14 +168,14 @@ namespace Game.Interaction.GameInteractables
                 // saved string. The setter keeps the field and the saved key in step.
                 if(_growTime == default(DateTime))
                 {
-                    _growTime = DateTime.Parse(DatabasePrefs.DataBasePrefs.GetKey<string>(FARM_KEY + ConstantInstanceId.HandlerId));
+                    _growTime = DateTime.Parse(Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.GetKey<string>(FARM_KEY + ConstantInstanceId.HandlerId));
                 }
                 return _growTime;
             }
             set
             {
                 _growTime = value;
-                DatabasePrefs.DataBasePrefs.WriteKey(FARM_KEY + ConstantInstanceId.HandlerId, value.ToString());
+                Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.WriteKey(FARM_KEY + ConstantInstanceId.HandlerId, value.ToString());
             }
         }
 
@@ -197,7 +196,7 @@ namespace Game.Interaction.GameInteractables
         {
             ProgressCanvas.SetActive(false);
             // Removing the key makes IsGrowing false, so the plot accepts seeds again.
-            DatabasePrefs.DataBasePrefs.DeleteKey(FARM_KEY + ConstantInstanceId.HandlerId);
+            Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.DeleteKey(FARM_KEY + ConstantInstanceId.HandlerId);
         }
 
         public string[] PossibleNames = { "Seeds" };

@@ -1,6 +1,7 @@
 using Game.Environment;
 using Game.GameOver;
 using Game.Player;
+using Patterns.Modularity;
 using Patterns.Portable.SimpleStateMachine;
 using Patterns.Portable.Singletons;
 using System.Collections;

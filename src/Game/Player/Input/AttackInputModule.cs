@@ -1,7 +1,5 @@
-using Ballancer;
 using Game.Character;
 using Game.Character.PlayerAttack;
-using Game.Items;
 using Game.UI;
 using Patterns.Portable.CNControls.Scripts.CnInputSystem;
 using UnityEngine;
@@ -13,7 +11,6 @@ using Game.DataBase;
 using Game.Environment.SmartAI;
 using Game.Inventory;
 using Game.UI.Player;
-using Patterns.Portable.CNControls.Scripts.JoystickInput;
 using Patterns.Portable.Singletons;
 using Game.Interaction;
 
@@ -115,7 +112,7 @@ namespace Game.Player.Input
             var reciever = Camera.main ? Entity._attackController.GetHittedAll<DamageReciever>(Entity._attackController.AttackBalance, CrossHairUIController.Instance.attackRay, out var hitPoint, 0.2f, x => x.IsActive, QueryTriggerInteraction.Ignore) : null;
             if (reciever)
             {
-                if (reciever.Entity is SmartAI smartRef)
+                if (reciever.Entity is Environment.SmartAI.SmartAI smartRef)
                 {
                     // Tamed creatures are never marked as targets, but they still count as a hit
                     // and so keep auto-attack running.

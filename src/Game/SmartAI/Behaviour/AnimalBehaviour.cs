@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Game.Combat;
 using Game.DataBase.Classes;
 using Patterns.Portable.SimpleStateMachine;
 using Game.Environment.SmartAI;

@@ -2,7 +2,6 @@ using Game.Craft;
 using Game.DataBase;
 using Game.DataBase.Classes;
 using Patterns.Portable.Singletons;
-using Patterns.Portable.UI.Stack;
 using Patterns.Portable.UI.UIController;
 
 namespace Game.UI.Build

@@ -3,14 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Game.Cutscene.Cutscene.Custom;
 using Game.DataBase.Classes;
-using Game.Inventory.Actions.Components;
 using Game.Player;
 using Game.UI;
 using HelperSystem.Data;
 using UnityEngine;
-using Patterns.Portable.Extensions.Collection;
 using Patterns.Portable.Singletons;
-using Game.Crosshair.Tagger;
 
 namespace HelperSystem.Actions.Tutorial
 {

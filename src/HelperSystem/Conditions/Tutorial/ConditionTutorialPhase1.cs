@@ -1,6 +1,5 @@
 using Game.Cutscene.Cutscene.Custom;
 using Game.Player;
-using Game.Reborn;
 using HelperSystem.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;

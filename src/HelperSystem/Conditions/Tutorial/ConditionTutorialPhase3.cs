@@ -1,5 +1,4 @@
 using Game.Cutscene.Cutscene.Custom;
-using Game.Inventory.Actions.Components;
 using Game.Player;
 using Game.UI;
 using HelperSystem.Data;

@@ -29,14 +29,14 @@ namespace Systems.QuestSystem.Data
         {
             // Quests
             TextAsset data = Resources.Load<TextAsset>(_resPath);
-            List<Configurations.QuestConfig> configList = Plugins.JsonDotNet.Source.JsonConvert.DeserializeObject<List<Configurations.QuestConfig>>(data.text);
+            List<Configurations.QuestConfig> configList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Configurations.QuestConfig>>(data.text);
             // The read-only wrapper lets callers read the quests but not add or remove any.
             configurationList = new ReadOnlyCollection<Configurations.QuestConfig>(configList);
 
 
             // Quest Givers
             data = Resources.Load<TextAsset>(_questGiversPath);
-            List<Configurations.QuestGiverConfig> giverConfigs = Plugins.JsonDotNet.Source.JsonConvert.DeserializeObject<List<Configurations.QuestGiverConfig>>(data.text);
+            List<Configurations.QuestGiverConfig> giverConfigs = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Configurations.QuestGiverConfig>>(data.text);
             questGivers = new ReadOnlyCollection<Configurations.QuestGiverConfig>(giverConfigs);
 
             completeCallback?.Invoke();

@@ -13,5 +13,9 @@ namespace Systems.QuestSystem.Observers
         {
             base.SetObservableQuest(quest, condition);
         }
+
+        protected override void UpdateQuestState()
+        {
+        }
     }
 }

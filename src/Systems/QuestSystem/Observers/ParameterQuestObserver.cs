@@ -16,5 +16,9 @@ namespace Systems.QuestSystem.Observers
         {
             base.SetObservableQuest(quest, condition);
         }
+
+        protected override void UpdateQuestState()
+        {
+        }
     }
 }

@@ -1,5 +1,5 @@
 using Game.Character;
-using SQLite4Unity3d;
+using SQLite;
 using Systems.QuestSystem.Data;
 using Systems.Wallet;
 using Zenject;

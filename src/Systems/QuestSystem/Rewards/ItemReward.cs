@@ -4,7 +4,7 @@ using Game.DataBase.Classes;
 using Game.Constants;
 using UnityEngine;
 using Game.DataBase;
-using SQLite4Unity3d;
+using SQLite;
 using Game.Tips;
 using Plugins.SmartLocalization;
 

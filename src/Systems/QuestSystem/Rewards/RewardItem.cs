@@ -1,4 +1,4 @@
-using Plugins.JsonDotNet.Source;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Systems.QuestSystem.Rewards

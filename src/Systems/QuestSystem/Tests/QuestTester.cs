@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Game.Constants;
-using Game.Creative;
 using Game.DataBase;
 using Game.DataBase.Classes;
 using Patterns.Portable.Extensions;
 using Patterns.Portable.Singletons;
 using Patterns.Portable.SQLiteDatabase;
-using SQLite4Unity3d;
-using SQLiteMaster;
+using SQLite;
 using Systems.QuestSystem;
 using Systems.QuestSystem.Configurations;
 using Systems.QuestSystem.Data;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Patterns.Portable.Singletons;
-using DG.Tweening;
-using Game.Profile;
 using Game.Constants;
 using Game.Character;
 using Systems.Pool;

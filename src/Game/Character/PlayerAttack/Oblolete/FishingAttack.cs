@@ -3,7 +3,6 @@ using Game.Character.PersonEquip;
 using Game.DataBase.Classes;
 using Game.Fishing;
 using Game.Interaction.GameInteractables;
-using Game.Interaction.IInteractables.Inputs;
 using Game.Tips;
 using Patterns.Portable.Singletons;
 using Systems.Pool;

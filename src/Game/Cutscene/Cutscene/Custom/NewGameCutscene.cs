@@ -14,7 +14,6 @@ using Patterns.SaveSystems;
 using RootMotion.FinalIK;
 using Services.Analytics;
 using UnityEngine;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using Game.UI;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;

@@ -1,4 +1,3 @@
-using Game.Environment.Gathering;
 using Patterns.Portable.Singletons;
 using Systems.Pool;
 using UnityEngine;

@@ -1,11 +1,7 @@
 using Game.DataBase.Classes;
-using Game.Environment.EffectSources.Interfaces;
-using Game.Environment.Interfaces;
 using Game.Environment.SmartAI;
 using Game.SmartAI;
 using Patterns.Interfaces;
-using Patterns.Randomization;
-using Patterns.Timers;
 using UnityEngine;
 
 namespace Game.Environment.SmartAI.Modules

@@ -1,4 +1,3 @@
-using Game.DataBase.Events;
 using Game.Environment.SmartAI;
 using Game.Interaction.GameInteractables;
 using Patterns.Modularity.ScriptableModularSystem;

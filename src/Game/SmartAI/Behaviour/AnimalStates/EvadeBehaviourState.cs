@@ -1,6 +1,5 @@
 using Game.Environment.SmartAI;
 using Game.Environment.SmartAI.Modules;
-using Patterns.Extensions;
 using Patterns.Modularity.ScriptableModularSystem;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
 using Patterns.SaveSystems;
-using Plugins.JsonDotNet.Source;
+using Newtonsoft.Json;
 using Systems.QuestSystem.Events;
 
 namespace Systems.QuestSystem.Observers.SaveObs

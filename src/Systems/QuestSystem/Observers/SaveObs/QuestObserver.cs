@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Patterns.Portable.Extensions.ArraysExtensions;
+using static Patterns.Portable.Extensions.ArraysExtensions;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
 using Patterns.SaveSystems;
-using Plugins.JsonDotNet.Source;
+using Newtonsoft.Json;
 using Systems.QuestSystem.Configurations;
 
 namespace Systems.QuestSystem.Observers.SaveObs

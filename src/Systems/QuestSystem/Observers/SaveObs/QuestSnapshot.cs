@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Plugins.JsonDotNet.Source;
+using Newtonsoft.Json;
 using Systems.QuestSystem.Configurations;
 
 namespace Systems.QuestSystem.Observers.SaveObs

@@ -1,5 +1,4 @@
 using Game.Interaction;
-using Game.Path;
 using UnityEngine;
 
 namespace Game.Environment.SmartAI.Modules.TameInteraction

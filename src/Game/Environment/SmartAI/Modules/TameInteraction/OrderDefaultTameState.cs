@@ -1,5 +1,4 @@
 using Game.Interaction;
-using Game.Path;
 using Game.SmartAI.Behaviour;
 using Game.SmartAI.Behaviour.AnimalStates;
 using Patterns.Modularity.ScriptableModularSystem;

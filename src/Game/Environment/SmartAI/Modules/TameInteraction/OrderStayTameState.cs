@@ -1,6 +1,5 @@
 using System.Linq;
 using Game.Interaction;
-using Game.Path;
 using Game.SmartAI.Behaviour.AnimalStates;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using Game.Environment.SmartAI.Modules.Ai.Animal;
 using Game.SmartAI.Behaviour;
 using Game.Interaction;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Game.Interaction;
-using Game.Path;
 using UnityEngine;
 using Game.UI;
 using Game.UI.Player;

@@ -1,0 +1,80 @@
+// The scenes that the game loads by name, each a method that creates its GameObjects with the components and
+// serialized references that its scripts need (art is left out).
+using Game.DataBase;
+using Patterns.Bundles_Downloader;
+using Patterns.Bundles_Downloader.AssetBundleManager;
+using Patterns.Bundles_Downloader.UI;
+using Patterns.Portable.UI.UIController;
+using Patterns.SaveSystems;
+using Systems.SceneLoader;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using static Host.Build;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public static void RegisterAll()
+        {
+            Balance.Prepare();
+            SceneManager.Register(Program.BootScene, BootScene);
+            SceneManager.Register(SceneLoaderUIController.Name, LoadingScene);
+            SceneManager.Register("MenuScene", () => Obj("MenuCanvas"));
+            SceneManager.Register("GameScene", () => Obj("GameRoot"));
+            SceneManager.Register("Weather", () => Obj("WeatherRoot"));
+            SceneManager.Register("GlobalMap", () => Obj("GlobalMapRoot"));
+            SceneManager.Register("UseManager", () => Obj("UseManagerRoot"));
+        }
+
+        /// <summary>
+        /// The boot scene: ProjectManager with its panels and loaders, and the managers that live for the
+        /// whole run (kept across scene loads, as the boot scene keeps them).
+        /// </summary>
+        static void BootScene()
+        {
+            var managers = Obj("Managers");
+            Add<ServerManager>(Obj("ServerManager", managers.transform));
+            Add<SaveController>(Obj("SaveController", managers.transform));
+            Add<SceneLoader>(Obj("SceneLoader", managers.transform));
+            Add<SceneLoaderReferencies>(Obj("SceneLoaderReferencies", managers.transform));
+            Add<DataBaseManager>(Obj("DataBaseManager", managers.transform));
+            Object.DontDestroyOnLoad(managers);
+
+            var canvas = Obj("BootCanvas").transform;
+            Add<EventSystem>(Obj("EventSystem"));
+            var start = Add<UIController>(Obj("StartPanel", canvas));
+            Label("Title", start.transform, "Loading...");
+
+            var privacy = Add<PrivacyPolicyUIController>(Obj("PrivacyPolicy", canvas));
+            Label("Text", privacy.transform, "Privacy policy");
+            Button("AgreeButton", privacy.transform, privacy.Agree);
+
+            var update = Add<UpdateDataUIController>(Obj("UpdateData", canvas));
+            update.Title = Label("Title", update.transform);
+            update.Message = Label("Message", update.transform);
+            update.Error = Label("Error", update.transform);
+            update.Progress = Slider("Progress", update.transform);
+
+            var bundles = Add<BundleManagerUIController>(Obj("BundleManager", canvas));
+            bundles.Status = Label("Status", bundles.transform);
+            bundles.Progress = Slider("Progress", bundles.transform);
+
+            var balanceLoader = Add<BalanceLoader>(Obj("BalanceLoader"), ("_uiController", update));
+            var bundlesLoader = Add<BundlesLoader>(Obj("BundlesLoader"), ("_uiController", bundles));
+            Add<ProjectManager>(Obj("ProjectManager"),
+                ("_controller1", start), ("_privacyController", privacy), ("_loader1", balanceLoader),
+                ("_loader2", bundlesLoader), ("_UiController", bundles));
+        }
+
+        /// <summary>The loading panel scene that SceneLoaderUIController.Instance loads additively.</summary>
+        static void LoadingScene()
+        {
+            var root = Obj("SceneLoaderCanvas");
+            var panel = Obj("LoadingPanel", root.transform);
+            Label("Text", panel.transform, "Loading...");
+            Add<SceneLoaderUIController>(root, ("_panel", panel), ("_progressBar", Slider("Progress", panel.transform)));
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+
+namespace Game.Attack
+{
+    /// <summary>
+    /// Turns the invulnerable part of a clip (a roll, a dive) into OnInvulChangeActive.
+    /// </summary>
+    public class InvulAnimatorListener : MonoBehaviour
+    {
+        public event Action<bool> OnInvulChangeActive;
+
+        public bool IsInvul { get; private set; }
+
+        /// <summary>
+        /// Animation event: invulnerability starts.
+        /// </summary>
+        public void InvulStart()
+        {
+            SetInvul(true);
+        }
+
+        /// <summary>
+        /// Animation event: invulnerability ends.
+        /// </summary>
+        public void InvulEnd()
+        {
+            SetInvul(false);
+        }
+
+        public void SetInvul(bool state)
+        {
+            IsInvul = state;
+            OnInvulChangeActive?.Invoke(state);
+        }
+    }
+}

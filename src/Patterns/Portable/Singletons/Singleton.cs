@@ -1,0 +1,25 @@
+namespace Patterns.Portable.Singletons
+{
+    /// <summary>
+    /// Plain (non-Unity) singleton created on first access.
+    /// </summary>
+    public class Singleton<T> where T : class, new()
+    {
+        private static T _instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                    _instance = new T();
+                return _instance;
+            }
+        }
+
+        public static bool HasInstance
+        {
+            get { return _instance != null; }
+        }
+    }
+}

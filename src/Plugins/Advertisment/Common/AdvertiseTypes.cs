@@ -1,0 +1,7 @@
+namespace Plugins.Advertisment.Common
+{
+    public enum AdvertiseTypes
+    {
+        REWARDED_VIDEO
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for CN Controls' VirtualAxis and VirtualButton: named input values with drag and release events.
+using System;
+using UnityEngine;
+
+namespace Patterns.Portable.CNControls.Scripts.CnInputSystem
+{
+    public class VirtualAxis
+    {
+        public VirtualAxis(string name) { Name = name; }
+
+        public string Name { get; }
+        public float Value { get; set; }
+        /// <summary>True while the control behind the axis is held.</summary>
+        public bool IsActive { get; set; }
+        /// <summary>Where the stick is, relative to its centre.</summary>
+        public Vector2 LocalPosition { get; set; }
+
+        public event Action OnDrag;
+        public event Action OnUp;
+
+        public void Drag(Vector2 localPosition)
+        {
+            IsActive = true;
+            LocalPosition = localPosition;
+            OnDrag?.Invoke();
+        }
+
+        /// <summary>Listeners read the last position; then the stick returns to its centre.</summary>
+        public void Release()
+        {
+            IsActive = false;
+            OnUp?.Invoke();
+            Value = 0f;
+            LocalPosition = Vector2.zero;
+        }
+    }
+
+    public class VirtualButton
+    {
+        public VirtualButton(string name) { Name = name; }
+
+        public string Name { get; }
+        public bool IsPressed { get; internal set; }
+        public Vector3 Position { get; internal set; }
+        internal int DownFrame = -1;
+        internal int UpFrame = -1;
+    }
+}

@@ -1,0 +1,69 @@
+// Stand-in for Android Native's Google Play result and saved-game snapshot types (global namespace).
+using System;
+
+public class GooglePlayResult
+{
+    public GooglePlayResult(bool isSucceeded, string message)
+    {
+        IsSucceeded = isSucceeded;
+        Message = message;
+    }
+
+    public bool IsSucceeded { get; }
+    public string Message { get; }
+}
+
+public class GP_SnapshotMeta
+{
+    public GP_SnapshotMeta(string title, string description, long lastModifiedTimestamp)
+    {
+        Title = title;
+        Description = description;
+        LastModifiedTimestamp = lastModifiedTimestamp;
+    }
+
+    public string Title { get; }
+    public string Description { get; }
+    public long LastModifiedTimestamp { get; }
+}
+
+public class GP_Snapshot
+{
+    public GP_Snapshot(GP_SnapshotMeta meta, byte[] bytes)
+    {
+        this.meta = meta;
+        this.bytes = bytes ?? Array.Empty<byte>();
+    }
+
+    public GP_SnapshotMeta meta { get; }
+    public byte[] bytes { get; }
+}
+
+public class GP_SpanshotLoadResult : GooglePlayResult
+{
+    public GP_SpanshotLoadResult(string message) : base(false, message) { }
+
+    public GP_Snapshot Snapshot { get; }
+}
+
+public class GP_SnapshotConflict
+{
+    public GP_SnapshotConflict(GP_Snapshot snapshot, GP_Snapshot conflictingSnapshot)
+    {
+        Snapshot = snapshot;
+        ConflictingSnapshot = conflictingSnapshot;
+    }
+
+    public GP_Snapshot Snapshot { get; }
+    public GP_Snapshot ConflictingSnapshot { get; }
+    public GP_Snapshot Resolved { get; private set; }
+
+    public void Resolve(GP_Snapshot snapshot) => Resolved = snapshot;
+}
+
+public class GooglePlayerTemplate
+{
+    public GooglePlayerTemplate(string name) { this.name = name; }
+
+    public string name { get; }
+}

@@ -1,0 +1,26 @@
+// Stand-in for Unity's UnityEngine.UI LayoutGroup (the base that custom layouts override; no rebuild loop).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// Subclasses compute the layout of their children in the Calculate/Set methods. Unity calls those
+    /// from its canvas rebuild; here they run when a subclass or the host calls them.
+    /// </summary>
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        protected DrivenRectTransformTracker m_Tracker;
+
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public abstract void CalculateLayoutInputVertical();
+        public abstract void SetLayoutHorizontal();
+        public abstract void SetLayoutVertical();
+
+        protected override void OnDisable()
+        {
+            m_Tracker.Clear();
+            base.OnDisable();
+        }
+    }
+}

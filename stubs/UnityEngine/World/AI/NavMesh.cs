@@ -1,0 +1,56 @@
+// Stand-in for Unity's UnityEngine.AI NavMesh queries and path types: all space counts as walkable,
+// so a sample lands on the point asked for and a path is the straight line to its end.
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public int mask { get; set; }
+        public bool hit { get; set; }
+    }
+
+    public struct OffMeshLinkData
+    {
+        public bool valid { get; set; }
+        public bool activated { get; set; }
+        public Vector3 startPos { get; set; }
+        public Vector3 endPos { get; set; }
+    }
+
+    public sealed class NavMeshPath
+    {
+        internal Vector3[] _corners = new Vector3[0];
+        public Vector3[] corners => (Vector3[])_corners.Clone();
+        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
+        public void ClearCorners() { _corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
+        public int GetCornersNonAlloc(Vector3[] results)
+        {
+            int n = System.Math.Min(results.Length, _corners.Length);
+            System.Array.Copy(_corners, results, n);
+            return n;
+        }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        /// <summary>Every point is on the mesh: the hit is the source position itself.</summary>
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+            return true;
+        }
+
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            path._corners = new[] { sourcePosition, targetPosition };
+            path.status = NavMeshPathStatus.PathComplete;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,156 @@
+// Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo: stores parameters and layer weights, tracks
+// the state each layer plays (its "Default" state until Play or CrossFade), and consumes triggers at its next update
+// as a controller's transition would.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        public const string DefaultStateName = "Default";
+
+        class LayerState
+        {
+            public string State = DefaultStateName;
+            public float StartTime;
+            public float TransitionEnd = float.NegativeInfinity;
+            public float Weight;
+        }
+
+        [NonSerialized] readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
+        [NonSerialized] readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
+        [NonSerialized] readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+        [NonSerialized] readonly Dictionary<int, int> _triggers = new Dictionary<int, int>(); // trigger id -> frame it was set
+        [NonSerialized] readonly Dictionary<int, LayerState> _layers = new Dictionary<int, LayerState>();
+
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public bool isInitialized => runtimeAnimatorController != null;
+        public int layerCount => _layers.Count;
+
+        public static int StringToHash(string name)
+        {
+            // FNV-1a: a stable id per name.
+            unchecked
+            {
+                int h = (int)2166136261;
+                foreach (char ch in name ?? string.Empty) h = (h ^ ch) * 16777619;
+                return h;
+            }
+        }
+
+        public void SetFloat(string name, float value) => _floats[StringToHash(name)] = value;
+        public void SetFloat(int id, float value) => _floats[id] = value;
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(StringToHash(name), value, dampTime, deltaTime);
+        public void SetFloat(int id, float value, float dampTime, float deltaTime)
+        {
+            float current = GetFloat(id);
+            _floats[id] = dampTime <= 0f ? value : Mathf.Lerp(current, value, deltaTime / dampTime);
+        }
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
+
+        public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
+        public void SetInteger(int id, int value) => _ints[id] = value;
+        public int GetInteger(string name) => GetInteger(StringToHash(name));
+        public int GetInteger(int id) => _ints.TryGetValue(id, out var v) ? v : 0;
+
+        public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
+        public void SetBool(int id, bool value) => _bools[id] = value;
+        /// <summary>A trigger reads as true while it is set and not yet consumed.</summary>
+        public bool GetBool(string name) => GetBool(StringToHash(name));
+        public bool GetBool(int id) => (_bools.TryGetValue(id, out var v) && v) || _triggers.ContainsKey(id);
+
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(int id) => _triggers[id] = Time.frameCount;
+        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+        public void ResetTrigger(int id) => _triggers.Remove(id);
+
+        LayerState Layer(int index)
+        {
+            if (index < 0) index = 0;
+            if (!_layers.TryGetValue(index, out var l)) _layers[index] = l = new LayerState { Weight = index == 0 ? 1f : 0f };
+            return l;
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight) => Layer(layerIndex).Weight = weight;
+        public float GetLayerWeight(int layerIndex) => Layer(layerIndex).Weight;
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        {
+            var l = Layer(layer);
+            l.State = stateName;
+            l.StartTime = Time.time - normalizedTime * ClipLength(stateName);
+            l.TransitionEnd = float.NegativeInfinity;
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f)
+        {
+            Play(stateName, layer, normalizedTimeOffset);
+            Layer(layer).TransitionEnd = Time.time + normalizedTransitionDuration * ClipLength(stateName);
+        }
+
+        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
+        {
+            Play(stateName, layer, 0f);
+            var l = Layer(layer);
+            l.StartTime -= fixedTimeOffset;
+            l.TransitionEnd = Time.time + fixedTransitionDuration;
+        }
+
+        public bool IsInTransition(int layerIndex) => Time.time < Layer(layerIndex).TransitionEnd;
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            var l = Layer(layerIndex);
+            float length = ClipLength(l.State);
+            return new AnimatorStateInfo(l.State, length, (Time.time - l.StartTime) * speed / length, speed);
+        }
+
+        public void Rebind()
+        {
+            _floats.Clear(); _ints.Clear(); _bools.Clear(); _triggers.Clear(); _layers.Clear();
+        }
+
+        /// <summary>Length of the controller's clip with the state's name, 1 second when there is none.</summary>
+        float ClipLength(string stateName)
+        {
+            var clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : null;
+            if (clips != null)
+                foreach (var c in clips)
+                    if (c != null && c.name == stateName && c.length > 0f) return c.length;
+            return 1f;
+        }
+
+        /// <summary>Called by the engine loop each frame: triggers set in an earlier frame are consumed.</summary>
+        void Update()
+        {
+            if (_triggers.Count == 0) return;
+            var consumed = new List<int>();
+            foreach (var pair in _triggers) if (pair.Value < Time.frameCount) consumed.Add(pair.Key);
+            foreach (var id in consumed) _triggers.Remove(id);
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        readonly string _name;
+
+        public AnimatorStateInfo(string name, float length, float normalizedTime, float speed)
+        {
+            _name = name;
+            this.length = length;
+            this.normalizedTime = normalizedTime;
+            this.speed = speed;
+        }
+
+        public float length { get; }
+        public float normalizedTime { get; }
+        public float speed { get; }
+        public int shortNameHash => Animator.StringToHash(_name);
+        public int fullPathHash => Animator.StringToHash(_name);
+        public bool IsName(string name) => _name == name;
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for Unity's UnityEngine.Collider family and ContactPoint: shapes with world bounds that Physics queries test.
+using System;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public float contactOffset { get; set; } = 0.01f;
+
+        /// <summary>The rigidbody on this object or its nearest parent.</summary>
+        public Rigidbody attachedRigidbody => gameObject != null ? GetComponentInParent<Rigidbody>() : null;
+
+        /// <summary>World axis-aligned bounds of the shape, from the transform's position, rotation and scale.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                if (transform == null) return new Bounds(Vector3.zero, Vector3.zero);
+                LocalShape(out Vector3 center, out Vector3 halfSize);
+                Vector3 scaled = Vector3.Scale(transform.lossyScale, halfSize);
+                scaled = new Vector3(Math.Abs(scaled.x), Math.Abs(scaled.y), Math.Abs(scaled.z));
+                return new Bounds(transform.TransformPoint(center), Physics.RotatedExtents(scaled, transform.rotation) * 2f);
+            }
+        }
+
+        public Vector3 ClosestPoint(Vector3 position) => ClosestPointInternal(position);
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            if (!IntersectRay(ray.origin, ray.direction.normalized, 0f, out float t, out Vector3 normal) || t > maxDistance) return false;
+            hitInfo = new RaycastHit { _collider = this, distance = t, normal = normal, point = ray.GetPoint(t) };
+            return true;
+        }
+
+        /// <summary>Local center and half size of the shape's box before scale and rotation.</summary>
+        internal virtual void LocalShape(out Vector3 center, out Vector3 halfSize) { center = Vector3.zero; halfSize = Vector3.zero; }
+
+        internal virtual Vector3 ClosestPointInternal(Vector3 p) => bounds.ClosestPoint(p);
+
+        internal virtual bool IntersectRay(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
+        {
+            var b = bounds;
+            Vector3 grow = new Vector3(radius, radius, radius);
+            return Physics.RayBox(origin, dir, b.min - grow, b.max + grow, out t, out normal);
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override void LocalShape(out Vector3 c, out Vector3 half) { c = center; half = size * 0.5f; }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        internal override void LocalShape(out Vector3 c, out Vector3 half) { c = center; half = new Vector3(radius, radius, radius); }
+
+        float WorldRadius
+        {
+            get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
+        }
+
+        internal override Vector3 ClosestPointInternal(Vector3 p)
+        {
+            Vector3 c = transform.TransformPoint(center), d = p - c;
+            float r = WorldRadius;
+            return d.sqrMagnitude <= r * r ? p : c + d.normalized * r;
+        }
+
+        internal override bool IntersectRay(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
+            => Physics.RaySphere(origin, dir, transform.TransformPoint(center), WorldRadius + radius, out t, out normal);
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        /// <summary>Axis of the capsule: 0 = X, 1 = Y, 2 = Z.</summary>
+        public int direction { get; set; } = 1;
+        internal override void LocalShape(out Vector3 c, out Vector3 half)
+        {
+            c = center;
+            half = new Vector3(radius, radius, radius);
+            half[direction] = Math.Max(radius, height * 0.5f);
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        internal override void LocalShape(out Vector3 c, out Vector3 half)
+        {
+            if (sharedMesh == null) { c = Vector3.zero; half = Vector3.zero; return; }
+            c = sharedMesh.bounds.center; half = sharedMesh.bounds.extents;
+        }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float separation { get; set; }
+        public Collider thisCollider { get; set; }
+        public Collider otherCollider { get; set; }
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for Unity's UnityEngine.ParticleSystem, ParticleCollisionEvent and ParticlePhysicsExtensions: a system
+// plays for its duration (forever when looping) and counts what it emits; no particle is simulated, so only
+// collisions recorded on it are reported.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct ParticleCollisionEvent
+    {
+        public ParticleCollisionEvent(Vector3 intersection, Vector3 normal, Vector3 velocity, Component colliderComponent)
+        {
+            this.intersection = intersection;
+            this.normal = normal;
+            this.velocity = velocity;
+            this.colliderComponent = colliderComponent;
+        }
+        public Vector3 intersection { get; }
+        public Vector3 normal { get; }
+        public Vector3 velocity { get; }
+        public Component colliderComponent { get; }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public struct MainModule
+        {
+            readonly ParticleSystem _system;
+            internal MainModule(ParticleSystem system) { _system = system; }
+            public float duration { get => _system._duration; set => _system._duration = value; }
+            public bool loop { get => _system._loop; set => _system._loop = value; }
+            public bool playOnAwake { get => _system._playOnAwake; set => _system._playOnAwake = value; }
+        }
+
+        internal float _duration = 5f;
+        internal bool _loop = true;
+        internal bool _playOnAwake = true;
+        [NonSerialized] bool _playing, _paused;
+        [NonSerialized] float _startTime, _pausedAt;
+        [NonSerialized] int _particleCount;
+        [NonSerialized] internal readonly List<ParticleCollisionEvent> _collisions = new List<ParticleCollisionEvent>();
+
+        public MainModule main => new MainModule(this);
+        public int particleCount => _particleCount;
+        public float time => _playing ? ((_paused ? _pausedAt : Time.time) - _startTime) % Math.Max(_duration, 1e-6f) : 0f;
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!_playing || _paused) return false;
+                if (_loop || Time.time - _startTime < _duration) return true;
+                _playing = false;
+                return false;
+            }
+        }
+        public bool isPaused => _playing && _paused;
+        public bool isStopped => !isPlaying && !_paused;
+
+        public void Play() => Play(true);
+        public void Play(bool withChildren)
+        {
+            if (_playing && _paused) _startTime += Time.time - _pausedAt;
+            else if (!isPlaying) _startTime = Time.time;
+            _playing = true;
+            _paused = false;
+            if (withChildren) ForChildren(p => p.Play(false));
+        }
+
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren)
+        {
+            _playing = false;
+            _paused = false;
+            if (withChildren) ForChildren(p => p.Stop(false));
+        }
+
+        public void Pause() => Pause(true);
+        public void Pause(bool withChildren)
+        {
+            if (_playing && !_paused) { _paused = true; _pausedAt = Time.time; }
+            if (withChildren) ForChildren(p => p.Pause(false));
+        }
+
+        public void Clear() => Clear(true);
+        public void Clear(bool withChildren)
+        {
+            _particleCount = 0;
+            _collisions.Clear();
+            if (withChildren) ForChildren(p => p.Clear(false));
+        }
+
+        public void Emit(int count) => _particleCount += Math.Max(0, count);
+
+        void ForChildren(Action<ParticleSystem> action)
+        {
+            foreach (var p in GetComponentsInChildren<ParticleSystem>(true))
+                if (p != this) action(p);
+        }
+
+        void OnEnable() { if (_playOnAwake) Play(false); }
+    }
+
+    public static class ParticlePhysicsExtensions
+    {
+        /// <summary>Fills the list with the recorded collisions against that object and returns how many there are.</summary>
+        public static int GetCollisionEvents(this ParticleSystem ps, GameObject go, List<ParticleCollisionEvent> collisionEvents)
+        {
+            collisionEvents.Clear();
+            foreach (var e in ps._collisions)
+                if (e.colliderComponent != null && e.colliderComponent.gameObject == go) collisionEvents.Add(e);
+            return collisionEvents.Count;
+        }
+    }
+}

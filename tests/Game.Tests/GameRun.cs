@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using Host;
+using Patterns.SaveSystems;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A fresh start of the game on the stand-in engine, with its own data folder.</summary>
+    public sealed class GameRun : IDisposable
+    {
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        public GameRun(bool boot = true)
+        {
+            Directory.CreateDirectory(DataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Reset();
+            if (boot) Program.Boot();
+        }
+
+        /// <summary>What a new process starts with: no objects, no slot, no open slot database.</summary>
+        static void Reset()
+        {
+            Engine.Reset();
+            SaveController.GlobalSaveId = 99;
+            Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.PrefsDatabase = null;
+        }
+
+        /// <summary>A second launch on the same data folder.</summary>
+        public void Restart()
+        {
+            Reset();
+            Program.Boot();
+        }
+
+        public string Do(params string[] commands)
+        {
+            var output = new StringWriter();
+            foreach (var command in commands) Commands.Execute(command, output);
+            return output.ToString();
+        }
+
+        public static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
+
+        /// <summary>Boot, slot 1, consent: the menu is loaded.</summary>
+        public void ToMenu() => Do("frames 3", "call ServerManager ServerManager Initialize 1", "seconds 1", "click AgreeButton", "seconds 1");
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+}
