@@ -1,11 +1,8 @@
 using System;
 using UnityEngine;
 
-using SA.Android.Activities;
 using SA.Android.GMS.Games;
 using SA.Android.GMS.Common;
-using SA.Android.Content;
-using SA.Android.Utilities;
 using Services.GooglePlayService;
 using Patterns.Portable.Singletons;
 

@@ -11,7 +11,7 @@ using Game.Inventory;
 using Game.Player;
 using Patterns.Portable.Extensions;
 using Patterns.SaveSystems;
-using PG.Plugins.Splunk;
+using GALMEZA.Plugins.Splunk;
 using SciptableObjects.AudioEvents;
 using SciptableObjects.Buildings;
 using Services.Analytics;

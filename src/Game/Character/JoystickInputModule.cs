@@ -30,7 +30,7 @@ namespace Game.Character
             linkedController = controller;
         }
 
-        public override void Invoke()
+        public override void Execute()
         {
             if (!Entity._controller)
             {

@@ -8,7 +8,6 @@
 using Game.DataBase;
 using Game.Shop;
 using Patterns.Portable.Singletons;
-using SA.Android.Vending.Billing;
 using System.Linq;
 using Systems.TimeManager;
 using UnityEngine;

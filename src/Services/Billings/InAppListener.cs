@@ -2,7 +2,6 @@ using System;
 using Game.DataBase;
 using Game.GameSetups;
 using Game.Shop;
-using PG.Billing.Interface;
 using Patterns.Portable.Singletons;
 using UnityEngine;
 

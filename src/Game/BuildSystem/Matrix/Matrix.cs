@@ -82,6 +82,36 @@ namespace Game.BuildSystem.Matrix
             }
         }
 
+        /// <summary>
+        /// Rebuilds a saved grid: the pivot gives its size and rotation, each row one piece, spawned
+        /// from its prefab at its saved place in the cell its MatrixPosition names.
+        /// </summary>
+        public Matrix(MatrixPivot pivot, MatrixData[] data, int id)
+        {
+            Id = id;
+            MatrixRotation = Quaternion.Euler(pivot.EulerRotation);
+            var size = pivot.MatrixSize;
+            Elements = CreateMatrix(Mathf.Max(1, Mathf.RoundToInt(size.x)), Mathf.Max(1, Mathf.RoundToInt(size.z)),
+                Mathf.Max(1, Mathf.RoundToInt(size.y)));
+            foreach (var row in data)
+            {
+                var cell = row.ParsedMatrixPosition;
+                int x = Mathf.RoundToInt(cell.x), y = Mathf.RoundToInt(cell.y), z = Mathf.RoundToInt(cell.z);
+                if (Elements.CheckOutOfRange(x, y, z))
+                {
+                    Debug.LogError("[Matrix] -> Cell out of range: " + row);
+                    continue;
+                }
+                var go = AutoMonoSingleton<SmartPool>.Instance.Spawn(
+                    SingletonMono<PrefabsManager>.Instance.GetPrefab(row.ObjectId),
+                    row.ParsedPosition,
+                    Quaternion.Euler(row.EulerRotation));
+                var component = go.GetComponent<IMatrixPart>();
+                Elements[x][z][y] = component as T;
+                component.MatrixId = id;
+            }
+        }
+
         #endregion
 
         public Vector3 Size

@@ -361,20 +361,20 @@ namespace Game.BuildSystem.Matrix
                     break;
             
                 case BuildType.Foundation:
-                    List<BuildObject> upper = matrix.NotNullElements(matrixPosition + buildObject.Size, Vector3.one); 
+                    List<BuildObject> upper = matrix.NotNullElements<BuildObject>(matrixPosition + buildObject.Size, Vector3.one); 
                     Debug.Log(buildObject.BuildType + " " + upper);
 
                     return upper;
             
                 case BuildType.Floor:
-                    List<BuildObject> upper1 = matrix.NotNullElements(matrixPosition + buildObject.Size, Vector3.one); 
+                    List<BuildObject> upper1 = matrix.NotNullElements<BuildObject>(matrixPosition + buildObject.Size, Vector3.one); 
                     Debug.Log(buildObject.BuildType + " " + upper1);
 
                     return upper1;
             
                 case BuildType.Wall:
 
-                    List<BuildObject> upper2 = matrix.NotNullElements(matrixPosition + buildObject.Size, Vector3.one - Vector3.up); 
+                    List<BuildObject> upper2 = matrix.NotNullElements<BuildObject>(matrixPosition + buildObject.Size, Vector3.one - Vector3.up); 
                     Debug.Log(buildObject.BuildType + " " + upper2);
 
                     return upper2;
@@ -384,7 +384,7 @@ namespace Game.BuildSystem.Matrix
             
                 case BuildType.Pole:
 
-                    List<BuildObject> upper3 = matrix.NotNullElements(matrixPosition + buildObject.Size, Vector3.one - Vector3.up); 
+                    List<BuildObject> upper3 = matrix.NotNullElements<BuildObject>(matrixPosition + buildObject.Size, Vector3.one - Vector3.up); 
                     // The count here assumes NotNullElements never returns null.
                     Debug.Log(buildObject.BuildType + " " + upper3.Count + " " + (matrixPosition + buildObject.Size + Vector3.up));
                     return upper3;
@@ -478,7 +478,7 @@ namespace Game.BuildSystem.Matrix
         /// </summary>
         public static Vector3[] DeactivateCombines(Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
         {
-            List<Pair<BuildObject, Vector3>> elements = matrix.NotNullElementsPositions((matrixPosition), (Vector3.right + Vector3.forward) * 2).Where(x => (x.value - matrixPosition).x != (x.value - matrixPosition).z).ToList();
+            List<Pair<BuildObject, Vector3>> elements = matrix.NotNullElementsPositions<BuildObject>((matrixPosition), (Vector3.right + Vector3.forward) * 2).Where(x => (x.value - matrixPosition).x != (x.value - matrixPosition).z).ToList();
             Vector3[] positions = new Vector3[elements.Count];
 
             for (int i = 0; i < elements.Count; i++)
@@ -495,7 +495,7 @@ namespace Game.BuildSystem.Matrix
         /// </summary>
         public static void DeactivateCombinesNearby(Matrix<BuildObject> matrix, BuildObject buildObject, Vector3 matrixPosition)
         {
-            List<Pair<BuildObject, Vector3>> elements = BuildExtensions.NotNullElementsPositions(matrix, (matrixPosition), (Vector3.right + Vector3.forward) * 2).Where(x => (x.value - matrixPosition).x != (x.value - matrixPosition).z).ToList();
+            List<Pair<BuildObject, Vector3>> elements = BuildExtensions.NotNullElementsPositions<BuildObject>(matrix, (matrixPosition), (Vector3.right + Vector3.forward) * 2).Where(x => (x.value - matrixPosition).x != (x.value - matrixPosition).z).ToList();
 
             for (int i = 0; i < elements.Count; i++)
                 buildObject.SetActiveCombines(matrix.MatrixRotation * (matrixPosition - elements[i].value),false);
