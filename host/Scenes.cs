@@ -1,5 +1,6 @@
 // The scenes that the game loads by name, each a method that creates its GameObjects with the components and
 // serialized references that its scripts need (art is left out).
+using GALMEZA.Plugins.Splunk;
 using Game.DataBase;
 using Patterns.Bundles_Downloader;
 using Patterns.Bundles_Downloader.AssetBundleManager;
@@ -11,6 +12,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using static Host.Build;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -40,6 +42,7 @@ namespace Host
             Add<SceneLoader>(Obj("SceneLoader", managers.transform));
             Add<SceneLoaderReferencies>(Obj("SceneLoaderReferencies", managers.transform));
             Add<DataBaseManager>(Obj("DataBaseManager", managers.transform));
+            Add<SplunkController>(Obj("SplunkController", managers.transform));
             Object.DontDestroyOnLoad(managers);
 
             var canvas = Obj("BootCanvas").transform;

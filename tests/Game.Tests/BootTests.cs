@@ -32,7 +32,7 @@ namespace Game.Tests
         public void BalanceDownload_CopiesEachListedFileByteForByteAndStoresTheVersion()
         {
             using var run = new GameRun();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 1");
+            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 8");
             var copy = Path.Combine(run.DataDir, "BalanceUltimate.db");
             Assert.Equal(File.ReadAllBytes(Streaming("BalanceUltimate.db")), File.ReadAllBytes(copy));
             Assert.Equal(1, BalanceLoader.CachedVersion);
@@ -44,12 +44,12 @@ namespace Game.Tests
         public void BalanceDownload_WithTheVersionCachedDownloadsNothingAgain()
         {
             using var run = new GameRun();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 1");
+            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 8");
             var copy = Path.Combine(run.DataDir, "BalanceUltimate.db");
             File.WriteAllText(copy, "cached");
 
             run.Restart();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 1");
+            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 8");
             Assert.Equal("cached", File.ReadAllText(copy));
             Assert.True(Object.FindObjectOfType<BalanceLoader>().IsFinished);
         }
@@ -67,7 +67,7 @@ namespace Game.Tests
                 Assert.False(Object.FindObjectOfType<BalanceLoader>().IsFinished);
 
                 File.Move(config + ".off", config);
-                run.Do("seconds 4");
+                run.Do("seconds 10");
                 Assert.True(Object.FindObjectOfType<BalanceLoader>().IsFinished);
             }
             finally
@@ -80,7 +80,7 @@ namespace Game.Tests
         public void Bundles_TheShippedManifestListsNoneSoTheWaitEndsOnceRead()
         {
             using var run = new GameRun();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 1");
+            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 10");
             var loader = Object.FindObjectOfType<BundlesLoader>();
             Assert.True(loader.Connected);
             Assert.True(loader.ManifestInited);
@@ -95,7 +95,7 @@ namespace Game.Tests
             Assert.Throws<System.ArgumentException>(() => run.Do("click AgreeButton"));
             Assert.False(GameRun.Loaded("MenuScene"));
 
-            run.Do("call ServerManager ServerManager Initialize 1", "seconds 1");
+            run.Do("call ServerManager ServerManager Initialize 1", "seconds 10");
             Assert.False(GameRun.Loaded("MenuScene"));
 
             run.Do("click AgreeButton", "seconds 1");

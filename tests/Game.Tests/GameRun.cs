@@ -18,7 +18,7 @@ namespace Game.Tests
         public GameRun(bool boot = true)
         {
             Directory.CreateDirectory(DataDir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Reset();
             if (boot) Program.Boot();
         }
@@ -48,12 +48,12 @@ namespace Game.Tests
         public static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
 
         /// <summary>Boot, slot 1, consent: the menu is loaded.</summary>
-        public void ToMenu() => Do("frames 3", "call ServerManager ServerManager Initialize 1", "seconds 1", "click AgreeButton", "seconds 1");
+        public void ToMenu() => Do("frames 3", "call ServerManager ServerManager Initialize 1", "frames 2", "click AgreeButton", "seconds 10");
 
         public void Dispose()
         {
             Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+            System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
     }

@@ -80,7 +80,7 @@ namespace Game.Tests
 
             DataBaseManager.Instance.DropGameDatabase();
             db.Close();
-            Assert.Single(DataBaseManager.GameDataBase.Table<UltimateKeyValue>().Where(k => k.Key == "Gold"));
+            Assert.Single(DataBaseManager.GameDataBase.Table<UltimateKeyValue>(), k => k.Key == "Gold");
             Assert.Single(DataBaseManager.GameDataBase.Table<Game.BuildSystem.SerialObject>());
         }
     }

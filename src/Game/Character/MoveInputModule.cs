@@ -18,6 +18,12 @@ namespace Game.Character
             set => _forceState = value;
         }
 
+        /// <summary>
+        /// The controller the input drives instead of the player's own (a ridden animal); null
+        /// drives the player's HumanoidController.
+        /// </summary>
+        public IMoveController linkedController;
+
         public MoveInputModule(Player.Input.PersonInput entity) : base(entity)
         {
         }
@@ -33,7 +39,7 @@ namespace Game.Character
             VerticalInput = Mathf.Clamp(CnInputManager.GetAxis("Vertical") * 2f, -1f, 1f);
 
             // A forced state other than None overrides the state worked out from the input flags.
-            Entity._controller.Move
+            (linkedController ?? Entity._controller).Move
                 (HorizontalInput, VerticalInput,
                     ForceState != MoveState.None ? ForceState : InputData.ActiveState
                 );

@@ -20,6 +20,7 @@ using Patterns.SaveSystems;
 
 using Services.Analytics;
 
+using Systems.TimeManager;
 using Systems.Wallet;
 
 using UnityEngine;
@@ -348,6 +349,54 @@ namespace Game.Craft
                     Debug.LogError("[CraftManager] Try to discard null");
                 }
             }
+        }
+
+        /// <summary>
+        /// Takes the materials for the current multiplier, saves the craft under the current
+        /// instance id with its end time, then starts the progress. Refused while a craft is
+        /// saved for this instance or when CanCraft does not allow it.
+        /// </summary>
+        public void StartCraft(CraftPivot[] pivots)
+        {
+            if (pivots == null || pivots.Length == 0)
+            {
+                Debug.LogError("[CraftManager] -> StartCraft Without Pivot");
+                return;
+            }
+
+            if (HasActiveCraft)
+            {
+                Debug.LogError("[CraftManager] -> StartCraft Craft Already Started");
+                return;
+            }
+
+            // Every pivot shares one recipe, so the first one gives the materials and the time.
+            CraftPivot pivot = pivots[0];
+            var records = DataBaseManager.BalanceDataBase.Table<CraftRecord>().Where(rec => rec.RecepieId == pivot.RecepieId).ToArray();
+
+            var canCraft = CanCraft(pivots, records);
+            if (canCraft != CanCraftResult.Yes)
+            {
+                Debug.LogError("[CraftManager] -> StartCraft Cant Craft: " + canCraft);
+                return;
+            }
+
+            int multiplier = CurrentMultiplier;
+            if (!TestMode)
+            {
+                DiscardResources(records, multiplier);
+            }
+
+            var data = new CraftingData(CurrentInstanceId, pivot.RecepieId, pivot.Time, multiplier, TimeManager.CurrentDateTime);
+            // Saved before the event, because the workbenches reload their craft from the database
+            // when it is raised.
+            SaveData(data);
+            _craftingData = data;
+
+            AnalyticsService.SendEvent("Craft", "Started", GameConveter.ToName(pivot.ResultId));
+
+            OnCraftStarted?.Invoke();
+            StartCraftCoroutine(data);
         }
 
         /// <summary>

@@ -20,6 +20,12 @@ namespace Game.Environment
 
         [SerializeField] private SourceBalance _balance;
 
+        /// <summary>
+        /// The object's own drop (one item named after it), used when no SourceDrop rows match.
+        /// </summary>
+        public int DropCount = 1;
+        public float DropRate = 1f;
+
         #endregion
 
         #region Propertyes

@@ -143,7 +143,7 @@ namespace Game.DataBase.Classes {
             _durability = copy.Durability;
         }
 
-        public ItemRecord(ItemBase copy, int? handlerId, int? slotId, int slotLimit, int durability) : base(copy) {
+        public ItemRecord(ItemBase copy, int? handlerId, int? slotId, int slotLimit = 0, int durability = 0) : base(copy) {
             _handlerId = handlerId;
             _slotId = slotId;
             _slotLimit = InitializeStackCount();

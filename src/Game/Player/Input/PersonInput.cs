@@ -106,6 +106,17 @@ namespace Game.Player.Input
             InputData.IsJump = true;
         }
 
+        /// <summary>
+        /// Sends movement input to the given controller (a ridden animal), or back to the
+        /// player's own one with null. The player's own body is stopped when it hands over.
+        /// </summary>
+        public void SetController(IMoveController controller)
+        {
+            if (controller != null && _controller)
+                _controller.Move(0f, 0f, MoveState.None);
+            _move.linkedController = controller;
+        }
+
         private void LateUpdate()
         {
             // Order follows the Initialize list: move, look, use, attack. Move reads the jump flag

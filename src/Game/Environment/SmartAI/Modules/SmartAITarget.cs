@@ -18,6 +18,10 @@ namespace Game.Environment.SmartAI.Modules
 		private readonly WaitForSeconds _enemiesFindWait = new WaitForSeconds(0.5f);
 		public DestroyableObject TargetObject;
 		public DamageRecieverList DamagableList;
+		/// <summary>
+		/// Aggression ordered by the owner of a tamed animal: above 0 is aggressive, 0 is default.
+		/// </summary>
+		public int Agression;
 		private IEnumerator _findEnemyes;
 		private IEnumerator _clearAttaingEnemies;
 		

@@ -39,7 +39,7 @@ namespace Game.Environment.SmartAI.Modules.TameInteraction
                 UnityEngine.Debug.LogError("Null Balance");
                 return;
             }
-            ItemStorageManager.Instance.inventoryStorage.Add(new ItemRecord(record.Id, record.Name, 1, health: (int)Entity.Entity.DamageReciever.Health.CurrentValue));
+            ItemStorageManager.Instance.inventoryStorage.Add(new ItemRecord(record.Id, record.Name, 1, durability: (int)Entity.Entity.DamageReciever.Health.CurrentValue));
             SingletonMono<SmartAITameManager>.Instance.RemoveTame(Entity.Entity);
             Entity.Entity.GameDestroy();
         }
