@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void RegisterAll()
         {
@@ -24,10 +24,46 @@ namespace Host
             SceneManager.Register(Program.BootScene, BootScene);
             SceneManager.Register(SceneLoaderUIController.Name, LoadingScene);
             SceneManager.Register("MenuScene", () => Obj("MenuCanvas"));
-            SceneManager.Register("GameScene", () => Obj("GameRoot"));
+            SceneManager.Register("GameScene", GameScene);
             SceneManager.Register("Weather", () => Obj("WeatherRoot"));
             SceneManager.Register("GlobalMap", () => Obj("GlobalMapRoot"));
             SceneManager.Register("UseManager", () => Obj("UseManagerRoot"));
+            RegisterInventory(); RegisterCraft(); RegisterBuilding(); RegisterPlayer(); RegisterWorld(); RegisterQuests();
+            RegisterShop(); RegisterMap(); RegisterPlatform(); RegisterCutscene(); RegisterAnimals();
+        }
+
+        // Each part of the game adds its scenes, prefabs and GameScene objects in its own file (Scenes.<Part>.cs).
+        static partial void RegisterInventory();
+        static partial void RegisterCraft();
+        static partial void RegisterBuilding();
+        static partial void RegisterPlayer();
+        static partial void RegisterWorld();
+        static partial void RegisterQuests();
+        static partial void RegisterShop();
+        static partial void RegisterMap();
+        static partial void RegisterPlatform();
+        static partial void RegisterCutscene();
+        static partial void RegisterAnimals();
+        static partial void AddInventory(Transform root);
+        static partial void AddCraft(Transform root);
+        static partial void AddBuilding(Transform root);
+        static partial void AddPlayer(Transform root);
+        static partial void AddWorld(Transform root);
+        static partial void AddQuests(Transform root);
+        static partial void AddShop(Transform root);
+        static partial void AddMap(Transform root);
+        static partial void AddPlatform(Transform root);
+        static partial void AddCutscene(Transform root);
+        static partial void AddAnimals(Transform root);
+        static partial void AddBootPlatform(Transform managers);
+
+        /// <summary>GameScene: the island the player plays on.</summary>
+        static void GameScene()
+        {
+            var root = Obj("GameRoot").transform;
+            AddInventory(root); AddCraft(root); AddBuilding(root); AddWorld(root); AddQuests(root);
+            AddShop(root); AddMap(root); AddPlatform(root); AddCutscene(root); AddAnimals(root);
+            AddPlayer(root);
         }
 
         /// <summary>
@@ -43,6 +79,7 @@ namespace Host
             Add<SceneLoaderReferencies>(Obj("SceneLoaderReferencies", managers.transform));
             Add<DataBaseManager>(Obj("DataBaseManager", managers.transform));
             Add<SplunkController>(Obj("SplunkController", managers.transform));
+            AddBootPlatform(managers.transform);
             Object.DontDestroyOnLoad(managers);
 
             var canvas = Obj("BootCanvas").transform;
