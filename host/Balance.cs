@@ -7,24 +7,26 @@ namespace Host
 {
     public static class Balance
     {
-        public const string SqlFile = "BalanceUltimate.sql";
         public const string DbFile = "BalanceUltimate.db";
 
-        /// <summary>Builds the .db from the .sql when the .db is missing or older.</summary>
+        /// <summary>Builds the .db from BalanceUltimate*.sql (in name order, one file per part of the game) when the
+        /// .db is missing or older than one of them.</summary>
         public static void Prepare()
         {
             var folder = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-            var sql = Path.Combine(folder, SqlFile);
+            var sqlFiles = Directory.Exists(folder) ? Directory.GetFiles(folder, "BalanceUltimate*.sql") : new string[0];
+            Array.Sort(sqlFiles, StringComparer.Ordinal);
             var db = Path.Combine(folder, DbFile);
-            if (!File.Exists(sql) || (File.Exists(db) && File.GetLastWriteTimeUtc(db) >= File.GetLastWriteTimeUtc(sql))) return;
+            if (sqlFiles.Length == 0 || (File.Exists(db) && Array.TrueForAll(sqlFiles, f => File.GetLastWriteTimeUtc(db) >= File.GetLastWriteTimeUtc(f)))) return;
             var temp = db + ".tmp";
             if (File.Exists(temp)) File.Delete(temp);
             using (var connection = new SQLiteConnection(temp))
-                foreach (var statement in File.ReadAllText(sql).Split(new[] { ";\n", ";\r\n" }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    var text = StripComments(statement);
-                    if (text.Length > 0) connection.Execute(text);
-                }
+                foreach (var sql in sqlFiles)
+                    foreach (var statement in File.ReadAllText(sql).Split(new[] { ";\n", ";\r\n" }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        var text = StripComments(statement);
+                        if (text.Length > 0) connection.Execute(text);
+                    }
             File.Move(temp, db, true);
         }
 
