@@ -9,13 +9,13 @@ namespace Host
     {
         public const string DbFile = "BalanceUltimate.db";
 
-        /// <summary>Builds the .db from BalanceUltimate*.sql (in name order, one file per part of the game) when the
+        /// <summary>Builds the .db from BalanceUltimate*.sql (BalanceUltimate.sql first, then one file per part of the game by name) when the
         /// .db is missing or older than one of them.</summary>
         public static void Prepare()
         {
             var folder = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
             var sqlFiles = Directory.Exists(folder) ? Directory.GetFiles(folder, "BalanceUltimate*.sql") : new string[0];
-            Array.Sort(sqlFiles, StringComparer.Ordinal);
+            Array.Sort(sqlFiles, (a, b) => string.CompareOrdinal(Path.GetFileNameWithoutExtension(a), Path.GetFileNameWithoutExtension(b)));
             var db = Path.Combine(folder, DbFile);
             if (sqlFiles.Length == 0 || (File.Exists(db) && Array.TrueForAll(sqlFiles, f => File.GetLastWriteTimeUtc(db) >= File.GetLastWriteTimeUtc(f)))) return;
             var temp = db + ".tmp";

@@ -102,7 +102,7 @@ namespace Host
             bundles.Progress = Slider("Progress", bundles.transform);
 
             var balanceLoader = Add<BalanceLoader>(Obj("BalanceLoader"), ("_uiController", update));
-            var bundlesLoader = Add<BundlesLoader>(Obj("BundlesLoader"), ("_uiController", bundles));
+            var bundlesLoader = Add<BundlesLoader>(Obj("BundlesLoader", managers.transform), ("_uiController", bundles));
             Add<ProjectManager>(Obj("ProjectManager"),
                 ("_controller1", start), ("_privacyController", privacy), ("_loader1", balanceLoader),
                 ("_loader2", bundlesLoader), ("_UiController", bundles));
