@@ -21,16 +21,14 @@ namespace Game
 
         public void Add(ItemRecord record)
         {
-            // Moves the record into the inventory storage; the inbox storage is passed as a source
-            // argument.
-            ItemStorageManager.Instance.inventoryStorage.Add(record, _inboxStorage);
+            _inboxStorage.Add(record);
 
             OnRecordAdd?.Invoke();
         }
 
         private void Add(List<ItemRecord> records)
         {
-            ItemStorageManager.Instance.inventoryStorage.Add(records, _inboxStorage);
+            _inboxStorage.Add(records);
         }
 
         private void Add(ItemRecord[] records)

@@ -33,6 +33,12 @@ namespace Game
 
         public List<GameObject> spawned;
 
+        protected override void Awake()
+        {
+            base.Awake();
+            Initialize();
+        }
+
         public void Initialize()
         {
             info.Initialize(new[] {new IslandData()

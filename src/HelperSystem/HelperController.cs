@@ -677,7 +677,7 @@ namespace HelperSystem
                 new ActionBasic(RaiseOnCompleteAction, HelperMessageType.WallPicked),
                 new ActionBasic(RaiseOnCompleteAction, HelperMessageType.PlayerLevelUp),
                 new ActionBasic(RaiseOnCompleteAction, HelperMessageType.StatsLowFood),
-                new ActionBasic(RaiseOnCompleteAction, HelperMessageType.StatsLowWarm),
+                new ActionBasic(RaiseOnCompleteAction, HelperMessageType.StatsLowEnergy),
                 new ActionBasic(RaiseOnCompleteAction, HelperMessageType.StatsLowWater),
                 new ActionBasic(RaiseOnCompleteAction, HelperMessageType.InventoryOpenEat),
                 new ActionBasic(RaiseOnCompleteAction, HelperMessageType.InventoryOpenWeapons),

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Game.Character;
+using Game.UI;
 using HelperSystem.Data;
 using UnityEngine;
 
@@ -15,6 +17,34 @@ namespace HelperSystem
         private readonly List<KeyValuePair<HelperEventType, Func<bool>>> _probes = new List<KeyValuePair<HelperEventType, Func<bool>>>();
 
         public event Action<HelperEventType> OnEventRecieved;
+
+        /// <summary>
+        /// The game's own events: the HUD shown by the game canvas, crouching, and the player's level ups.
+        /// </summary>
+        private void Awake()
+        {
+            AddProbe(HelperEventType.InterfaceHudOpen, () => GameUIManager.HasInstance &&
+                GameUIManager.Instance.GetController<GameCanvasUIController>() is GameCanvasUIController canvas &&
+                canvas.gameObject.activeInHierarchy && canvas.Hud && canvas.Hud.activeInHierarchy);
+            AddProbe(HelperEventType.Crouch, () => InputData.IsCrouch);
+        }
+
+        private void OnEnable()
+        {
+            PlayerLevelManager.OnLevelUp += OnLevelUp;
+        }
+
+        private void OnDisable()
+        {
+            PlayerLevelManager.OnLevelUp -= OnLevelUp;
+        }
+
+        private void OnLevelUp(float level)
+        {
+            AddEvent(HelperEventType.PlayerLevelUp);
+            if (level >= 3) AddEvent(HelperEventType.LevelUp3);
+            if (level >= 5) AddEvent(HelperEventType.LevelUp5);
+        }
 
         public void AddEvent(HelperEventType eventType)
         {

@@ -36,6 +36,9 @@ namespace Zenject
             return new ConcreteBinder<TContract>(binding);
         }
 
+        /// <summary>Binds a scene component as its own type (what a ZenjectBinding in the scene asks its context for).</summary>
+        internal void BindInstance(Component component) => _bindings.Add(new Binding(component.GetType()) { Kind = BindKind.Instance, Instance = component });
+
         /// <summary>A signal is one shared instance per container.</summary>
         public ConcreteBinder<TSignal> DeclareSignal<TSignal>() => Bind<TSignal>().AsSingle();
 

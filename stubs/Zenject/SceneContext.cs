@@ -23,6 +23,9 @@ namespace Zenject
             Container = new DiContainer(parent?.Container) { ContextScene = gameObject.scene };
             _live.Add(this);
 
+            foreach (var binding in gameObject.scene.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<ZenjectBinding>(true)))
+                foreach (var component in binding.Components.Where(c => c)) Container.BindInstance(component);
+
             foreach (var installer in Installers.Where(i => i))
             {
                 installer.SetContainer(Container);

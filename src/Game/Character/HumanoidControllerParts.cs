@@ -26,8 +26,8 @@ namespace Game.Character
                 case MoveState.Run:
                     return RunSpeed;
                 case MoveState.Crouch:
-                    return CrouchSpeed;
                 case MoveState.Lay:
+                    return CrouchSpeed;
                 case MoveState.Dead:
                     return 0f;
                 default:

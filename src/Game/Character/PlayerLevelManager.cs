@@ -138,6 +138,8 @@ namespace Game.Character
         protected override void Awake()
         {
             base.Awake();
+            // The level statistics record every experience gain from the start.
+            _ = Singleton<Game.Statistic.GameStatisticManager>.Instance;
 
             _levelCurve = null;
             _experienceCurve = null;

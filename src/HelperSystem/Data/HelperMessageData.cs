@@ -30,8 +30,9 @@ namespace HelperSystem.Data
 
         /// <summary>
         /// Exposes MessageID through the shared interface, so configuration lookups match on this
-        /// field.
+        /// field. Not written to the config xml, which holds MessageID.
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public HelperMessageType HelperMessageId { get => MessageID; private set => MessageID = value; }
     }
 }

@@ -65,6 +65,13 @@ namespace Systems.QuestSystem
 
 			QuestHelper.Log("Quest removed");
 			_activeQuests.Remove(quest);
+			// Its observers go with it, so a quest given again gets observers of its own.
+			for (int i = 0; i < quest.Conditions.Count; i++)
+			{
+				var observer = GameObject.Find(string.Format("!QuestObserver{0}{1}{2}", quest.ID, quest.Conditions[i].QuestAction, i));
+				if (observer != null)
+					Destroy(observer);
+			}
 			RaiseOnQuestRemoved(quest);
 
 			Save();

@@ -1,6 +1,7 @@
 using Zenject;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Systems.QuestSystem.Configurations;
 using Systems.QuestSystem.Data;
@@ -107,13 +108,15 @@ namespace Systems.QuestSystem
 		}
 
 		/// <summary>
-		/// Only non-repeatable quests are recorded as complete on removal, so repeatable ones can
-		/// be given again.
+		/// Only non-repeatable quests are recorded as complete on removal; a repeatable one is built
+		/// anew from its config, so it is given again without its old progress.
 		/// </summary>
 		private void OnQuestRemoveHandler(QuestUnit quest)
 		{
 			if (!quest.IsRepeatable)
 				AddQuestToComplete(quest);
+			else
+				_quests[_quests.IndexOf(quest)] = _builder.GetQuest(_dataController.Configuration.First(c => c.ID == quest.ID));
 		}
 
 		private void PrepareConfigData()

@@ -18,7 +18,7 @@ namespace Game.Character.PlayerAttack
 
 		public override bool IsActive => base.IsActive && CheckWeapon;
 
-		public             bool CheckWeapon => Entity.EquipedWeapon.AttackType == AttackType.Bow;
+		public             bool CheckWeapon => Entity.EquipedWeapon != null && Entity.EquipedWeapon.AttackType == AttackType.Bow;
 
 		/// <summary>
 		/// Switching away from the bow ends the state even partway through an attack.

@@ -17,7 +17,8 @@ namespace Game.Character.PlayerAttack
     /// sends none, from the swing's own timing (opening at 40 % and closing at 70 % of the
     /// cooldown). While the window is open the crosshair ray and the weapon's trigger deal damage,
     /// each target once per swing. Sub-states (a charge pause, a drawn bow) are entered by the
-    /// subclasses and dropped once they end.
+    /// subclasses and dropped once they end; while one holds the swing its timing stands still and
+    /// the ray strikes only after it lets go.
     /// </summary>
     public abstract class AttackCooldownState : SimpleManagerState<HumanoidAttack>
     {
@@ -30,6 +31,7 @@ namespace Game.Character.PlayerAttack
         private float _endTime = float.MinValue;
         private bool _eventDriven;
         private int _timedStep;
+        private bool _strikePending;
         private ColliderCondition _weaponCondition;
 
         protected readonly HashSet<DamageReciever> _hitTargets = new HashSet<DamageReciever>();
@@ -56,6 +58,7 @@ namespace Game.Character.PlayerAttack
             _endTime = _startTime + Cooldown;
             _eventDriven = false;
             _timedStep = 0;
+            _strikePending = false;
             _hitTargets.Clear();
 
             Entity.AttackAnimatorListener.OnAttackChangeActive += ListenAnimatorEvent;
@@ -77,6 +80,13 @@ namespace Game.Character.PlayerAttack
 
         public override void Execute()
         {
+            // A held sub-state freezes the swing, as the paused animation does.
+            if (StateMachine.CurrentState != null)
+            {
+                _startTime += Time.deltaTime;
+                _endTime += Time.deltaTime;
+            }
+
             // Without animation events the swing's timing opens and closes the hit window.
             if (!_eventDriven)
             {
@@ -95,6 +105,12 @@ namespace Game.Character.PlayerAttack
 
             SelectStates(StateMachine);
             StateMachine.Execute();
+
+            if (_strikePending && StateMachine.CurrentState == null)
+            {
+                _strikePending = false;
+                Strike();
+            }
         }
 
         public override void Exit()
@@ -145,12 +161,18 @@ namespace Game.Character.PlayerAttack
         }
 
         /// <summary>
-        /// Hit window of attack i opens (true) or closes (false). On opening, whatever the
-        /// crosshair ray touches within the weapon's reach is hit.
+        /// Hit window of attack i opens (true) or closes (false). Once the window is open and
+        /// nothing holds the swing, whatever the crosshair ray touches within the weapon's reach is
+        /// hit.
         /// </summary>
         protected virtual void ProcessAttackActive(bool state, int i)
         {
-            if (!state || Entity.AttackBalance == null)
+            _strikePending = state;
+        }
+
+        private void Strike()
+        {
+            if (Entity.AttackBalance == null)
             {
                 return;
             }

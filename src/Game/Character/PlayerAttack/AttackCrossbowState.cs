@@ -17,7 +17,7 @@ namespace Game.Character.PlayerAttack
         {
         }
 
-        public bool CheckWeapon => Entity.EquipedWeapon.AttackType == AttackType.Crossbow;
+        public bool CheckWeapon => Entity.EquipedWeapon != null && Entity.EquipedWeapon.AttackType == AttackType.Crossbow;
 
         public override bool IsActive => base.IsActive && CheckWeapon;
 

@@ -16,9 +16,9 @@ namespace Game.Character.PlayerAttack
             StateMachine.Initialize(_pauseState);
         }
 
-        public bool CheckWeapon => Entity.EquipedWeapon.AttackType == Constants.AttackType.Melee ||
+        public bool CheckWeapon => Entity.EquipedWeapon != null && (Entity.EquipedWeapon.AttackType == Constants.AttackType.Melee ||
                                    Entity.EquipedWeapon.AttackType == Constants.AttackType.Spear ||
-                                   Entity.EquipedWeapon.AttackType == Constants.AttackType.Pickaxe;
+                                   Entity.EquipedWeapon.AttackType == Constants.AttackType.Pickaxe);
         /// <summary>
         /// Runs only while the cooldown base allows it and the held weapon is one of the three
         /// melee types.

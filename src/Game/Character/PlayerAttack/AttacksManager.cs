@@ -59,6 +59,8 @@ namespace Game.Character.PlayerAttack
         /// </summary>
         ~AttacksManager()
         {
+            // The serialized copy the attack component is built from has no entity.
+            if (Entity == null) return;
             if (Entity._comboAnimatorListener)
             {
                 Entity.ComboAnimatorListener.OnAttackComboChange -= ProcessComboChange;

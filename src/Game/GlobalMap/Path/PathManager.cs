@@ -546,6 +546,7 @@ namespace Game.GlobalMap.Path
             }
 
             var obj = Patterns.Base.XmlSerial.SafeParceXML<PathData>(xmlString);
+            Entity.Data = obj;
             Entity.SetActive(obj);
         }
 

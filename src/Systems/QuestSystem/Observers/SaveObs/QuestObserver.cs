@@ -67,6 +67,16 @@ namespace Systems.QuestSystem.Observers.SaveObs
 					// Saved quests are matched by ID against the tracker's quests, whose objects
 					// get the saved data copied into them.
 					var trackerQuest = _tracker.GetQuest(quest.ID);
+					// Every saved quest needs an entry in QuestStates, or the dictionary lookup
+					// throws.
+					trackerQuest.SetState(_snapshot.QuestStates[trackerQuest.ID]);
+					// Quests with rewards already applied stay out of the active list but keep
+					// their restored state.
+					if (trackerQuest.State != QuestState.RewardApplied)
+						_questManager.AddQuest(trackerQuest);
+
+					// Copied after the quest's observers wrote their initial progress, so the saved
+					// progress is what stays.
 					trackerQuest.AdditionalData = new Dictionary<string, string>(quest.AdditionalData);
 					// Conditions are matched by index, so the saved quest must have at least as
 					// many conditions as the tracker's quest.
@@ -75,14 +85,6 @@ namespace Systems.QuestSystem.Observers.SaveObs
 						trackerQuest.Conditions[i].AdditionalData =
 							new Dictionary<string, string>(quest.Conditions[i].AdditionalData);
 					}
-
-					// Every saved quest needs an entry in QuestStates, or the dictionary lookup
-					// throws.
-					trackerQuest.SetState(_snapshot.QuestStates[trackerQuest.ID]);
-					// Quests with rewards already applied stay out of the active list but keep
-					// their restored state.
-					if (trackerQuest.State != QuestState.RewardApplied)
-						_questManager.AddQuest(trackerQuest);
 				}
 			}
 
