@@ -126,6 +126,7 @@ namespace Host
             var reel = Obj("Reel", packPanel.transform);
             var reelContent = new GameObject("ReelContent", typeof(RectTransform));
             reelContent.transform.SetParent(reel.transform, false);
+            ((RectTransform)reelContent.transform).sizeDelta = new Vector2(2400f, 100f);
             Add<HorizontalLayoutGroup>(reelContent);
             var takeButton = Obj("TakeButton", packPanel.transform);
             var packUi = Add<OpenPackUIController>(openPack, ("name", Label("PackName", packPanel.transform)),

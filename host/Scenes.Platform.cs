@@ -23,6 +23,22 @@ namespace Host
             SceneManager.Register("ErrorScene", ErrorScene);
         }
 
+        /// <summary>The item icons' atlas: the art is missing, so each item of the balance gets a blank sprite of its name.</summary>
+        static SpriteAtlas ItemIcons()
+        {
+            var atlas = new SpriteAtlas();
+            var db = System.IO.Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets", Balance.DbFile);
+            if (!System.IO.File.Exists(db)) return atlas;
+            using (var connection = new SQLite.SQLiteConnection(db, SQLite.SQLiteOpenFlags.ReadOnly))
+                foreach (var name in connection.QueryScalars<string>("SELECT DISTINCT Value FROM UltimateData WHERE PropertyName = ?", "Name"))
+                {
+                    var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+                    sprite.name = name;
+                    atlas.Add(sprite);
+                }
+            return atlas;
+        }
+
         static partial void AddBootPlatform(Transform managers)
         {
             var auth = Obj("AuthenticationManager", managers);
@@ -45,7 +61,7 @@ namespace Host
             Add<SettingsController>(Obj("SettingsController", managers));
             Add<FramesCounterManager>(Obj("FramesCounterManager", managers));
             Add<ResolutionManager>(Obj("ResolutionManager", managers));
-            Add<SpriteManager>(Obj("SpriteManager", managers), ("_atlas", new SpriteAtlas()));
+            Add<SpriteManager>(Obj("SpriteManager", managers), ("_atlas", ItemIcons()));
         }
 
         static partial void AddPlatform(Transform root)

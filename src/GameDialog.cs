@@ -113,6 +113,7 @@ public class GameDialog : UIController
     /// </summary>
     public void DisplayDialog(string title, string message, UnityAction action = null, UnityAction canselAction = null)
     {
+        _smallDialog.SetActive(true);
         _smallDialog.SetError(title, message);
         _smallDialog.SetActions(action, canselAction);
     }

@@ -4,6 +4,7 @@ using Game.Inventory;
 using Game.Player;
 using Game.Tips;
 using HelperSystem;
+using HelperSystem.Actions.Tutorial;
 using HelperSystem.Data;
 using Host;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
@@ -16,8 +17,13 @@ namespace Game.Tests
 {
     public class CutsceneTests
     {
-        /// <summary>Menu, then GameScene; on a new game PlayerSpawn loads the opening.</summary>
-        static void ToGame(GameRun run) => run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 3");
+        /// <summary>Menu, then GameScene; on a new game PlayerSpawn loads the opening. The use flag the opening waits
+        /// on is static: cleared as a new process has it.</summary>
+        static void ToGame(GameRun run)
+        {
+            ActionTutorialPhase3._isUseClicked = false;
+            run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 3");
+        }
 
         static string Helper(GameRun run) => run.Do("dump HelperCanvas");
 

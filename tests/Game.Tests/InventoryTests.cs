@@ -175,7 +175,7 @@ namespace Game.Tests
             using var run = InGame();
             run.Do("click InventoryButton", "click InventorySlot#6", "click ContextButton", "frames 1");
             Assert.Contains("PackCount \"x2\"", Screen(run, "OpenPack"));
-            run.Do("click OpenButton", "seconds 15");
+            run.Do("click OpenButton", "seconds 20");
             Assert.Equal(1, Records(0).Single(x => x.Id == Pack).Count);
             var reward = Records(2).Single();
             Assert.Contains(reward.Id, new[] { Axe, Apple, Stone });

@@ -117,7 +117,7 @@ namespace Game.Shop
         }
 
         /// <summary>
-        /// The Yes action leads to OpenSoftShop. The first action slot is left null.
+        /// The Yes action leads to OpenSoftShop; No closes the dialog.
         /// </summary>
         public static void Show(bool state)
         {
@@ -126,7 +126,7 @@ namespace Game.Shop
             gd.SetError("You have not enought crystalls!",
                     "Do you wanna visit shop to get it?");
 
-            gd.SetActions(null, OpenSoftShop);
+            gd.SetActions(OpenSoftShop);
             gd.SetCancelText("No");
         }
 

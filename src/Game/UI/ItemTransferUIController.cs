@@ -1,5 +1,9 @@
+using Game.DataBase.Classes;
 using Game.Environment;
+using Game.Inventory;
 using Patterns.Portable.UI.UIController;
+using Patterns.Portable.UI.UISlot;
+using Patterns.Portable.UI.UISlot.Modules.uGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,9 +11,10 @@ namespace Game.UI
 {
     /// <summary>
     /// Panel beside the inventory for giving an item to a world object (seeds to a farm plot, feed
-    /// to an animal). It shows the receiver's icon while the receiver is active.
+    /// to an animal). It shows the receiver's icon while the receiver is active; an inventory slot
+    /// dropped on it gives one of its items.
     /// </summary>
-    public class ItemTransferUIController : UIController
+    public class ItemTransferUIController : UIController, ISlotDropHandler
     {
         [SerializeField] private Image _icon;
 
@@ -44,6 +49,18 @@ namespace Game.UI
             }
             Reciver.ItemMoved();
             return true;
+        }
+
+        /// <summary>
+        /// An inventory slot dropped here: the receiver takes its item and one leaves the inventory.
+        /// </summary>
+        public void HandleDrop(SimpleUISlot dragObject, SimpleUISlot dropObject)
+        {
+            var record = dragObject.OnClickData as ItemRecord;
+            if (record != null && Transfer(record.Name))
+            {
+                ItemStorageManager.Discard(record);
+            }
         }
 
         public override void OnActivate(bool state)

@@ -38,10 +38,13 @@ namespace SciptableObjects.SerializableList
             return result;
         }
 
+        /// <summary>
+        /// Whether the component lies within radius of the position, listed or not (a use picked
+        /// from an object's several uses is a module its manager keeps out of the list).
+        /// </summary>
         public bool IsNear(T item, Vector3 position, float radius)
         {
-            return item != null && _modules.Contains(item) &&
-                   (item.transform.position - position).sqrMagnitude <= radius * radius;
+            return item != null && (item.transform.position - position).sqrMagnitude <= radius * radius;
         }
     }
 }

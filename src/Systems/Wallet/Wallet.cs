@@ -1,10 +1,10 @@
 using System;
-using UnityEngine;
+using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
 
 namespace Systems.Wallet
 {
     /// <summary>
-    /// The player's currencies ("GOLD", "SOFT", "SLOT", ...) by name, kept in PlayerPrefs.
+    /// The player's currencies ("GOLD", "SOFT", "SLOT", ...) by name, kept with the save slot (DataBasePrefs).
     /// </summary>
     public static class Wallet
     {
@@ -17,7 +17,7 @@ namespace Systems.Wallet
 
         public static int GetCurrency(string currency)
         {
-            return PlayerPrefs.GetInt(PREFIX + currency, 0);
+            return DataBasePrefs.GetKey<int>(PREFIX + currency);
         }
 
         public static void AddCurrency(string currency, int amount)
@@ -41,7 +41,7 @@ namespace Systems.Wallet
 
         private static void SetCurrency(string currency, int value)
         {
-            PlayerPrefs.SetInt(PREFIX + currency, value);
+            DataBasePrefs.WriteKey(PREFIX + currency, value);
             OnCurrencyChanged?.Invoke(currency, value);
         }
     }

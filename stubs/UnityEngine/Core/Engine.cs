@@ -150,6 +150,7 @@ namespace UnityEngine
             foreach (var c in live)
                 if (!c._started && IsRunning(c)) { c._started = true; CallMessage(c, "Start"); }
             foreach (var c in LiveComponents()) if (c._started && IsRunning(c)) CallMessage(c, "FixedUpdate");
+            Physics.SimulateTriggers();
             foreach (var c in LiveComponents()) if (c._started && IsRunning(c)) CallMessage(c, "Update");
             RunCoroutines(false);
             RunInvokes();

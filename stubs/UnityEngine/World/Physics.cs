@@ -75,6 +75,31 @@ namespace UnityEngine
         }
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
 
+        // ---- trigger messages ----
+        static readonly HashSet<(int, int)> _touching = new HashSet<(int, int)>();
+
+        /// <summary>Called by the engine loop after FixedUpdate: an enabled trigger collider whose bounds start to overlap
+        /// another enabled collider sends OnTriggerEnter(other) to the scripts of both objects, when either has a
+        /// Rigidbody, as in Unity.</summary>
+        internal static void SimulateTriggers()
+        {
+            var colliders = Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToArray();
+            var touching = new HashSet<(int, int)>();
+            foreach (var trigger in colliders.Where(c => c.isTrigger))
+                foreach (var other in colliders)
+                {
+                    if (other.gameObject == trigger.gameObject || (trigger.attachedRigidbody == null && other.attachedRigidbody == null)) continue;
+                    if (!trigger.bounds.Intersects(other.bounds)) continue;
+                    var pair = (trigger.GetInstanceID(), other.GetInstanceID());
+                    touching.Add(pair);
+                    if (_touching.Contains(pair)) continue;
+                    foreach (var script in trigger.GetComponents<MonoBehaviour>()) if (script.isActiveAndEnabled) Engine.CallMessage(script, "OnTriggerEnter", other);
+                    foreach (var script in other.GetComponents<MonoBehaviour>()) if (script.isActiveAndEnabled) Engine.CallMessage(script, "OnTriggerEnter", trigger);
+                }
+            _touching.Clear();
+            _touching.UnionWith(touching);
+        }
+
         // ---- shared machinery ----
         internal static Vector3 RotatedExtents(Vector3 ext, Quaternion rotation)
         {

@@ -109,6 +109,14 @@ namespace Game.BuildSystem.Matrix
                 var component = go.GetComponent<IMatrixPart>();
                 Elements[x][z][y] = component as T;
                 component.MatrixId = id;
+                // Placed again as BuildSaveModule.LoadLocation places a free piece: under its saved id, not
+                // written a second time.
+                var build = component as BuildObject;
+                if (build != null)
+                {
+                    build.ConstantInstanceId.HandlerId = row.InstanceId;
+                    build.Place(build.ConstantInstanceId, false);
+                }
             }
         }
 

@@ -121,6 +121,7 @@ namespace Game.Environment.SmartAI
             FirstOrCreate<SmartAITarget>();
             FirstOrCreate<SmartAIAttack>();
             Attack.Initialize(Balance);
+            IsInitialized = true;
         }
 
         protected override void InitializeBalance()

@@ -91,6 +91,7 @@ namespace Game.Interaction.GameInteractables
 
         public override void OnEnable()
         {
+            base.OnEnable();
             Patterns.Base.SetLayerRecursive(gameObject, 29);
         }
     }

@@ -84,7 +84,7 @@ namespace Game.Interaction.GameInteractables
                 }
                 else
                 {
-                    position += dropInteractable.IconPosition;
+                    position = dropInteractable.IconPosition;
                 }
             }
 

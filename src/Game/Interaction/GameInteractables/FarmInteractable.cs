@@ -41,6 +41,7 @@ namespace Game.Interaction.GameInteractables
 
         public override void OnEnable()
         {
+            base.OnEnable();
             Patterns.Base.SetLayer(gameObject, 29);
         }
     }

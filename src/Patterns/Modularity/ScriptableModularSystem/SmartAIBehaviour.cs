@@ -24,7 +24,7 @@ namespace Patterns.Modularity.ScriptableModularSystem
             this.GetProperty<FloatProperty>("HealthTreshold").Value = data.BehavourBalance.HealthTreshold;
             this.GetProperty<FloatProperty>("TauntChanceOnTargetBlock").Value = data.BehavourBalance.TauntChanceOnTargetBlock;
             this.GetProperty<FloatProperty>("TauntChanceOnTargetHit").Value = data.BehavourBalance.TauntChanceOnTargetHit;
-            this.GetProperty<FloatProperty>("BlockChanceOnDamageBlocked").Value = data.BehavourBalance.BlockChanceOnDamageBlocked;
+            this.GetProperty<FloatProperty>("BlockChanceOnDamageBlock").Value = data.BehavourBalance.BlockChanceOnDamageBlocked;
             this.GetProperty<FloatProperty>("BlockChanceOnDamageReceived").Value = data.BehavourBalance.BlockChanceOnDamageReceived;
         }
 
@@ -56,8 +56,8 @@ namespace Patterns.Modularity.ScriptableModularSystem
         {
             if (m_Properties)
             {
-                // Raises the OnDamageBlocked event property, creating it on first use.
-                var isBlocked = m_Properties.FirstOrCreate<EventProperty>(x => x.Name == "OnDamageBlocked");
+                // Raises the OnDamageBlock event property, creating it on first use.
+                var isBlocked = m_Properties.FirstOrCreate<EventProperty>(x => x.Name == "OnDamageBlock");
                 isBlocked.Value = true;
             }
         }

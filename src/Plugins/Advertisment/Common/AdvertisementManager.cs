@@ -66,7 +66,9 @@ namespace Plugins.Advertisment.Common
             var callback = _rewardCallback;
             _rewardCallback = null;
             callback?.Invoke();
-            OnRewarded?.Invoke(_pendingPlacement, _pendingData);
+            // An ad asked for without a placement (the shop's offers) is paid through its callback alone.
+            if (_pendingPlacement != null)
+                OnRewarded?.Invoke(_pendingPlacement, _pendingData);
         }
     }
 }

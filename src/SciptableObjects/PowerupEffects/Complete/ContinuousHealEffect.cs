@@ -59,10 +59,8 @@ namespace SciptableObjects.PowerupEffects.Complete
 
         public override void Execute()
         {
-            // Heals by the share of remaining time; e.g. 10 heal, 2 s left, 0.1 s frame gives 0.5.
-            // Because the full total is scaled by the shrinking remainder, later frames heal more
-            // and the sum exceeds _totalHeal.
-            _effected.Health.CurrentValue += _totalHeal * Time.deltaTime / ExecutionTime;
+            // Heals the frame's share of the duration; e.g. 10 heal over 2 s, 0.1 s frame gives 0.5.
+            _effected.Health.CurrentValue += _totalHeal * Time.deltaTime / _time;
             ExecutionTime -= Time.deltaTime;
         }
     }

@@ -93,8 +93,21 @@ namespace Game.Environment.SmartAI.Modules
 			}
 		}
 
+		/// <summary>
+		/// Stick input of a rider: the horizontal axis turns the creature, the vertical one walks
+		/// it forward or back, at run speed when the rider runs.
+		/// </summary>
 		public void Move(float horizontalInput, float verticalInput, MoveState state)
 		{
+			LookDelta(horizontalInput, 0);
+			if (verticalInput == 0)
+			{
+				SetSpeed(0);
+				NavAgent.ResetPath();
+				return;
+			}
+			SetSpeed((state == MoveState.Run ? Balance.RunSpeed : Balance.WalkSpeed) * Mathf.Abs(verticalInput));
+			MoveTo(Entity.transform.position + Entity.transform.forward * Mathf.Sign(verticalInput));
 		}
 
 		private Vector3 _lookPosition;
@@ -128,8 +141,13 @@ namespace Game.Environment.SmartAI.Modules
 			}
 		}
 
+		/// <summary>
+		/// Turns the creature around the vertical axis, a full deflection at its agent's angular
+		/// speed per second.
+		/// </summary>
 		public void LookDelta(float _horizontalInput, float _verticalInput)
 		{
+			Entity.transform.Rotate(Vector3.up, _horizontalInput * NavAgent.angularSpeed * Time.deltaTime);
 		}
 
 		public void LookAt(Vector3 targetPosition)

@@ -191,6 +191,12 @@ namespace Game.Environment.SmartAI.Modules
 				orderDefaultTameState = gameObject.AddComponent<OrderDefaultTameState>();
 			}
 			orderDefaultTameState.Initialize(this);
+
+			RideModule rideModule = GetComponent<RideModule>();
+			if (rideModule != null)
+			{
+				rideModule.Initialize(this);
+			}
 		}
 
 		public string[] PossibleNames = new[] { "AnimalFeed" };

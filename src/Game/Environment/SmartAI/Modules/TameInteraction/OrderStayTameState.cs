@@ -11,8 +11,8 @@ namespace Game.Environment.SmartAI.Modules.TameInteraction
 		{
 			get
 			{
-				// Offered when the animal is not tamable and its current state is already Stay.
-				return Entity  && !Entity.IsTamable && Entity.Entity.Behaviour.CurrentState is StayBehaviourState;
+				// Offered to a tamed animal that is not in Stay yet.
+				return Entity  && Entity.IsTamed && !(Entity.Entity.Behaviour.CurrentState is StayBehaviourState);
 			}
 		}
 		public override string MenuName

@@ -53,9 +53,11 @@ namespace  Patterns.Portable.UI.UISlot.Modules
             if (_panel) _panel.SetActive(false);
         }
 
+        /// <summary>
+        /// Drops a pending question; DoAsk is how the slot was set up and stays as it is.
+        /// </summary>
         public override void Clear()
         {
-            DoAsk = true;
             Cancel();
         }
     }

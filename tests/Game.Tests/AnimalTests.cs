@@ -1,0 +1,211 @@
+using System.Linq;
+using Game.CombatSystem;
+using Game.Cutscene.Cutscene.Custom;
+using Game.DataBase;
+using Game.DataBase.Classes;
+using Game.Environment.SmartAI;
+using Game.Environment.SmartAI.Modules;
+using Game.Environment.SmartAI.Modules.TameInteraction;
+using Game.Interaction;
+using Game.Interaction.GameInteractables;
+using Game.Inventory;
+using Game.Player;
+using Game.SmartAI;
+using Game.SmartAI.Behaviour;
+using Game.SmartAI.Behaviour.AnimalStates;
+using Game.SmartAI.Behaviour.ScriptableStates.Combat;
+using Game.Tips;
+using Patterns.Portable.Singletons;
+using Patterns.SaveSystems;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    using SmartAI = Game.Environment.SmartAI.SmartAI;
+    using Module = Patterns.Modularity.ScriptableModularSystem.SmartAiBehaviourModule;
+
+    public class AnimalTests
+    {
+        /// <summary>To GameScene with the opening cutscene done, so the player spawns beside the animals.</summary>
+        static PlayerObject Play(GameRun run)
+        {
+            run.ToMenu();
+            NewGameCutscene.IsDone = true;
+            run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
+            return PlayerObject.Instance;
+        }
+
+        static SmartAI Animal(string name) => GameObject.Find(name).GetComponent<SmartAI>();
+        static Transform PlayerHand => PlayerObject.Instance.Input._attackController.transform;
+        static void Hit(SmartAI ai, float damage) => ai.DamageReciever.ProcessDamage(new AttackData { DamageScores = damage, Pierce = 100 }, PlayerHand);
+        static void Near(SmartAI ai, float distance) => PlayerObject.Instance.transform.position = ai.transform.position + ai.transform.forward * distance;
+
+        /// <summary>The state the behaviour runs, down to its innermost selection.</summary>
+        static Module Leaf(SmartAI ai)
+        {
+            Module state = ai.Behaviour;
+            while (state.CurrentState != null) state = state.CurrentState;
+            return state;
+        }
+
+        [Fact]
+        public void Behaviour_PeacefulAnimalsIdleAndPatrol_EscapeWhenThePlayerComesNear()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var rabbit = Animal("Rabbit");
+            var start = rabbit.transform.position;
+            run.Do("seconds 6");
+            Assert.True(rabbit.Behaviour.CurrentState is PeaceBehaviourParent);
+            Assert.NotEqual(start, rabbit.transform.position);
+
+            Near(rabbit, 2);
+            run.Do("seconds 1");
+            Assert.IsType<EscapeBehaviourState>(Leaf(rabbit));
+            var before = Vector3.Distance(rabbit.transform.position, PlayerObject.Instance.transform.position);
+            run.Do("seconds 1");
+            Assert.True(Vector3.Distance(rabbit.transform.position, PlayerObject.Instance.transform.position) > before);
+        }
+
+        [Fact]
+        public void Fight_TheWolfPursuesAndBitesThePlayer()
+        {
+            using var run = new GameRun();
+            var player = Play(run);
+            var wolf = Animal("Wolf");
+            Near(wolf, 6);
+            var health = player.DamageReciever.Health.CurrentValue;
+            run.Do("seconds 4");
+            Assert.Equal(player.DamageReciever, wolf.Target.TargetObject.DamageReciever);
+            Assert.True(player.DamageReciever.Health.CurrentValue < health);
+        }
+
+        [Fact]
+        public void Death_DiesGivesExperienceAndItsDrop_LeavesTheHerd_RespawnTimeHonouredAfterANewStart()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var rabbit = Animal("Rabbit");
+            var herd = rabbit.GroupPart.Group;
+            float experience = 0;
+            System.Action<float> listen = x => experience += x;
+            Game.Environment.EnvironmentObject.OnAddExperience += listen;
+            Hit(rabbit, 100);
+            Game.Environment.EnvironmentObject.OnAddExperience -= listen;
+            run.Do("frames 2");
+            Assert.IsType<DieBehaviourState>(rabbit.Behaviour.CurrentState);
+            Assert.Equal(10, experience);
+            Assert.DoesNotContain(rabbit, herd.ActiveAIs);
+
+            Near(rabbit, 0.5f);
+            ScreenUseController.Instance.Use(rabbit.GetComponent<DropInteractable>());
+            run.Do("seconds 1.5");
+            Assert.Equal(1, ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(x => x.Name == "Meat").Sum(x => x.Count));
+            Assert.False(rabbit.gameObject.activeInHierarchy);
+            SaveController.Instance.SaveAll(1);
+
+            run.Restart();
+            Play(run);
+            run.Do("frames 1");
+            Assert.Equal("Rabbit (1)", GameObject.Find("RabbitHerd").GetComponent<SmartAIGroup>().ActiveAIs.Single().name);
+        }
+
+        [Fact]
+        public void Tame_AWeakenedBoarOffersTame_TheFeedItAcceptsTamesIt_ItsBarsShow_ItIsSavedAndRestored()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var boar = Animal("Boar");
+            var tame = boar.Tame;
+            Assert.False(boar.GetComponent<TameInteractionState>().IsActive);
+            Hit(boar, 60);
+            run.Do("seconds 1");
+            Assert.True(boar.GetComponent<TameInteractionState>().IsActive);
+            Assert.IsType<TamableBehaviourState>(boar.Behaviour.CurrentState);
+
+            boar.GetComponent<TameInteractionState>().Use();
+            var transfer = Object.FindObjectOfType<Game.UI.ItemTransferUIController>();
+            Assert.False(transfer.Transfer("Meat"));
+            Assert.True(transfer.Transfer("AnimalFeed"));
+            run.Do("seconds 1");
+            Assert.True(tame.IsTamed);
+            Assert.Equal(100, tame.Health.CurrentValue);
+            Assert.NotNull(tame._tameUIController);
+            Assert.Contains(boar, SingletonMono<SmartAITameManager>.Instance.GetComponent<SmartAIGroup>().ActiveAIs);
+            Assert.Single(DataBaseManager.GameDataBase.Table<TamedAnimalSaveData>());
+            tame.Hunger.CurrentValue = 40;
+            SaveController.Instance.SaveAll(1);
+
+            run.Restart();
+            Play(run);
+            var restored = Object.FindObjectsOfType<SmartAI>().Single(x => x.Tame && x.Tame.IsTamed);
+            Assert.InRange(restored.Tame.Hunger.CurrentValue, 35, 40);
+        }
+
+        [Fact]
+        public void Tame_HungerDrainsAndAtZeroCostsHealth_ALowBarRaisesTheTip_FeedRestoresBoth()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var tame = Animal("Boar").Tame;
+            tame.Tame();
+            tame.Hunger.CurrentValue = 1;
+            run.Do("seconds 2");
+            Assert.Equal(0, tame.Hunger.CurrentValue);
+            Assert.True(tame.Health.CurrentValue < 100);
+            Assert.Contains("hungry", run.Do("dump TipPanel"));
+            var feed = tame.GetComponent<FeedTameState>();
+            Assert.True(feed.IsActive);
+            feed.Use();
+            Assert.Equal(100, tame.Hunger.CurrentValue);
+        }
+
+        [Fact]
+        public void Orders_StayDefaultAggressiveAndDefaultAggression_SwitchTheTamedAnimal()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var boar = Animal("Boar");
+            boar.Tame.Tame();
+            var stay = boar.GetComponent<OrderStayTameState>();
+            Assert.True(stay.IsActive);
+            stay.Use();
+            run.Do("seconds 1");
+            Assert.IsType<StayBehaviourState>(boar.Behaviour.CurrentState);
+            Assert.False(stay.IsActive);
+            boar.GetComponent<OrderDefaultTameState>().Use();
+            run.Do("seconds 1");
+            Assert.IsNotType<StayBehaviourState>(boar.Behaviour.CurrentState);
+
+            boar.GetComponent<OrderAgressionState>().Use();
+            Assert.Equal(10, boar.Target.Agression);
+            Assert.True(boar.GetComponent<OrderDefaultAgressionState>().IsActive);
+            boar.GetComponent<OrderDefaultAgressionState>().Use();
+            Assert.Equal(0, boar.Target.Agression);
+        }
+
+        [Fact]
+        public void RideAndTake_TheStickDrivesTheMount_TakeMakesItAnItemWithItsHealth()
+        {
+            using var run = new GameRun();
+            var player = Play(run);
+            var boar = Animal("Boar");
+            boar.Tame.Tame();
+            boar.GetComponent<RideInteractable>().Use();
+            Assert.Equal(boar.transform.Find("Saddle"), player.transform.parent);
+            Assert.IsType<RidedBehaviour>(boar.Behaviour.CurrentState);
+            var start = boar.transform.position;
+            run.Do("axis Vertical 1", "seconds 1", "axis Vertical 0");
+            Assert.True(Vector3.Distance(start, boar.transform.position) > 1);
+            boar.GetComponent<RideInteractable>().Use();
+            Assert.Null(player.transform.parent);
+
+            boar.DamageReciever.Health.CurrentValue = 70;
+            boar.GetComponent<SummonModule>().Use();
+            run.Do("frames 2");
+            Assert.Equal(70, ItemStorageManager.Instance.inventoryStorage.AllRecords.Single(x => x.Name == "TamedBoar").Durability);
+            Assert.False(boar.gameObject.activeInHierarchy);
+        }
+    }
+}
