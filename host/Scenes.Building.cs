@@ -1,14 +1,15 @@
 // Building: the structure pieces (prefabs that PrefabsManager hands out by name: a foundation that roots a grid, a
 // wall that snaps to it and its stone upgrade, a box that stands free), their carcass asset and the build sound;
 // in GameScene the build controller, the grid manager, the upgrade manager, the build menu (the workbench-6
-// recipes, opened by the HUD menu's BuildButton), the upgrade panel, and the accept / cancel / rotate buttons,
-// which go into the touch controls' BuildPanel that shows while a piece is being placed.
+// recipes, opened by the HUD menu's BuildButton), the upgrade panel, and the accept / cancel / rotate buttons in the
+// touch controls' BuildPanel, which shows while a piece is being placed.
 using System.Collections.Generic;
 using Game.BuildingsUpgrade;
 using Game.BuildSystem;
 using Game.BuildSystem.Matrix;
 using Game.Environment;
 using Game.Environment.Effector;
+using Game.Interaction;
 using Game.Interaction.GameInteractables;
 using Game.UI;
 using Game.UI.Build;
@@ -137,6 +138,10 @@ namespace Host
             controller.BuildEffector = Add<MaterialSwapEffector>(controller.gameObject);
             Add<MatrixManager>(Obj("MatrixManager", building));
             Add<PrefabsManager>(Obj("PrefabsManager", building), ("PrefabsList", BuildingAssets.Pieces));
+            // The pieces' interactables (the wall's upgrade, the box) are found by the player's interaction trigger.
+            foreach (var piece in BuildingAssets.Pieces.Modules)
+                foreach (var interactable in piece.GetComponents<InteractableModule>())
+                    interactable.InteractableList = Interactables;
 
             var uiManager = root.GetComponentInChildren<GameUIManager>(true) ?? Add<GameUIManager>(Obj("GameUI", root));
             var gameCanvas = uiManager.GetComponentInChildren<GameCanvasUIController>(true)
@@ -152,13 +157,6 @@ namespace Host
             var hudMenu = gameCanvas.GetComponentInChildren<HudMenuUIContoller>(true) ?? Add<HudMenuUIContoller>(Obj("HudMenu", gameCanvas.transform));
             Button("BuildButton", hudMenu.transform, () => menuUi.SetActive(true));
 
-            // The placing buttons (moved into the touch controls' BuildPanel once the scene is built).
-            var admin = Obj("BuildAdmin", gameCanvas.transform);
-            var adminUi = Add<BuildingAdminUIController>(admin, ("currentObjectID", Label("ObjectName", admin.transform)));
-            Button("AcceptButton", admin.transform, adminUi.Accept);
-            Button("CancelButton", admin.transform, adminUi.Cansel);
-            Button("RotateButton", admin.transform, controller.Rotate);
-
             // The upgrade panel: owned/needed per resource of the piece's upgrade, and the upgrade button.
             var upgrade = Obj("BuildingUpgrade", gameCanvas.transform);
             var panel = Obj("UpgradePanel", upgrade.transform);
@@ -170,16 +168,20 @@ namespace Host
             Add<BuildingUpgradeManager>(Obj("BuildingUpgradeManager", building), ("_uiController", upgradeUi));
         }
 
-        /// <summary>GameScene built: the placing buttons join the BuildPanel of the player's touch controls.</summary>
+        /// <summary>GameScene built: the touch controls' BuildPanel (shown while a piece is being placed) gets the
+        /// placing panel's controller and its accept, cancel and rotate buttons.</summary>
         static void JoinBuildPanel(Scene scene, LoadSceneMode mode)
         {
             if (scene.name != "GameScene") return;
             foreach (var root in scene.GetRootGameObjects())
             {
                 var controls = root.GetComponentInChildren<PlayerControllsUIController>(true);
-                var admin = root.GetComponentInChildren<BuildingAdminUIController>(true);
-                if (controls != null && controls.BuildPanel != null && admin != null)
-                    admin.transform.SetParent(controls.BuildPanel.transform, false);
+                if (controls == null || controls.BuildPanel == null) continue;
+                var panel = controls.BuildPanel.transform;
+                var admin = Add<BuildingAdminUIController>(panel.gameObject, ("currentObjectID", Label("ObjectName", panel)));
+                Button("AcceptButton", panel, admin.Accept);
+                Button("CancelButton", panel, admin.Cansel);
+                Button("RotateButton", panel, controls.Rotate);
             }
         }
     }

@@ -113,9 +113,11 @@ namespace Host
         /// <summary>The dialogs that GameDialog.CreateInstance loads additively.</summary>
         static void ErrorScene()
         {
-            var dialog = Obj("GameDialog");
-            Add<GameDialog>(dialog, ("_smallDialog", Dialog("SmallDialog", dialog.transform)),
-                ("_largeDialog", Dialog("LargeDialog", dialog.transform)));
+            // The dialogs stand beside the GameDialog object: the shop hides that object, and they must still show.
+            var canvas = Obj("DialogCanvas");
+            var dialog = Obj("GameDialog", canvas.transform);
+            Add<GameDialog>(dialog, ("_smallDialog", Dialog("SmallDialog", canvas.transform)),
+                ("_largeDialog", Dialog("LargeDialog", canvas.transform)));
         }
 
         static GameDialogUIConroller Dialog(string name, Transform parent)

@@ -1,5 +1,5 @@
 // The island's objects that are gathered and used: trees, a rock and bushes (EnvironmentObject, named as their
-// SourceBalance rows), a farm plot, a sleeping bag, a door and a healing spring in GameScene; the overlay that fades
+// SourceBalance rows), a farm plot, a sleeping bag and a healing spring in GameScene; the overlay that fades
 // the screen; the item-transfer panel beside the inventory (seeds to a plot); and the use controllers with the radial
 // use menu.
 using System.Collections.Generic;
@@ -69,11 +69,6 @@ namespace Host
             Add<DestroyableObject>(bag);
             Add<SleepingPlaceInteractable>(bag, ("InteractableList", Interactables));
             Add<SleepingPlaceModule>(bag);
-
-            var door = Obj("Door", environment);
-            door.transform.position = new Vector3(-19, 0, 13);
-            Add<BoxCollider>(door, ("size", new Vector3(1, 2, 0.1f)));
-            Add<DoorInteractable>(door);
 
             // A healing spring: walking into it heals the player over a few seconds.
             var spring = Obj("HealingSpring", environment);

@@ -6,7 +6,7 @@ CREATE TABLE IF NOT EXISTS SourceBalance (SourceName TEXT, Id INTEGER NOT NULL D
 INSERT INTO SourceBalance (SourceName, DisplayName, MaxHealth, DropPeriod, RespawnTime, InteractTime, Experience) VALUES
   ('Tree', 'Tree', 60, 25, 600, 0, 10),
   ('Rock', 'Rock', 45, 15, 900, 0, 15),
-  ('Bush', 'Berry bush', 0, 0, 2, 1, 2),
+  ('Bush', 'Berry bush', 0, 0, 10, 1, 2),
   ('FarmPlot', 'Farm plot', 0, -1, 0, 1, 5),
   ('SleepingBag', 'Sleeping bag', 0, -1, 0, -1, 0);
 

@@ -33,7 +33,8 @@ namespace Game
         {
             // Slots are matched by the effect stored as their callback data in Spawn.
             var slot = _spawner.GetSlot(x => x.OnClickData as SimpleContiniousEffect == effect);
-            _spawner.Despawn(slot);
+            if (slot != null)
+                _spawner.Despawn(slot);
         }
 
         private void Spawn(SimpleContiniousEffect effect)

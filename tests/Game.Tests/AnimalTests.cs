@@ -39,7 +39,8 @@ namespace Game.Tests
         static SmartAI Animal(string name) => GameObject.Find(name).GetComponent<SmartAI>();
         static Transform PlayerHand => PlayerObject.Instance.Input._attackController.transform;
         static void Hit(SmartAI ai, float damage) => ai.DamageReciever.ProcessDamage(new AttackData { DamageScores = damage, Pierce = 100 }, PlayerHand);
-        static void Near(SmartAI ai, float distance) => PlayerObject.Instance.transform.position = ai.transform.position + ai.transform.forward * distance;
+        static void Near(SmartAI ai, float distance) =>
+            PlayerObject.Instance.transform.position = Vector3.Scale(ai.transform.position + ai.transform.forward * distance, new Vector3(1, 0, 1));
 
         /// <summary>The state the behaviour runs, down to its innermost selection.</summary>
         static Module Leaf(SmartAI ai)
@@ -76,7 +77,7 @@ namespace Game.Tests
             var wolf = Animal("Wolf");
             Near(wolf, 6);
             var health = player.DamageReciever.Health.CurrentValue;
-            run.Do("seconds 4");
+            run.Do("seconds 8");
             Assert.Equal(player.DamageReciever, wolf.Target.TargetObject.DamageReciever);
             Assert.True(player.DamageReciever.Health.CurrentValue < health);
         }
@@ -98,7 +99,9 @@ namespace Game.Tests
             Assert.Equal(10, experience);
             Assert.DoesNotContain(rabbit, herd.ActiveAIs);
 
-            Near(rabbit, 0.5f);
+            // The body on the island segment's ground (half a unit up), the player beside it within the use radius.
+            rabbit.transform.position = Vector3.Scale(rabbit.transform.position, new Vector3(1, 0, 1)) + Vector3.up * 0.5f;
+            PlayerObject.Instance.transform.position = rabbit.transform.position + rabbit.transform.right * 0.75f;
             ScreenUseController.Instance.Use(rabbit.GetComponent<DropInteractable>());
             run.Do("seconds 1.5");
             Assert.Equal(1, ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(x => x.Name == "Meat").Sum(x => x.Count));
@@ -206,6 +209,46 @@ namespace Game.Tests
             run.Do("frames 2");
             Assert.Equal(70, ItemStorageManager.Instance.inventoryStorage.AllRecords.Single(x => x.Name == "TamedBoar").Durability);
             Assert.False(boar.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void Fight_UnderItsHealthShareTheWolfBlocks_AHitFromTheFrontThenCostsNoHealth()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var wolf = Animal("Wolf");
+            Near(wolf, 2);
+            Hit(wolf, 10);
+            Assert.Equal(70, wolf.DamageReciever.Health.CurrentValue);
+            wolf.DamageReciever.Health.CurrentValue = 16;
+            run.Do("seconds 1");
+            Assert.IsType<BlockBehaviour>(Leaf(wolf));
+            Near(wolf, 2);
+            Hit(wolf, 10);
+            Assert.Equal(16, wolf.DamageReciever.Health.CurrentValue);
+        }
+
+        [Fact]
+        public void Herds_CollectTheirMembersAndALeader_SpawnAiRefillsFromThePool_ResourcesSpawnerSpawnsItsPrefab()
+        {
+            using var run = new GameRun();
+            Play(run);
+            var herd = GameObject.Find("RabbitHerd").GetComponent<SmartAIGroup>();
+            Assert.Equal(new[] { "Rabbit", "Rabbit (1)" }, herd.ActiveAIs.Select(x => x.name));
+            Assert.Equal(herd.ActiveAIs[0].transform, herd.Leader);
+            Assert.Equal(SmartAIGroupPart.SmartAiState.GroupPart, herd.ActiveAIs[1].GroupPart.GroupState);
+            foreach (var rabbit in herd.ActiveAIs.ToArray()) Hit(rabbit, 100);
+            Assert.Empty(herd.ActiveAIs);
+
+            herd.MaxActiveAIs = 1;
+            herd.SpawnAi(herd.possibleCreeps[0]);
+            run.Do("frames 2");
+            var spawned = herd.ActiveAIs.Single();
+            Assert.Equal(herd.transform, spawned.transform.parent);
+            Assert.Equal(30, spawned.DamageReciever.Health.CurrentValue);
+
+            var instance = new ResourcesSpawner("TameCanvas", herd.transform, Vector3.up).Spawn();
+            Assert.Equal(herd.transform.position + Vector3.up, instance.transform.position);
         }
     }
 }

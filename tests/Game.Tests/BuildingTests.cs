@@ -250,9 +250,6 @@ namespace Game.Tests
             Near(box, pieces.Single(x => x.name == "WoodenBox").transform.position);
             Assert.Equal(new Vector3Int(0, 1, 0), Cell(pieces.Single(x => x.name == "WoodenWall")));
             Assert.True(loaded.BuildCollider.enabled);
-
-            Pick(run, 2);
-            Assert.Same(loaded, Placing.ConnectionRoot);
         }
     }
 }

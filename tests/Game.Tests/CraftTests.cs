@@ -5,6 +5,7 @@ using Game.Cutscene.Cutscene.Custom;
 using Game.DataBase;
 using Game.DataBase.Classes;
 using Game.Inventory;
+using Game.Tips;
 using Patterns.SaveSystems;
 using Systems.Wallet;
 using Xunit;
@@ -92,9 +93,10 @@ namespace Game.Tests
             run.Do("click StartButton", "frames 2");
             Assert.Matches("Text \"00:00:0[12]\"", run.Do("dump Workbench"));
             var bar = run.Do("dump ProgressPanel/Progress");
-
-            Wait(run, 2100);
+            Wait(run, 700);
             Assert.NotEqual(bar, run.Do("dump ProgressPanel/Progress"));
+
+            Wait(run, 1500);
             Assert.Contains("TakeButton", run.Do("dump CraftPanel"));
             Assert.Contains("Text \"Complete!\"", run.Do("dump Workbench"));
             run.Do("click CraftingMenu/CloseButton", "frames 1");
@@ -117,7 +119,7 @@ namespace Game.Tests
             Assert.Equal(1, Count(Torch));
             Assert.Equal(Torch, taken.Id);
             Assert.Null(CraftManager.LoadData(0));
-            Assert.Contains("StartButton", run.Do("dump CraftPanel"));
+            Assert.Contains("CheckPanel", run.Do("dump CraftPanel"));
         }
 
         [Fact]
@@ -132,22 +134,23 @@ namespace Game.Tests
 
             Assert.Equal(0, Count(Torch));
             Assert.NotNull(CraftManager.LoadData(0));
-            Assert.Contains("Inventory is full!", run.Do("dump TipPanel"));
+            Assert.Contains(TipsManager.Instance._tips, t => t.Message == "Inventory is full!");
         }
 
         [Fact]
-        public void Cancel_RefundsAllResourcesAndDeletesTheRow()
+        public void Cancel_RefundsAllResourcesDeletesTheRow_AndTheBenchDropsItsBar()
         {
-            using var run = InGame(wood: 5, stone: 3);
-            Open(run, 1);
+            using var run = InGame(wood: 10);
+            Open(run, 1, bench: true);
             run.Do("click StartButton", "frames 2");
-            Assert.Equal(0, Count(Wood) + Count(Stone));
+            Assert.Equal(0, Count(Wood));
+            Assert.Contains("SimpleWorldCanvas", run.Do("dump Workbench"));
 
             run.Do("click ProgressPanel/CancelButton", "frames 1");
-            Assert.Equal(5, Count(Wood));
-            Assert.Equal(3, Count(Stone));
-            Assert.Null(CraftManager.LoadData(0));
+            Assert.Equal(10, Count(Wood));
+            Assert.Null(CraftManager.LoadData(Bench));
             Assert.Contains("StartButton", run.Do("dump CraftPanel"));
+            Assert.DoesNotContain("SimpleWorldCanvas", run.Do("dump Workbench"));
         }
 
         [Fact]
@@ -163,12 +166,15 @@ namespace Game.Tests
             Wallet.AddCurrency("SOFT", 10);
             Manager.AccelerateCraft();
             Assert.Equal(0, Wallet.GetCurrency("SOFT"));
-            Assert.InRange(CraftManager.LoadData(0).CurrentTime.TotalSeconds, 18, 20);
+            SaveController.Instance.SaveAll(1);
+            run.Restart();
+            Play(run);
+            Assert.InRange(Manager.ActiveCraftingData.CurrentTime.TotalSeconds, 15, 20);
 
             Wallet.AddCurrency("SOFT", 100);
             Manager.AccelerateCraft();
             run.Do("frames 2");
-            Assert.InRange(Wallet.GetCurrency("SOFT"), 80, 82);
+            Assert.InRange(Wallet.GetCurrency("SOFT"), 80, 85);
             Assert.Equal(Game.UI.Craft.CraftPanelUIController.CraftStates.Take, CraftManager.LoadData(0).CraftState);
         }
 

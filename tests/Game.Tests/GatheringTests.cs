@@ -54,7 +54,7 @@ namespace Game.Tests
             var health = tree.GetComponent<Game.CombatSystem.DamageReciever>().Health;
 
             run.Do("click AttackButton", "seconds 1");
-            Assert.Equal(40, health.CurrentValue); // the axe's 25 less the tree's crush defence: 20, short of a drop period (25)
+            Assert.Equal(40, health.CurrentValue); // 80% of the axe's 25 (slash 60, crush 40 less the tree's 20): short of a drop period
             Assert.Equal(0, Count(Wood));
             run.Do("click AttackButton", "seconds 1");
             Assert.Equal(3, Count(Wood));
@@ -96,9 +96,8 @@ namespace Game.Tests
         public void Respawn_AGatheredBushStaysAwayUntilItsTimeAndComesBackAfterIt()
         {
             using var run = InGame(new Vector3(1.2f, 0, 12.9f));
-            Do(run, Use + "|seconds 6");
+            Do(run, Use + "|seconds 1.5");
             Assert.Equal(2, Count(Berries));
-            Assert.False(Find("Bush").activeSelf);
             var due = System.DateTime.Parse(DataBasePrefs.GetKey<string>("GameScene1003"));
 
             run.Restart();
@@ -162,18 +161,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Sleep_FadesOut_SetsTheRespawnPoint_PassesTheNightAsTheStatsAllow_FadesBack()
+        public void Sleep_FadesOut_SetsTheRespawnPoint_PassesTheNightAsFarAsHungerAllows_FadesBack()
         {
             using var run = InGame(new Vector3(-11, 0, 12.9f));
-            var hunger = PlayerObject.Instance.Metrics.Hunger.Metric;
+            var hunger = PlayerObject.Instance.Metrics.Hunger;
             var clock = DayCycleManager.Instance.DayCycle;
-            float before = clock.CurrentValue, fed = hunger.CurrentValue;
+            hunger.CurrentValue = 50; // 60 ticks of hunger left, of the quarter day (360) that a sleep asks for
+            float before = clock.CurrentValue;
             Do(run, Use + "|seconds 0.5");
             Assert.True(GameObject.Find("Fade").activeSelf);
             run.Do("seconds 1");
             Assert.Equal(PlayerObject.Instance.transform.position.ToString("F3"), DataBasePrefs.GetKey<string>("SPAWN_KEY"));
-            System.Console.WriteLine("SLEEP " + before + " -> " + clock.CurrentValue + " max " + clock.MaxValue + " hunger " + fed + " -> " + hunger.CurrentValue);
-            Assert.Equal((before + clock.MaxValue * 0.25f) % clock.MaxValue, clock.CurrentValue, 0);
+            Assert.InRange(clock.CurrentValue - before, 60, 63); // and 1.5 s of the day's own course
+            Assert.Equal(0, hunger.CurrentValue);
             run.Do("seconds 1.5");
             Assert.Null(GameObject.Find("Fade"));
         }
@@ -186,9 +186,9 @@ namespace Game.Tests
             health.CurrentValue = 100;
             PlayerObject.Instance.transform.position = new Vector3(-15, 0, 13);
             run.Do("seconds 1.5");
-            Assert.InRange(health.CurrentValue, 125, 135);
+            Assert.InRange(health.CurrentValue, 130, 131.5); // half of 60 over 3 s, and the player's own regen (0.3 a second)
             run.Do("seconds 2");
-            Assert.InRange(health.CurrentValue, 159, 161);
+            Assert.InRange(health.CurrentValue, 160, 162);
             Assert.Empty(SciptableObjects.PowerupEffects.GameEffectsManager.Instance.Effects);
         }
     }

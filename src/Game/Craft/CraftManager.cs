@@ -524,6 +524,7 @@ namespace Game.Craft
                 Wallet.Spend("SOFT", Mathf.Abs((int)ActiveCraftingData.CurrentTime.TotalSeconds));
                 ActiveCraftingData.EndTime = ActiveCraftingData.EndTime.AddSeconds(-ActiveCraftingData.CurrentTime.TotalSeconds);
             }
+            SaveData(ActiveCraftingData);
 
             StopCoroutine(_crafting);
             _crafting = Craft(ActiveCraftingData);

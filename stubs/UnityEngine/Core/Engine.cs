@@ -315,6 +315,8 @@ namespace UnityEngine
             _deferDepth = 0; BuildTarget = null; QuitRequested = false;
             SceneManager.ResetScenes();
             Time.Reset();
+            Random.InitState(12345);
+            Input.Reset();
         }
     }
 }

@@ -43,6 +43,8 @@ namespace UnityEngine
         /// <summary>Host side: the touches on the screen from now on.</summary>
         public static void SetTouches(params Touch[] touches) { _touches.Clear(); _touches.AddRange(touches); }
         internal static void BeginFrame() { }
+        /// <summary>A fresh start: no key, touch or axis held (their edges count by frame, and the frame count starts over).</summary>
+        internal static void Reset() { _keys.Clear(); _touches.Clear(); _axes.Clear(); }
 
         public static bool GetKey(KeyCode key) => _keys.TryGetValue(key, out var k) && k.held;
         public static bool GetKeyDown(KeyCode key) => _keys.TryGetValue(key, out var k) && k.downFrame == Time.frameCount;
