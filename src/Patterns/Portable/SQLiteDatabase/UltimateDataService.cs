@@ -547,21 +547,33 @@ namespace Patterns.Portable.SQLiteDatabase
                 RunInTransaction(() => list.ForEach(WriteOne));
         }
 
-        private void WriteOne(object record)
+        /// <summary>
+        /// What a write or delete of record needs: its table, its cache, the open connection, and the key it
+        /// was stored under if read or written before. False when the file is read-only or not open.
+        /// </summary>
+        private bool Prepare(object record, out TableMap map, out TableCache cache, out SQLiteConnection connection,
+            out object oldKey, out bool tracked)
         {
+            map = null; cache = null; connection = null; oldKey = null; tracked = false;
             if (_readOnly)
             {
                 Debug.LogError("[UltimateDataService] " + _name + " is read-only");
-                return;
+                return false;
             }
-            var map = TableMap.Get(record.GetType());
-            var cache = Cache(map);
-            var connection = Connection;
+            map = TableMap.Get(record.GetType());
+            cache = Cache(map);
+            connection = Connection;
             if (connection == null)
-                return;
+                return false;
+            tracked = cache.KeyOf.TryGetValue(record, out oldKey);
+            return true;
+        }
 
-            object oldKey;
-            var tracked = cache.KeyOf.TryGetValue(record, out oldKey);
+        private void WriteOne(object record)
+        {
+            TableMap map; TableCache cache; SQLiteConnection connection; object oldKey; bool tracked;
+            if (!Prepare(record, out map, out cache, out connection, out oldKey, out tracked))
+                return;
             var values = map.Columns.Select(c => TableMap.ToDb(c.GetValue(record))).ToArray();
             var names = string.Join(", ", map.Columns.Select(c => Quote(c.Name)));
 
@@ -606,19 +618,9 @@ namespace Patterns.Portable.SQLiteDatabase
 
         private void DeleteOne(object record)
         {
-            if (_readOnly)
-            {
-                Debug.LogError("[UltimateDataService] " + _name + " is read-only");
+            TableMap map; TableCache cache; SQLiteConnection connection; object oldKey; bool tracked;
+            if (!Prepare(record, out map, out cache, out connection, out oldKey, out tracked))
                 return;
-            }
-            var map = TableMap.Get(record.GetType());
-            var cache = Cache(map);
-            var connection = Connection;
-            if (connection == null)
-                return;
-
-            object oldKey;
-            var tracked = cache.KeyOf.TryGetValue(record, out oldKey);
 
             if (map.PrimaryKey == null)
             {
