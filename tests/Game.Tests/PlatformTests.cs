@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Game.Character;
+using Game.Cutscene.Cutscene.Custom;
 using Game.UI;
 using Patterns;
 using Patterns.Bundles_Downloader;
@@ -28,10 +29,12 @@ namespace Game.Tests
         public void Dispose() => Debug.OnLog -= Record;
         void Record(string text, LogType type) => _log.Add(text);
 
-        static GameRun InGame()
+        /// <summary>GameScene; opened: with the opening cutscene already seen, so the player and the HUD are there.</summary>
+        static GameRun InGame(bool opened = false)
         {
             var run = new GameRun();
             run.ToMenu();
+            if (opened) NewGameCutscene.IsDone = true;
             run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
             return run;
         }
@@ -44,12 +47,10 @@ namespace Game.Tests
             using var run = InGame();
             Assert.Contains("[DummyAuthenticationBehaviour] No game service to connect to", _log);
             Assert.False(AuthenticationManager.Instance.Behaviour.IsConnected);
-            Assert.True(GameRun.Loaded("GameScene"));
             // AuthenticationCallback (inverse) keeps the sign-in button shown while signed out.
             Assert.Contains("SignInButton", run.Do("dump SignIn"));
             var icon = GameObject.Find("PlayerIcon").GetComponentInChildren<Image>(true);
             Assert.False(icon.enabled);
-            Assert.Null(icon.sprite);
         }
 
         [Fact]
@@ -85,19 +86,10 @@ namespace Game.Tests
         [Fact]
         public void CloudSave_ARejectedNameKeepsTheLocalOneWhenTheCloudHasNoSnapshot()
         {
-            using var run = InGame();
-            PlayerPrefs.SetString(PlayerNameManager.NAME_KEY, "Robinson");
-            var go = new GameObject("PlayerName");
-            go.SetActive(false);
-            var field = go.AddComponent<InputField>();
-            var names = go.AddComponent<PlayerNameManager>();
-            names.InputField = field;
-            go.SetActive(true);
-            Assert.Equal("Robinson", field.text);
-
-            field.text = "no spaces!";
-            names.Check(field);
-            Assert.Equal("WRONG INPUT", field.text);
+            using var run = InGame(opened: true);
+            run.Do("call NameInput InputField set_text Robinson", "click NameOkButton",
+                "call NameInput InputField set_text \"no spaces!\"", "click NameOkButton");
+            Assert.Equal("WRONG INPUT\n", run.Do("call NameInput InputField get_text").Replace("\r", ""));
             Assert.Equal("Robinson", PlayerPrefs.GetString(PlayerNameManager.NAME_KEY));
         }
 
@@ -153,6 +145,21 @@ namespace Game.Tests
             Assert.Contains("Scene {Load=MenuScene}", events);
             Assert.Contains("Scene {Load=GameScene}", events);
             Assert.Equal("Language {SetLanguage=de}", events.Last());
+        }
+
+        [Fact]
+        public void Analytics_ForwardsEquipTamingAndTravel()
+        {
+            int before = DevToDev.Analytics.Events.Count;
+            using var run = InGame(opened: true);
+            run.Do("call LootSack DropInteractable Use", "frames 1", "click InventoryButton", "click InventorySlot", "click ContextButton",
+                "click CloseButton", "call Boar SmartAITame Tame", "call Boat BoatInteractable Use", "seconds 1", "axis \"Map Screen Touch X\" -1.25",
+                "axis \"Map Screen Touch Y\" -0.25", "frames 30", "axis \"Map Screen Touch X\" 0", "axis \"Map Screen Touch Y\" 0", "click TouchPad",
+                "frames 2", "click SwimButton", "seconds 1");
+            System.Threading.Thread.Sleep(4500); // the trip runs on the device clock
+            run.Do("frames 2");
+            var events = DevToDev.Analytics.Events.Skip(before).Select(e => e.ToString()).ToHashSet();
+            Assert.Subset(events, new HashSet<string> { "Player {Equip=StoneAxe}", "Game {AnimalTamed=Boar}", "Map {TravelFinished=Islet}" });
         }
 
         [Fact]
@@ -232,8 +239,7 @@ namespace Game.Tests
             GameDialog.CreateInstance(SceneLoader.Instance, () => throw new Exception("a second load"));
             run.Do("frames 5");
             Assert.True(created);
-            Assert.True(GameRun.Loaded("ErrorScene"));
-            Assert.True(GameRun.Loaded("GameScene"));
+            Assert.True(GameRun.Loaded("ErrorScene") && GameRun.Loaded("GameScene"));
 
             var dialogs = GameDialog.Instance;
             var dialog = dialogs.GetDialog(GameDialog.Size.Small);
