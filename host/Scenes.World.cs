@@ -1,5 +1,5 @@
 // The island's objects that are gathered and used: trees, a rock and bushes (EnvironmentObject, named as their
-// SourceBalance rows), a farm plot, a sleeping bag and a healing spring in GameScene; the overlay that fades
+// SourceBalance rows), a farm plot, a sleeping bag, a healing spring and a door in GameScene; the overlay that fades
 // the screen; the item-transfer panel beside the inventory (seeds to a plot); and the use controllers with the radial
 // use menu.
 using System.Collections.Generic;
@@ -81,6 +81,12 @@ namespace Host
             Set(heal, "_totalHeal", 60f);
             Set(heal, "_time", 3f);
             Add<EffectApplier>(spring, ("_effect", heal), ("_condition", Add<TriggerCondition>(spring)));
+
+            // A door: used, it turns open on its hinge (its pivot); used again, it closes.
+            var door = Obj("Door", environment);
+            door.transform.position = new Vector3(-19, 0, 13);
+            Add<OutlineEffector>(door);
+            Add<DoorInteractable>(door, ("InteractableList", Interactables));
 
             // The use controllers: a timed use with its progress, and the radial menu of an object's uses.
             var use = Obj("UseController", root);

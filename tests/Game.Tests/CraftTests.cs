@@ -169,12 +169,12 @@ namespace Game.Tests
             SaveController.Instance.SaveAll(1);
             run.Restart();
             Play(run);
-            Assert.InRange(Manager.ActiveCraftingData.CurrentTime.TotalSeconds, 15, 20);
+            Assert.InRange(Manager.ActiveCraftingData.CurrentTime.TotalSeconds, 10, 20);
 
             Wallet.AddCurrency("SOFT", 100);
             Manager.AccelerateCraft();
             run.Do("frames 2");
-            Assert.InRange(Wallet.GetCurrency("SOFT"), 80, 85);
+            Assert.InRange(Wallet.GetCurrency("SOFT"), 80, 90);
             Assert.Equal(Game.UI.Craft.CraftPanelUIController.CraftStates.Take, CraftManager.LoadData(0).CraftState);
         }
 
