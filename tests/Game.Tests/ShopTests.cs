@@ -13,7 +13,6 @@ using Services.DailyBonus;
 using Systems.RateUs;
 using Systems.Wallet;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -47,9 +46,8 @@ namespace Game.Tests
         /// <summary>What a paid store answers: the purchase went through (the stand-in never says so).</summary>
         static void StorePaid(string productId)
         {
-            var client = UM_InAppPurchaseManager.Client;
             var finished = (Action<UM_PurchaseResult>)typeof(UM_InAppClient).GetField("OnPurchaseFinished",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(client);
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UM_InAppPurchaseManager.Client);
             finished(new UM_PurchaseResult(UM_InAppPurchaseManager.InAppProducts.First(p => p.id == productId), true, 0));
         }
 
@@ -149,20 +147,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HardShop_StoreOffersWithoutPrices_TheStoreRefuses_APaidStoreGrants()
+        public void HardShop_StoreOffersWithoutPrices_ARefusedPurchaseSaysWhy_APaidStoreGrants()
         {
             using var run = Play();
             run.Do("click ShopButton", "frames 2", "click CoinsTab", "frames 2");
             Assert.Equal("GoldSmall", Text(run, "Offers/ShopGroup/ShopSlot/Name"));
             Assert.Equal("", Text(run, "Offers/ShopGroup/ShopSlot/Price"));
 
-            // The first tap connects billing, the next needs a Google Play sign-in, which never connects.
+            // The first tap connects billing, the next needs a Google Play sign-in, which never connects: the dialog says so.
             Tap(run, "GoldSmall");
             Assert.True(BillingManager.IsConected);
             Tap(run, "GoldSmall");
-            // Asked for the purchase, the store answers unpaid.
+            run.Do("frames 5");
+            Assert.Equal("Connect with your Google Play Services account to be able to make purchases.", Text(run, "SmallDialog/Panel/Message"));
+            // Asked for the purchase, the store answers unpaid; asked to verify one, the verifier refuses and the dialog says so.
             UM_InAppPurchaseManager.Client.Purchase("gold_small");
+            BillingManager.Instance.AskVerify("gold_small", "token");
             run.Do("frames 2");
+            Assert.Equal("Payment Verification", Text(run, "SmallDialog/Panel/Title"));
             Assert.Equal(0, Wallet.GetCurrency("GOLD"));
             Assert.Null(History(2001));
 

@@ -24,6 +24,12 @@ namespace Services.Billings
 
         [SerializeField] BillingVerificator _verificator;
 
+        protected override void Awake()
+        {
+            base.Awake();
+            SetupVerificator();
+        }
+
         private void SetupVerificator()
         {
             var timers = new VerificationTimers(VERIFICATION_DELAY, MAX_VERIFICAITON_TIME, SERVER_RECONNECTION_TIME);
