@@ -1,6 +1,7 @@
 // The player: the prefab that PlayerSpawn instantiates (body, look pivot and camera, input, attack, damage, stats,
-// stamina), its weapon and shell prefabs, and in GameScene the spawn point, the level manager, the game over manager
-// and the HUD (stats, stamina, level, target info, crosshair, touch controls, game over screen, name field).
+// stamina), its weapon and shell prefabs, and in GameScene the spawn point, a sack of weapons by the shore, the level
+// manager, the game over manager and the HUD (stats, stamina, level, target info, crosshair, touch controls, game over
+// screen, name field).
 using System.Runtime.CompilerServices;
 using Game;
 using Game.Character;
@@ -8,6 +9,7 @@ using Game.Character.PersonEquip;
 using Game.Character.PlayerAttack;
 using Game.Character.PlayerStats;
 using Game.CombatSystem;
+using Game.DataBase.Classes;
 using Game.Environment;
 using Game.GameOver;
 using Game.Interaction;
@@ -38,6 +40,7 @@ namespace Host
             public static ScriptableEvent StaminaFailed;
             public static FloatScriptableEvent StaminaPercents;
             public static GameObject Prefab, Corpse;
+            public static RuntimeAnimatorController Cast;
         }
 
         /// <summary>The interactables near which the player's InteractionTrigger looks (InteractableModule.InteractableList).</summary>
@@ -60,6 +63,12 @@ namespace Host
             PlayerAssets.StaminaFailed = ScriptableObject.CreateInstance<ScriptableEvent>();
             PlayerAssets.StaminaPercents = ScriptableObject.CreateInstance<FloatScriptableEvent>();
             Interactables = ScriptableObject.CreateInstance<InteractableList>();
+            // The rod's attack clip: the cast sends the attack's animation event once (the other weapons' clips send
+            // none, and their swings keep their own timing).
+            var cast = new AnimationClip { name = "FishingCast", length = 1f };
+            cast.AddEvent(new AnimationEvent { functionName = "AttackStart", time = 0.4f });
+            PlayerAssets.Cast = new RuntimeAnimatorController();
+            PlayerAssets.Cast.AddTriggerClip(HumanoidAttack.AnimatorAttackTrigger, HumanoidAttack.ATTACK_LAYER, cast);
             PlayerAssets.Prefab = Engine.CreateAsset(PlayerPrefab);
             PlayerAssets.Corpse = Engine.CreateAsset(() =>
             {
@@ -94,11 +103,12 @@ namespace Host
                 Resources.Register("Items/" + name, () => Engine.CreateAsset(() =>
                 {
                     var go = Obj(name);
-                    Add<Rigidbody>(go);
+                    Add<Rigidbody>(go).isKinematic = true;
                     var condition = Add<ColliderCondition>(go);
                     var trajectory = Obj("Trajectory", go.transform);
                     if (name == "Cork")
-                        Add<CorkBehaviour>(go, ("_condition", condition), ("Trajectory", trajectory), ("Line", Add<LineRenderer>(go)));
+                        Add<CorkBehaviour>(go, ("_condition", condition), ("Trajectory", trajectory), ("Line", Add<LineRenderer>(go)),
+                            ("LaunchImpulse", new Vector3(0f, 5f, 10f)));
                     else
                         Add<RigidbodyShellBehaviour>(go, ("_condition", condition), ("Trajectory", trajectory));
                     return go;
@@ -114,8 +124,7 @@ namespace Host
             collider.center = new Vector3(0f, 0.9f, 0f);
             collider.height = 1.8f;
             collider.radius = 0.3f;
-            var body = Obj("Body", player.transform);
-            var animator = Add<Animator>(body);
+            var animator = Add<Animator>(player);
 
             // The look pivot follows the body at eye height and carries the first-person camera.
             var look = Obj("LookRoot", player.transform);
@@ -158,6 +167,12 @@ namespace Host
             groundCollider.center = new Vector3(0f, -0.5f, 0f);
             groundCollider.size = new Vector3(1000f, 1f, 1000f);
 
+            // By the shore south of the spawn point: a sack with the weapons and their shells.
+            Sack("WeaponSack", root, new DropItem(12009002, "Torch", 1, 1f), new DropItem(12009003, "Bow", 1, 1f),
+                new DropItem(12009004, "Crossbow", 1, 1f), new DropItem(12009005, "FishingRod", 1, 1f), new DropItem(12009006, "Bucket", 1, 1f),
+                new DropItem(15009001, "Arrow", 10, 1f), new DropItem(15009002, "Bolt", 10, 1f), new DropItem(15009003, "Cork", 10, 1f))
+                .transform.position = new Vector3(10f, 0f, -44f);
+
             var spawn = Obj("PlayerSpawn", root);
             spawn.transform.position = new Vector3(10f, 0f, 10f);
             Add<PlayerSpawn>(spawn, ("_prefab", PlayerAssets.Prefab));
@@ -166,6 +181,8 @@ namespace Host
             if (root.GetComponentInChildren<EquipController>(true) == null) Add<EquipController>(Obj("EquipController", root));
             PlayerObject.OnPlayerStart -= HoldWeaponInHand;
             PlayerObject.OnPlayerStart += HoldWeaponInHand;
+            EquipController.OnRecordEquiped -= AnimateWeapon;
+            EquipController.OnRecordEquiped += AnimateWeapon;
             if (root.GetComponentInChildren<PostProcessManager>(true) == null)
             {
                 var post = Obj("PostProcess", root);
@@ -233,6 +250,14 @@ namespace Host
             equip.EquipVisualManager = hand;
             var weapon = PlayerObject.Instance.Attack.EquipedWeapon;
             if (weapon != null && !string.IsNullOrEmpty(weapon.Name)) hand.EquipWeapon(weapon);
+        }
+
+        /// <summary>The player's attack clips follow the weapon in hand, as an override controller per weapon gives them.</summary>
+        static void AnimateWeapon(ItemRecord record, bool state, IEquipable balance)
+        {
+            if (balance is Weapon weapon && PlayerObject.Instance != null)
+                PlayerObject.Instance.Attack.Animator.runtimeAnimatorController =
+                    state && weapon.AttackType == Game.Constants.AttackType.Fishing ? PlayerAssets.Cast : null;
         }
 
         static DynamicImageFill Fill(GameObject go) => Add<DynamicImageFill>(go, ("MainImage", Add<Image>(go)));

@@ -1,5 +1,7 @@
 -- The player: its source row (health), the experience curve (level -> experience), and the weapons, shells and
 -- armour its attacks and defence read (items 11009001-15009003, with their attack rows and armour defence).
+-- The bucket's attack type is none of the named ones: every named type belongs to an attack state listed before
+-- AttackBucketState, which knows the bucket by its name.
 CREATE TABLE IF NOT EXISTS SourceBalance (SourceName TEXT, Id INTEGER NOT NULL DEFAULT 0, MaxHealth INTEGER NOT NULL DEFAULT 0, SoundId INTEGER NOT NULL DEFAULT 0, BlockAngle REAL NOT NULL DEFAULT 0, Defence REAL NOT NULL DEFAULT 0, DamageAbsorption REAL NOT NULL DEFAULT 0, DisplayName TEXT, DropPeriod REAL NOT NULL DEFAULT 0, RespawnTime REAL NOT NULL DEFAULT 0, InteractTime REAL NOT NULL DEFAULT 0, FoodChain INTEGER NOT NULL DEFAULT 0, Experience REAL NOT NULL DEFAULT 0);
 INSERT INTO SourceBalance (SourceName, DisplayName, MaxHealth, DropPeriod) VALUES ('Player', 'Player', 600, -1);
 
@@ -29,7 +31,7 @@ INSERT INTO UltimateData (Id, PropertyName, Value) VALUES
   (12009003, 'Name', 'Bow'), (12009003, 'AttackType', 'Bow'), (12009003, 'EquipReference', 'Weapon'), (12009003, 'Durability', '80'), (12009003, 'StackCount', '1'),
   (12009004, 'Name', 'Crossbow'), (12009004, 'AttackType', 'Crossbow'), (12009004, 'EquipReference', 'Weapon'), (12009004, 'Durability', '80'), (12009004, 'StackCount', '1'),
   (12009005, 'Name', 'FishingRod'), (12009005, 'AttackType', 'Fishing'), (12009005, 'EquipReference', 'Weapon'), (12009005, 'Durability', '50'), (12009005, 'StackCount', '1'),
-  (12009006, 'Name', 'Bucket'), (12009006, 'AttackType', 'Melee'), (12009006, 'EquipReference', 'Weapon'), (12009006, 'Durability', '10'), (12009006, 'StackCount', '1'),
+  (12009006, 'Name', 'Bucket'), (12009006, 'AttackType', '8'), (12009006, 'EquipReference', 'Weapon'), (12009006, 'Durability', '10'), (12009006, 'StackCount', '1'),
   (15009001, 'Name', 'Arrow'), (15009001, 'AttackType', 'Bow'), (15009001, 'EquipReference', 'Supply'), (15009001, 'StackCount', '30'),
   (15009002, 'Name', 'Bolt'), (15009002, 'AttackType', 'Crossbow'), (15009002, 'EquipReference', 'Supply'), (15009002, 'StackCount', '30'),
   (15009003, 'Name', 'Cork'), (15009003, 'AttackType', 'Fishing'), (15009003, 'EquipReference', 'Supply'), (15009003, 'StackCount', '30'),

@@ -23,13 +23,15 @@ namespace Game.Tests
     public class PlayerTests
     {
         /// <summary>To GameScene with the opening cutscene done (what its end writes), so PlayerSpawn spawns the player.</summary>
-        static PlayerObject Play(GameRun run)
+        static GameRun Play(out PlayerObject player, GameRun run = null)
         {
+            run ??= new GameRun();
             run.ToMenu();
             NewGameCutscene.IsDone = true;
             InputData.IsRun = true; InputData.IsCrouch = InputData.IsBlock = InputData.IsAttack = InputData.IsJump = false;
             run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
-            return PlayerObject.Instance;
+            player = PlayerObject.Instance;
+            return run;
         }
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
@@ -47,11 +49,14 @@ namespace Game.Tests
             return target;
         }
 
-        static void Equip(PlayerObject player, int id, string name, int count = 1)
+        /// <summary>The weapons' sack by the shore picked up, the weapon in inventory slot N equipped with its shells, then the commands.</summary>
+        static string[] FromSack(int slot, params string[] then) => new[] { "call WeaponSack DropInteractable Use", "frames 2",
+            "click InventoryButton", "click InventorySlot#" + slot, "click ContextButton", "frames 1", "click CloseButton" }.Concat(then).ToArray();
+
+        static void Equip(int id, string name)
         {
-            var storage = ItemStorageManager.Instance.inventoryStorage;
-            storage.Add(new ItemRecord(id, name, count));
-            SingletonMono<EquipController>.Instance.Equip(storage.FilteredRecord(x => x.Id == id));
+            ItemStorageManager.Instance.inventoryStorage.Add(new ItemRecord(id, name, 1));
+            SingletonMono<EquipController>.Instance.Equip(ItemStorageManager.Instance.inventoryStorage.FilteredRecord(x => x.Id == id));
         }
 
         [Fact]
@@ -61,24 +66,21 @@ namespace Game.Tests
             run.ToMenu();
             run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
             Assert.True(GameRun.Loaded("NewGameCutscene"));
-
             run.Restart();
-            Play(run);
+            Play(out _, run);
             Assert.Equal(Flat(PlayerSpawn.Instance.transform.position), Flat(PlayerObject.Instance.transform.position));
             Assert.True(DataBasePrefs.HasKey(SaveController.IsNewGameKey));
             PlayerObject.Instance.transform.position = new Vector3(3, 0.5f, 4);
             SaveController.Instance.SaveAll(1);
-
             run.Restart();
-            Play(run);
+            Play(out _, run);
             Assert.Equal(new Vector3(3, 0, 4), Flat(PlayerObject.Instance.transform.position));
         }
 
         [Fact]
         public void Move_StickWalksRunsAndCrouches_JumpLifts_LookTurnsBySensitivity()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             float Step(string toggle)
             {
                 if (toggle != null) run.Do("click " + toggle);
@@ -91,13 +93,11 @@ namespace Game.Tests
             Assert.Equal(1.2f, Step("CrouchToggle"), 0);
             Assert.Equal(MoveState.Crouch, player.Input._controller.State);
             Assert.Equal(1, player.DamageReciever.Invisibility);
-
             var ground = player.transform.position.y;
             run.Do("click CrouchToggle", "click JumpButton", "frames 5");
             Assert.True(player.transform.position.y > ground + 0.3f);
             run.Do("seconds 2");
             Assert.Equal(ground, player.transform.position.y, 2);
-
             run.Do("call SettingsController SettingsController SetSensitivity 1.9", "axis \"Mouse X\" 1", "seconds 1", "axis \"Mouse X\" 0");
             Assert.Equal(16 * 2f, player.Input._controller._targetManager._targetRotation.y, 1);
         }
@@ -105,8 +105,7 @@ namespace Game.Tests
         [Fact]
         public void Stats_TickEachSecond_AreSavedAndRestored_OfflineTimeAddsEnergy()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             var start = player.Metrics.Hunger.CurrentValue;
             run.Do("seconds 3");
             Assert.Equal(start - 3 * 0.8333f, player.Metrics.Hunger.CurrentValue, 1);
@@ -116,9 +115,8 @@ namespace Game.Tests
             Assert.Equal(player.Metrics.Hunger.CurrentValue, hunger);
             DataBasePrefs.WriteKey("PLAYER_Energy", 50f);
             DataBasePrefs.WriteKey("PLAYER_EnergyTime", System.DateTime.Now.AddSeconds(-1000));
-
             run.Restart();
-            player = Play(run);
+            Play(out player, run);
             Assert.InRange(player.Metrics.Hunger.CurrentValue, hunger - 3, hunger);
             Assert.Equal(53, player.Metrics.Energy.CurrentValue, 0);
         }
@@ -126,8 +124,7 @@ namespace Game.Tests
         [Fact]
         public void Stats_HungerOrThirstAtZeroDrainHealthAndRaiseATip()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             player.Metrics.Thirst.CurrentValue = 0;
             run.Do("seconds 2");
             Assert.Contains(TipsManager.Instance._tips, t => t.Message == "I need some water");
@@ -140,8 +137,7 @@ namespace Game.Tests
         [Fact]
         public void Level_ExperienceRaisesTheLevelAlongTheCurve_ShowsTheGainAndIsSaved()
         {
-            using var run = new GameRun();
-            Play(run);
+            using var run = Play(out _);
             var levels = new System.Collections.Generic.List<float>();
             System.Action<float> up = levels.Add;
             PlayerLevelManager.OnLevelUp += up;
@@ -159,8 +155,7 @@ namespace Game.Tests
         [Fact]
         public void Name_AcceptsUpToTwelveLettersAndDigits_ElseShowsWrongInput()
         {
-            using var run = new GameRun();
-            Play(run);
+            using var run = Play(out _);
             run.Do("call NameInput InputField set_text Robinson1999", "click NameOkButton");
             Assert.Equal("Robinson1999", PlayerPrefs.GetString(PlayerNameManager.NAME_KEY));
             run.Do("call NameInput InputField set_text Robinson19999", "click NameOkButton");
@@ -170,16 +165,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Damage_LowersHealthAndRaisesItsEvents_InvulAndBlockInFrontStopIt()
+        public void Damage_LowersHealthAndRaisesItsEvents_InvulAndBlockInFrontStopIt_ArmourTakesItsShare()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             var receiver = player.DamageReciever;
             var enemy = new GameObject("Enemy").transform;
             enemy.position = player.transform.position + player.transform.forward * 2;
             int hits = 0, deaths = 0;
-            receiver.OnDamageRecived += (d, s) => hits++;
-            receiver.OnDie += s => deaths++;
+            receiver.OnDamageRecived += (d, s) => hits++; receiver.OnDie += s => deaths++;
             receiver.ProcessDamage(Hit(100), enemy);
             Assert.Equal(500, player.Metrics.Health.CurrentValue);
             receiver.Invul.IsActive = true;
@@ -193,26 +186,18 @@ namespace Game.Tests
             enemy.position = player.transform.position + Quaternion.Euler(0, 45, 0) * player.transform.forward * 2;
             receiver.ProcessDamage(Hit(100), enemy);
             Assert.Equal(400, player.Metrics.Health.CurrentValue);
-            receiver.ProcessDamage(Hit(1000), enemy);
-            Assert.Equal((3, 1), (hits, deaths));
-        }
-
-        [Fact]
-        public void Damage_EquippedArmourTakesItsShare()
-        {
-            using var run = new GameRun();
-            var player = Play(run);
-            Equip(player, 11009001, "HideArmour");
-            player.DamageReciever.ProcessDamage(new AttackData { DamageScores = 100, Pierce = 50 }, player.transform);
+            Equip(11009001, "HideArmour");
+            receiver.ProcessDamage(new AttackData { DamageScores = 100, Pierce = 50 }, enemy);
             // One fifth of 100, less 10 % for the pierce over defence, plus 2 absorbed: 100 - 18 - 2.
-            Assert.Equal(600 - 80, player.Metrics.Health.CurrentValue);
+            Assert.Equal(400 - 80, player.Metrics.Health.CurrentValue);
+            receiver.ProcessDamage(Hit(1000), enemy);
+            Assert.Equal((4, 1), (hits, deaths));
         }
 
         [Fact]
         public void Attack_WithNoWeaponRunsEachFrameWithoutError_AStaminaDrawRefillsAfterASecond()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             var errors = 0;
             System.Action<string, LogType> count = (m, t) => errors += t == LogType.Exception ? 1 : 0;
             Debug.OnLog += count;
@@ -220,7 +205,7 @@ namespace Game.Tests
             Debug.OnLog -= count;
             Assert.Equal(0, errors);
             Assert.Null(player.Attack.AttacksManager.StateMachine.CurrentState);
-            Equip(player, 12009001, "Spear");
+            Equip(12009001, "Spear");
             run.Do("click AttackButton", "frames 3");
             Assert.Equal(85, player.StaminaModule.Stamina.Metric.CurrentValue);
             Assert.True(GameObject.Find("StaminaBar"));
@@ -233,9 +218,8 @@ namespace Game.Tests
         [Fact]
         public void Attack_MeleeHitsWhatIsInFront_AHoldOverASecondHitsHalfAgainHarder()
         {
-            using var run = new GameRun();
-            var player = Play(run);
-            Equip(player, 12009001, "Spear");
+            using var run = Play(out var player);
+            Equip(12009001, "Spear");
             var target = Target(player.Input._controller._firstPersonCamera.Camera.transform.position + player.transform.forward * 2);
             run.Do("click AttackButton", "seconds 1");
             Assert.Equal(30, target.Health.CurrentValue);
@@ -246,23 +230,41 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Attack_BowShootsAPooledArrowThatCostsOneSupply()
+        public void Attack_BowAndCrossbowShootAPooledShellThatCostsOneSupply()
         {
-            using var run = new GameRun();
-            var player = Play(run);
-            Equip(player, 15009001, "Arrow", 5);
-            Equip(player, 12009003, "Bow");
+            using var run = Play(out var player);
+            var equiped = SingletonMono<EquipController>.Instance.equipStorage;
             var target = Target(player.Input._controller._firstPersonCamera.Camera.transform.position + player.transform.forward * 10);
-            run.Do("call AttackButton SimpleButton OnPointerDown", "seconds 1", "call AttackButton SimpleButton OnPointerUp", "seconds 2");
-            Assert.Equal(4, SingletonMono<EquipController>.Instance.equipStorage.FilteredRecord(x => x.Id == 15009001).Count);
+            run.Do(FromSack(2, "call AttackButton SimpleButton OnPointerDown", "seconds 1", "call AttackButton SimpleButton OnPointerUp", "seconds 2"));
+            Assert.Equal(9, equiped.FilteredRecord(x => x.Id == 15009001).Count);
             Assert.Equal(50 - 25, target.Health.CurrentValue);
+            target.Health.CurrentValue = 50;
+            run.Do("click InventoryButton", "click InventorySlot#3", "click ContextButton", "frames 1", "click CloseButton", "click AttackButton", "seconds 2");
+            Assert.Equal(9, equiped.FilteredRecord(x => x.Id == 15009002).Count);
+            Assert.Equal(50 - 40, target.Health.CurrentValue);
+        }
+
+        [Fact]
+        public void Attack_TheTorchBurnsItsDurability_TheBucketFillsOnlyAtTheWater()
+        {
+            using var run = Play(out _);
+            var equiped = SingletonMono<EquipController>.Instance.equipStorage;
+            run.Do(FromSack(1, "click AttackButton", "seconds 2"));
+            Assert.Equal(59, equiped.AllRecords.Single().Durability);
+            run.Do("click InventoryButton", "click InventorySlot#5", "click ContextButton", "frames 1", "click CloseButton");
+            equiped.AllRecords.Single().Durability = 3;
+            run.Do("click AttackButton", "seconds 1");
+            Assert.Equal(3, equiped.AllRecords.Single().Durability);
+            // Turned south, walked into the water and looking down at it.
+            run.Do("axis \"Mouse X\" 112.5", "frames 5", "axis \"Mouse X\" 0", "axis Vertical 1", "seconds 13", "axis Vertical 0",
+                "axis \"Mouse Y\" -100", "frames 3", "axis \"Mouse Y\" 0", "click AttackButton", "seconds 1");
+            Assert.Equal(10, equiped.AllRecords.Single().Durability);
         }
 
         [Fact]
         public void GameOver_AtZeroHealthShowsTheScreen_RespawnMovesItemsToACorpseAtTheSpawnPoint()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             ItemStorageManager.Instance.inventoryStorage.Add(new ItemRecord(12009001, "Spear", 1));
             player.transform.position = new Vector3(30, 0, 30);
             player.DamageReciever.ProcessDamage(Hit(1000), player.transform);
@@ -282,13 +284,11 @@ namespace Game.Tests
         [Fact]
         public void GameOver_RespawnHereCosts90Soft_WithoutItOffersTheAd()
         {
-            using var run = new GameRun();
-            var player = Play(run);
+            using var run = Play(out var player);
             player.DamageReciever.ProcessDamage(Hit(1000), player.transform);
             run.Do("click RespawnHereButton", "seconds 1");
             Assert.True(GameObject.Find("GameOverPanel"));
             Assert.True(GameObject.Find("SmallDialog"));
-
             Wallet.AddCurrency("SOFT", 100);
             run.Do("click RespawnHereButton", "frames 2");
             Assert.Equal(10, Wallet.GetCurrency("SOFT"));

@@ -94,14 +94,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoatTrip_WithTooLittleEnergyIsRefused()
+        public void BoatTrip_WithTooLittleEnergyIsRefused_TheDialogRefillsForTwoGoldAndTheAdGivesNothing()
         {
             using var run = InGame();
+            var energy = PlayerObject.Instance.Metrics.Energy;
             TapIsland(run, ToIslet);
-            PlayerObject.Instance.Metrics.Energy.CurrentValue = 5;
+            energy.CurrentValue = 5;
             run.Do("click SwimButton", "seconds 2");
             Assert.Null(Path.Data);
-            Assert.Equal(5, PlayerObject.Instance.Metrics.Energy.CurrentValue, 1);
+            var dialog = run.Do("dump SmallDialog");
+            Assert.Contains("Title \"REFILL ENERGY\"", dialog);
+            Assert.Contains("Text \"2 Coins\"", dialog);
+            Assert.Contains("Text \"ADS\"", dialog);
+
+            // Without GOLD the refill is refused; the ad is asked for and the stand-in never rewards it.
+            run.Do("click SmallDialog/Panel/ActionButton", "frames 2");
+            Assert.Equal(5, energy.CurrentValue, 1);
+            run.Do("click SwimButton", "frames 2", "click SmallDialog/Panel/CloseButton", "seconds 2");
+            Assert.Equal(5, energy.CurrentValue, 1);
+            Assert.Throws<System.ArgumentException>(() => run.Do("dump SmallDialog"));
+
+            Systems.Wallet.Wallet.AddCurrency("GOLD", 3);
+            run.Do("click SwimButton", "frames 2", "click SmallDialog/Panel/ActionButton", "frames 2");
+            Assert.Equal(1, Systems.Wallet.Wallet.GetCurrency("GOLD"));
+            Assert.Equal(energy.MaxValue, energy.CurrentValue);
+            run.Do("click SwimButton", "seconds 1");
+            Assert.Equal("Islet", Path.Data.Destination.DisplayName);
         }
 
         [Fact]
@@ -117,6 +135,11 @@ namespace Game.Tests
             Assert.NotNull(Path.Data);
             Assert.Equal("Islet", Path.Data.Destination.DisplayName);
             Assert.Matches("Text \"00:00:[0-9]+\"", run.Do("dump Timer"));
+            // The boat goes on along the path and the trip ends at the island.
+            Wait(run, 4500);
+            Assert.Null(Path.Data);
+            Assert.False(DataBasePrefs.HasKey("PATH_MANAGER"));
+            Assert.True(Vector3.Distance(GameObject.Find("Boat").transform.position, new Vector3(420, 0, 123)) < 2);
         }
 
         [Fact]
@@ -186,16 +209,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Fishing_ABiteThenAPullInTheWindowGivesOneFishACancelGivesNothing()
+        public void Fishing_ARodCastOnTheWaterWaitsForABite_APullInTheWindowGivesOneFishACancelGivesNothing()
         {
             using var run = InGame();
             int Fish() => Inventory.ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(r => r.Name == "Fish").Sum(r => r.Count);
-            run.Do("call Fishing FishingSystem StartFishing", "seconds 1");
+            Game.Character.InputData.IsRun = true;
+            Game.Character.InputData.IsCrouch = false;
+            // The rod and its corks from the sack by the shore, equipped; turned south and walked to the water's edge.
+            run.Do("call WeaponSack DropInteractable Use", "frames 2", "click InventoryButton", "click InventorySlot#4", "click ContextButton",
+                "frames 1", "click CloseButton", "axis \"Mouse X\" 112.5", "frames 5", "axis \"Mouse X\" 0", "axis Vertical 1", "seconds 11", "axis Vertical 0");
+            run.Do("click AttackButton", "seconds 2");
             Assert.Contains("Title \"Wait for the bite.\"", run.Do("dump FishingScreen"));
-            run.Do("call Fishing FishingSystem Break", "seconds 1");
+            Assert.True(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>().transform.position.z < -50);
+            run.Do("click FishingScreen/CancelButton", "seconds 1");
             Assert.Equal(0, Fish());
+            Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
 
-            run.Do("call Fishing FishingSystem StartFishing");
+            run.Do("click AttackButton", "seconds 2");
             var pull = Host.Commands.Find("PullButton").GetComponent<UnityEngine.UI.Button>();
             for (int i = 0; i < 30 * 25 && !pull.interactable; i++) run.Do("frames 1");
             Assert.True(pull.interactable);

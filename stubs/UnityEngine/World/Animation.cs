@@ -1,5 +1,5 @@
 // Stand-in for Unity's animation assets and the legacy Animation component: clips know their name and length,
-// and an Animation plays a clip for that long.
+// and an Animation plays a clip for that long. A clip's animation events are called by the Animator that plays it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,11 +11,33 @@ namespace UnityEngine
         public float length { get; set; }
         public float frameRate { get; set; } = 60f;
         public bool legacy { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+        public void AddEvent(AnimationEvent evt) => events = events.Concat(new[] { evt }).OrderBy(e => e.time).ToArray();
+    }
+
+    /// <summary>A call at a time of a clip: functionName on the components of the Animator's GameObject.</summary>
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public int intParameter { get; set; }
+        public float floatParameter { get; set; }
+        public string stringParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+
+        /// <summary>What the controller's transitions do, as the host gives them: a trigger plays a clip on a layer
+        /// (the layer's state takes the clip's name, and goes back to Default at its end).</summary>
+        public readonly Dictionary<int, KeyValuePair<int, AnimationClip>> TriggerClips = new Dictionary<int, KeyValuePair<int, AnimationClip>>();
+        public void AddTriggerClip(string trigger, int layer, AnimationClip clip)
+        {
+            TriggerClips[Animator.StringToHash(trigger)] = new KeyValuePair<int, AnimationClip>(layer, clip);
+            animationClips = animationClips.Concat(new[] { clip }).ToArray();
+        }
     }
 
     public class Animation : Behaviour

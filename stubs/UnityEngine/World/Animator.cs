@@ -1,8 +1,11 @@
 // Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo: stores parameters and layer weights, tracks
 // the state each layer plays (its "Default" state until Play or CrossFade), and consumes triggers at its next update
-// as a controller's transition would.
+// as a controller's transition would; a trigger the controller gives a clip (RuntimeAnimatorController.AddTriggerClip)
+// plays it on its layer and calls the clip's animation events on the components of the Animator's GameObject.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -16,6 +19,8 @@ namespace UnityEngine
             public float StartTime;
             public float TransitionEnd = float.NegativeInfinity;
             public float Weight;
+            public AnimationClip Clip;
+            public int NextEvent;
         }
 
         [NonSerialized] readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
@@ -84,6 +89,8 @@ namespace UnityEngine
             l.State = stateName;
             l.StartTime = Time.time - normalizedTime * ClipLength(stateName);
             l.TransitionEnd = float.NegativeInfinity;
+            l.Clip = null;
+            l.NextEvent = 0;
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f)
@@ -127,10 +134,41 @@ namespace UnityEngine
         /// <summary>Called by the engine loop each frame: triggers set in an earlier frame are consumed.</summary>
         void Update()
         {
-            if (_triggers.Count == 0) return;
             var consumed = new List<int>();
             foreach (var pair in _triggers) if (pair.Value < Time.frameCount) consumed.Add(pair.Key);
-            foreach (var id in consumed) _triggers.Remove(id);
+            foreach (var id in consumed)
+            {
+                _triggers.Remove(id);
+                if (runtimeAnimatorController != null && runtimeAnimatorController.TriggerClips.TryGetValue(id, out var played))
+                {
+                    Play(played.Value.name, played.Key);
+                    Layer(played.Key).Clip = played.Value;
+                }
+            }
+            foreach (var l in _layers.Values.ToArray())
+            {
+                if (l.Clip == null) continue;
+                float time = (Time.time - l.StartTime) * speed;
+                var clip = l.Clip;
+                while (l.Clip == clip && l.NextEvent < clip.events.Length && clip.events[l.NextEvent].time <= time) Fire(clip.events[l.NextEvent++]);
+                if (l.Clip == clip && time >= clip.length) { l.State = DefaultStateName; l.Clip = null; l.NextEvent = 0; }
+            }
+        }
+
+        /// <summary>An animation event: its function on each component of this GameObject, with the parameter its type takes.</summary>
+        void Fire(AnimationEvent e)
+        {
+            foreach (var c in GetComponents<MonoBehaviour>())
+            {
+                var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(x => x.Name == e.functionName && x.GetParameters().Length <= 1);
+                if (m == null) continue;
+                var p = m.GetParameters().Select(x => x.ParameterType).FirstOrDefault();
+                object arg = p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter : p == typeof(string) ? e.stringParameter
+                    : p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
+                try { m.Invoke(c, p == null ? null : new[] { arg }); }
+                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+            }
         }
     }
 
