@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Host;
+using Patterns.Portable.Singletons;
 using Patterns.SaveSystems;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,6 +31,11 @@ namespace Game.Tests
             Engine.Reset();
             SaveController.GlobalSaveId = 99;
             Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.PrefsDatabase = null;
+            // An auto singleton stops making itself after a quit, which in a real run ends the process.
+            foreach (var type in typeof(AutoMonoSingleton<>).Assembly.GetTypes())
+                for (var b = type.BaseType; b != null; b = b.BaseType)
+                    if (b.IsGenericType && !b.ContainsGenericParameters && b.GetGenericTypeDefinition() == typeof(AutoMonoSingleton<>))
+                        b.GetField("_quitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         /// <summary>A second launch on the same data folder.</summary>
