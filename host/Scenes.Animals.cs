@@ -157,10 +157,11 @@ namespace Host
 
         static partial void AddAnimals(Transform root)
         {
+            // On the island segment's ground, half a unit up (its herd's position is where a member evades back to).
             var animals = Obj("Animals", root).transform;
-            Herd("RabbitHerd", animals, new Vector3(10, 0, 25), 13100, "Rabbit", 2);
-            Herd("WolfPack", animals, new Vector3(40, 0, 40), 13200, "Wolf", 1);
-            Herd("BoarHerd", animals, new Vector3(16, 0, 10), 13300, "Boar", 1);
+            Herd("RabbitHerd", animals, new Vector3(10, 0.5f, 25), 13100, "Rabbit", 2);
+            Herd("WolfPack", animals, new Vector3(40, 0.5f, 40), 13200, "Wolf", 1);
+            Herd("BoarHerd", animals, new Vector3(16, 0.5f, 10), 13300, "Boar", 1);
 
             var tamed = Obj("TamedAnimals", animals);
             Add<SmartAITameManager>(tamed, ("avalibleAnimals", new[] { AnimalAssets.Boar.GetComponent<SmartAI>() }));

@@ -1,5 +1,7 @@
 // Stand-in for Unity's UnityEngine.AI NavMesh queries and path types: all space counts as walkable,
-// so a sample lands on the point asked for and a path is the straight line to its end.
+// so a sample lands on the point asked for (on the ground for the Walkable area) and a path is the straight line to its end.
+using System.Linq;
+
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
@@ -39,10 +41,19 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        /// <summary>Every point is on the mesh: the hit is the source position itself.</summary>
+        /// <summary>Every point is on the mesh: the hit is the source position itself, except that the Walkable area
+        /// (mask bit 1) is baked on the ground: within maxDistance above or below, a point lands on the highest top of
+        /// the solid colliders of the Default layer (bodies that move, with a Rigidbody or an agent, are not ground).</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+            Vector3 position = sourcePosition;
+            if ((areaMask & 1) != 0)
+            {
+                var ground = Physics.RaycastAll(sourcePosition + Vector3.up * maxDistance, Vector3.down, 2 * maxDistance, 1, QueryTriggerInteraction.Ignore)
+                    .Where(h => h.collider.attachedRigidbody == null && h.collider.GetComponentInParent<NavMeshAgent>() == null).ToArray();
+                if (ground.Length > 0) position = ground[0].point;
+            }
+            hit = new NavMeshHit { position = position, normal = Vector3.up, distance = Vector3.Distance(position, sourcePosition), mask = areaMask, hit = true };
             return true;
         }
 
