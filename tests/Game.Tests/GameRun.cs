@@ -31,6 +31,10 @@ namespace Game.Tests
             Engine.Reset();
             SaveController.GlobalSaveId = 99;
             Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.PrefsDatabase = null;
+            // The player's input flags are static: a new process starts running, with no button held.
+            Game.Character.InputData.IsRun = true;
+            Game.Character.InputData.IsCrouch = Game.Character.InputData.IsJump = Game.Character.InputData.IsBlock = Game.Character.InputData.IsAttack = false;
+            typeof(Game.Character.InputData).GetField("_autoAttack", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             // An auto singleton stops making itself after a quit, which in a real run ends the process.
             foreach (var type in typeof(AutoMonoSingleton<>).Assembly.GetTypes())
                 for (var b = type.BaseType; b != null; b = b.BaseType)

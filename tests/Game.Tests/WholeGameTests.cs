@@ -2,10 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Game.BuildSystem.Matrix;
-using Game.DataBase;
-using Game.Player;
-using HelperSystem.Actions.Tutorial;
+using System.Collections.Generic;
+using System.Diagnostics;
+using SQLite;
 using Xunit;
 
 namespace Game.Tests
@@ -24,25 +23,37 @@ namespace Game.Tests
                 .ToArray();
         }
 
-        /// <summary>Each command's output, in order.</summary>
-        static string[] Play(GameRun run, string[] commands) => commands.Select(c => run.Do(c)).ToArray();
+        /// <summary>One start of the host, as the README runs it, on the data folder: each command's output, in order,
+        /// and the analytics events of the log. A process of its own, so nothing of the other tests' runs is left in it.</summary>
+        static (string[] outputs, string[] events) Play(string dataDir, string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+                { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+            start.Environment["GAME_DATA_DIR"] = dataDir;
+            using var host = Process.Start(start);
+            var read = host.StandardOutput.ReadToEndAsync();
+            foreach (var command in commands) host.StandardInput.WriteLine(command);
+            host.StandardInput.Close();
+            var lines = read.Result.Replace("\r", "").Split('\n');
+            host.WaitForExit();
+            var outputs = new List<string>();
+            foreach (var line in lines)
+                if (line.StartsWith("> ")) outputs.Add("");
+                else if (outputs.Count > 0) outputs[^1] += line + "\n";
+            return (outputs.ToArray(), lines.Where(l => l.StartsWith("[DevToDev] ")).Select(l => l.Substring(11)).ToArray());
+        }
 
         /// <summary>The outputs of every occurrence of one command.</summary>
         static string[] Of(string[] commands, string[] outputs, string command) =>
             commands.Select((c, i) => (c, i)).Where(x => x.c == command).Select(x => outputs[x.i]).ToArray();
-
-        static string[] Events(int from) => DevToDev.Analytics.Events.Skip(from).Select(e => e.ToString()).ToArray();
 
         [Fact]
         public void Example_PlaysTheWholeGameFromTheStart_AndTheNewStartFindsItAllAgain()
         {
             var example = Example();
             var (first, again) = (example[0], example[1]);
-            using var run = new GameRun();
-            ActionTutorialPhase3._isUseClicked = false; // static: cleared as a new process has it
-            int events = DevToDev.Analytics.Events.Count;
-            var outputs = Play(run, first);
-            var log = Events(events);
+            var data = Path.Combine(Path.GetTempPath(), "game-example-" + Guid.NewGuid().ToString("N"));
+            var (outputs, log) = Play(data, first);
 
             Assert.Equal(2, Regex.Matches(Of(first, outputs, "dump ItemsLog").Single(), "Text \"Wood x3\"").Count);
             Assert.Contains("Game {EnvironmentDestroy=Tree}", log);
@@ -52,6 +63,12 @@ namespace Game.Tests
             Assert.Contains(log, e => e.StartsWith("InAppPurchase {purchaseId=StarterPack"));
             var foundation = Of(first, outputs, "call WoodenFoundation Transform get_position").Single();
             Assert.Contains("Builded {WoodenFoundation=}", log);
+            // Taming: two bolts leave the boar tamable, the table's feed given through the use menu's Tame tames it.
+            Assert.Equal("20/100", Of(first, outputs, "call Boar DamageReciever get_Health").Single().Trim());
+            Assert.Contains("Craft {Finished=AnimalFeed}", log);
+            Assert.Contains("UseOptionText \"Tame\"", Of(first, outputs, "dump SmartUseMenu").Single());
+            Assert.Contains("Game {AnimalTamed=Boar}", log);
+            Assert.Equal("True", Of(first, outputs, "call Boar SmartAITame get_IsTamed").Single().Trim());
             Assert.Contains("Map {TravelFinished=Islet}", log);
             Assert.Equal("(420.6, 1.0, 122.6)", Of(first, outputs, "call Player(Clone) Transform get_position").Single().Trim());
             Assert.Contains("TakeButton", Of(first, outputs, "dump CraftPanel").Single());
@@ -59,20 +76,21 @@ namespace Game.Tests
             var inventory = Of(first, outputs, "dump InventoryGrid").Single();
             Assert.Contains("Text \"24\"\n    Icon\n    Name \"Wood\"", inventory.Replace("\r", ""));
             Assert.Contains("Screen {Pause=Exit}", log);
-            Assert.True(GameRun.Loaded("MenuScene"));
 
-            run.Restart();
-            events = DevToDev.Analytics.Events.Count;
-            outputs = Play(run, again);
-            Assert.False(GameRun.Loaded("NewGameCutscene"));
+            (outputs, log) = Play(data, again);
+            Assert.DoesNotContain(log, e => e.Contains("NewGameCutscene"));
             Assert.Equal("GoldText \"GOLD 10\"", Of(again, outputs, "dump ShopHud/GoldText").Single().Trim());
             Assert.Matches(@"^\(420\.6, [\d.]+, 122\.6\)$", Of(again, outputs, "call Player(Clone) Transform get_position").Single().Trim());
             Assert.Equal(foundation, Of(again, outputs, "call WoodenFoundation Transform get_position").Single());
-            Assert.Equal("WoodenFoundation", DataBaseManager.GameDataBase.Table<MatrixData>().Single().ObjectId);
             Assert.DoesNotContain("Tree", Of(again, outputs, "dump Environment").Single());
             Assert.Equal(inventory, Of(again, outputs, "dump InventoryGrid").Single());
-            Assert.Contains("Player {Equip=Torch}", Events(events));
-            Assert.Equal("Torch", PlayerObject.Instance.Attack.EquipedWeapon.Name);
+            Assert.Contains("Player {Equip=Torch}", log);
+            using (var slot = new SQLiteConnection(Directory.GetFiles(data, "1*.db").Single()))
+            {
+                Assert.Equal("WoodenFoundation", slot.ExecuteScalar<string>("SELECT ObjectId FROM MatrixData"));
+                Assert.Equal("Boar", slot.ExecuteScalar<string>("SELECT PrefabName FROM TamedAnimalState"));
+            }
+            Directory.Delete(data, true);
             var quests = Of(again, outputs, "dump QuestList").Single();
             Assert.Matches("RewardApplied\"\\s+Title \"Look around\"", quests);
             Assert.Matches("RewardApplied\"\\s+Title \"Gather wood\"", quests);

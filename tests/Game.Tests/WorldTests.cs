@@ -213,8 +213,8 @@ namespace Game.Tests
         {
             using var run = InGame();
             int Fish() => Inventory.ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(r => r.Name == "Fish").Sum(r => r.Count);
-            Game.Character.InputData.IsRun = true;
-            Game.Character.InputData.IsCrouch = false;
+            // The animals out of the way, so that none crosses the walk to the shore or the cast.
+            Object.DestroyImmediate(GameObject.Find("Animals"));
             // The rod and its corks from the sack by the shore, equipped; turned south and walked to the water's edge.
             run.Do("call WeaponSack DropInteractable Use", "frames 2", "click InventoryButton", "click InventorySlot#4", "click ContextButton",
                 "frames 1", "click CloseButton", "axis \"Mouse X\" 112.5", "frames 5", "axis \"Mouse X\" 0", "axis Vertical 1", "seconds 11", "axis Vertical 0");
