@@ -225,7 +225,7 @@ namespace Game.Tests
             Assert.Equal(0, Fish());
             Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
 
-            run.Do("click AttackButton", "seconds 2");
+            run.Do("call Fishing FishingSystem StartFishing");
             var pull = Host.Commands.Find("PullButton").GetComponent<UnityEngine.UI.Button>();
             for (int i = 0; i < 30 * 25 && !pull.interactable; i++) run.Do("frames 1");
             Assert.True(pull.interactable);
