@@ -90,7 +90,13 @@ namespace Game.Tests
             run.Do("click CloseButton", "frames 2");
             Assert.Contains("Open the craft menu to make tools", Helper(run));
             run.Do("click CloseButton", "frames 2");
+            // The opening's walk ran; the inventory opened with the axe in it.
+            Assert.Contains("Toggle running here", Helper(run));
+            run.Do("click CloseButton", "frames 2");
             Assert.DoesNotContain("MessageBox", Helper(run));
+            run.Do("click InventoryButton", "frames 2");
+            Assert.Contains("Tap an item to equip it", Helper(run));
+            run.Do("click HelperRoot/MessageBox/CloseButton", "click CloseButton", "frames 2");
             Assert.False(HelperController.Instance.IsShowed(HelperMessageType.PlayerLevelUp));
 
             run.Do("call SaveController SaveController SaveAll 1");
