@@ -155,7 +155,7 @@ namespace Host
             var menuUi = Add<BuildMenuUIController>(menu, ("buildRecepiesUIController", recipesUi));
             Button("CloseButton", menu.transform, () => menuUi.SetActive(false));
             var hudMenu = gameCanvas.GetComponentInChildren<HudMenuUIContoller>(true) ?? Add<HudMenuUIContoller>(Obj("HudMenu", gameCanvas.transform));
-            Button("BuildButton", hudMenu.transform, () => menuUi.SetActive(true));
+            ReportsMenu(Button("BuildButton", hudMenu.transform, () => menuUi.SetActive(true)), "Build");
 
             // The upgrade panel: owned/needed per resource of the piece's upgrade, and the upgrade button.
             var upgrade = Obj("BuildingUpgrade", gameCanvas.transform);

@@ -95,7 +95,7 @@ namespace Host
 
             // The HUD menu's craft button opens crafting by hand; its badge tells of new recipes and finished crafts.
             var hudMenu = gameCanvas.GetComponentInChildren<HudMenuUIContoller>(true) ?? Add<HudMenuUIContoller>(Obj("HudMenu", gameCanvas.transform));
-            var craftButton = Button("CraftButton", hudMenu.transform, () => CraftManager.Instance.SetActiveWorkbench(null));
+            var craftButton = ReportsMenu(Button("CraftButton", hudMenu.transform, () => CraftManager.Instance.SetActiveWorkbench(null)), "Craft");
             var badge = Obj("Badge", craftButton.transform);
             hudMenu.Craft = Add<GameButtonIndicator>(craftButton.gameObject, ("_badge", badge), ("_text", Label("Count", badge.transform)));
 

@@ -149,12 +149,12 @@ namespace Host
                 ("root", Obj("ItemsLog", hud).transform));
             // The HUD menu's inventory button (NewGameCutscene hides the menu until the opening's tutorial ends).
             var hudMenu = gameCanvas.GetComponentInChildren<HudMenuUIContoller>(true) ?? Add<HudMenuUIContoller>(Obj("HudMenu", gameCanvas.transform));
-            Button("InventoryButton", hudMenu.transform, () =>
+            ReportsMenu(Button("InventoryButton", hudMenu.transform, () =>
             {
                 uiManager.SetActivePanel(playerCanvas.gameObject);
                 playerCanvas.SetActivePanel(menu.gameObject);
                 menu.SetActivePanel(null);
-            });
+            }), "Inventory");
 
             // The context menu over a tapped inventory slot: one button for what the item's type allows.
             var context = Obj("ContextMenu", root);

@@ -44,7 +44,14 @@ namespace Host
             newInfo.enabled = false;
             var notification = Add<QuestUINotification>(hud.gameObject, ("_newInfoImage", newInfo));
             var button = Add<QuestButton>(Obj("QuestButton", hud));
-            button.gameObject.AddComponent<Button>().onClick.AddListener(() => { button.BtnShowUI(); notification.HideBtn(); });
+            ReportsMenu(button.gameObject.AddComponent<Button>(), "Quest").onClick.AddListener(() => { button.BtnShowUI(); notification.HideBtn(); });
+        }
+
+        /// <summary>A HUD menu button's onClick also reports its menu to the quests (QuestUIReporter: "OpenMenu" + name).</summary>
+        static Button ReportsMenu(Button button, string menu)
+        {
+            button.onClick.AddListener(() => UnityEngine.Object.FindObjectOfType<QuestUIReporter>().ReportUIEvent(menu));
+            return button;
         }
 
         /// <summary>The quest window scene: its SceneContext sees GameScene's bindings and binds the details panel.</summary>

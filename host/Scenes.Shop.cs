@@ -133,7 +133,7 @@ namespace Host
 
             // On screen: the shop button, the wallet and the sale's countdown.
             var hud = Obj("ShopHud", root).transform;
-            Button("ShopButton", hud, () => uiManager.SetActiveController<ShopCanvasUIController>(true));
+            ReportsMenu(Button("ShopButton", hud, () => uiManager.SetActiveController<ShopCanvasUIController>(true)), "Shop");
             Add<WalletLabel>(Label("GoldText", hud).gameObject, ("Currency", "GOLD"));
             Add<WalletLabel>(Label("CrystalsText", hud).gameObject, ("Currency", "SOFT"));
             var sale = Obj("SaleBanner", hud);

@@ -70,7 +70,7 @@ namespace Game.Tests
         {
             using var run = Play();
             Assert.Empty(Manager.ActiveQuests);
-            Menu(run, "Inventory");
+            run.Do("click InventoryButton", "frames 1");
             Assert.Equal(QuestState.New, Active(1).State);
             Assert.Contains("TipText \"New\"", run.Do("dump Tips"));
             Assert.True(GameObject.Find("NewInfo").GetComponent<UnityEngine.UI.Image>().enabled);
