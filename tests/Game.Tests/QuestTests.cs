@@ -150,6 +150,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Sleep_TheSleepingPlaceUsedCompletesASleepQuest()
+        {
+            using var run = Play();
+            var condition = new QuestCondition { QuestAction = ActionType.Sleep, ObjectIDs = new List<int>(), AdditionalData = new Dictionary<string, string>() };
+            Manager.AddQuest(new QuestUnit { ID = 99, Conditions = { condition } });
+            run.Do("call SleepingBag SleepingPlaceInteractable Use", "frames 1");
+            Assert.Equal(QuestState.Complete, Active(99).State);
+        }
+
+        [Fact]
         public void Giver_WithATriggerThatMustNotHaveHappenedGivesNothingOnceItHas()
         {
             using var run = Play();

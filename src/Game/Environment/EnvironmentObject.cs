@@ -22,6 +22,10 @@ namespace Game.Environment
 	public class EnvironmentObject : DestroyableObject
 	{
         public static event Action<float> OnAddExperience;
+        /// <summary>
+        /// A hit the player's attack dealt to this object.
+        /// </summary>
+        public static event Action<EnvironmentObject> OnPlayerHit;
         public DropModule Drop { get { return this.FirstOrDefault<DropModule>(); } }
         public DissolveEffector _dissolver;
         private float _summaryDamage;
@@ -146,6 +150,7 @@ namespace Game.Environment
             if (showHP)
             {
                 TargetInfoUIController.Instance.SetName(this.Balance.DisplayName);
+                OnPlayerHit?.Invoke(this);
             }
 
             this.CheckForDrop(damager, DamageReciever.CalculateDamage(attackData, damager).DamageScores);

@@ -3,8 +3,10 @@ using Game.BuildSystem;
 using Game.Character.PersonEquip;
 using Game.Craft;
 using Game.DataBase.Classes;
+using Game.Environment;
 using Game.Environment.SmartAI.Modules;
 using Game.Interaction.GameInteractables;
+using Game.Player;
 using Game.UI;
 using Systems.QuestSystem.Events;
 using Systems.QuestSystem.Zenject.Signals;
@@ -15,13 +17,14 @@ namespace Systems.QuestSystem
 {
 	/// <summary>
 	/// Passes the game's own events on to the quest signals: crafted items taken, drops got, items
-	/// equipped or eaten, pieces placed and animals tamed.
+	/// equipped or eaten, pieces placed, animals tamed, sleeps, and the player's hits.
 	/// </summary>
 	public class QuestEventsReporter : MonoBehaviour
 	{
 		[Inject] private CraftSignal _craftSignal;
 		[Inject] private PlayerSignal _playerSignal;
 		[Inject] private InventorySignal _inventorySignal;
+		[Inject] private AttackSignal _attackSignal;
 
 		private void OnEnable()
 		{
@@ -31,6 +34,8 @@ namespace Systems.QuestSystem
 			ContextMenuUIController.OnEat += OnEat;
 			BuildController.OnStructurePlaced += OnStructurePlaced;
 			SmartAITame.OnTameThis += OnTame;
+			SleepingPlaceModule.OnSleep += OnSleep;
+			EnvironmentObject.OnPlayerHit += OnPlayerHit;
 		}
 
 		private void OnDisable()
@@ -41,6 +46,8 @@ namespace Systems.QuestSystem
 			ContextMenuUIController.OnEat -= OnEat;
 			BuildController.OnStructurePlaced -= OnStructurePlaced;
 			SmartAITame.OnTameThis -= OnTame;
+			SleepingPlaceModule.OnSleep -= OnSleep;
+			EnvironmentObject.OnPlayerHit -= OnPlayerHit;
 		}
 
 		private void OnItemTaked(ItemRecord record)
@@ -79,6 +86,20 @@ namespace Systems.QuestSystem
 		private void OnTame(SmartAITame tame)
 		{
 			_playerSignal.Fire(EventConstants.Player.TAME, tame.Entity.BehavourBalance.Id.ToString());
+		}
+
+		private void OnSleep()
+		{
+			_playerSignal.Fire(EventConstants.Player.SLEEP, string.Empty);
+		}
+
+		/// <summary>
+		/// The target by its balance id, the weapon by its item id (0 for bare hands).
+		/// </summary>
+		private void OnPlayerHit(EnvironmentObject target)
+		{
+			var weapon = PlayerObject.Instance.Input._attackController.EquipedWeapon;
+			_attackSignal.Fire(EventConstants.Attack.ATTACK, target.Balance.Id.ToString(), (weapon != null ? weapon.Id : 0).ToString());
 		}
 	}
 }

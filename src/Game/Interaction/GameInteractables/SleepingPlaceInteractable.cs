@@ -61,6 +61,7 @@ namespace Game.Interaction.GameInteractables
         }
 
         internal IEnumerator _sleep;
+        public static event System.Action OnSleep;
         /// <summary>
         /// Fades to black over 1 s, sets the respawn point and advances time while hidden, then
         /// fades back over 1 s.
@@ -92,6 +93,7 @@ namespace Game.Interaction.GameInteractables
         {
             _sleep = Sleep();
             StartCoroutine(_sleep);
+            OnSleep?.Invoke();
         }
 
         public void SetSpawnPoint()
