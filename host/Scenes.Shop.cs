@@ -9,6 +9,7 @@ using Patterns.Portable.UI.UISlot;
 using Patterns.Portable.UI.UISlot.Modules;
 using PG.Billing.Verification;
 using Plugins.Advertisment.Common;
+using SciptableObjects.PowerupEffects.Complete;
 using Services.Billings;
 using Services.DailyBonus;
 using Systems.RateUs;
@@ -87,6 +88,8 @@ namespace Host
         {
             var services = Obj("ShopManagers", root);
             Add<ShopManager>(Obj("ShopManager", services.transform));
+            // The premium account's effect: an experience bonus.
+            Add<PremiumAccountEffectController>(Obj("PremiumAccount", services.transform), ("Effect", ScriptableObject.CreateInstance<ExperienceBonusEffect>()));
             var billing = Obj("BillingManager", services.transform);
             Add<BillingManager>(billing, ("_verificator", Add<BillingVerificator>(billing)));
             Add<InAppListener>(billing);

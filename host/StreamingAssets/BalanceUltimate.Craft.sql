@@ -2,7 +2,8 @@
 -- workbench, seconds per craft, result) with their resources in CraftTable; the island's crafting table, named after
 -- its object (CraftWorkbenchBalance). The items are the inventory's (wood, stone, fiber, armour, backpack, axe), the
 -- player's torch and the feed that tames the boar (BalanceUltimate.Animals.sql), made from an apple at the crafting
--- table. Workbench 6 is the building menu's (BalanceUltimate.Building.sql).
+-- table, and the wooden foundation item (14010001) that the inventory's Build places. Workbench 6 is the building
+-- menu's (BalanceUltimate.Building.sql).
 CREATE TABLE IF NOT EXISTS CraftPivot (RecepieId INTEGER NOT NULL DEFAULT 0, PlayerLevel INTEGER NOT NULL DEFAULT 0, WorkbenchType INTEGER NOT NULL DEFAULT 0, WorkbenchLevel INTEGER NOT NULL DEFAULT 0, Time REAL NOT NULL DEFAULT 0, ResultId INTEGER NOT NULL DEFAULT 0, ResultCount INTEGER NOT NULL DEFAULT 0, ResultChance REAL NOT NULL DEFAULT 0);
 INSERT INTO CraftPivot (RecepieId, PlayerLevel, WorkbenchType, WorkbenchLevel, Time, ResultId, ResultCount, ResultChance) VALUES
 (4001, 1, 0, 0, 30, 12020001, 1, 1),
@@ -24,3 +25,8 @@ INSERT INTO CraftTable (RecepieId, ResourceId, ResourceCount) VALUES
 CREATE TABLE IF NOT EXISTS CraftWorkbenchBalance (Name TEXT, Level INTEGER NOT NULL DEFAULT 0, TimeDiscard REAL NOT NULL DEFAULT 0, WorkbenchType INTEGER NOT NULL DEFAULT 0);
 INSERT INTO CraftWorkbenchBalance (Name, Level, TimeDiscard, WorkbenchType) VALUES
 ('Workbench', 1, 0, 1);
+
+INSERT INTO CraftPivot (RecepieId, PlayerLevel, WorkbenchType, WorkbenchLevel, Time, ResultId, ResultCount, ResultChance) VALUES
+(4006, 1, 1, 0, 1, 14010001, 1, 1);
+INSERT INTO CraftTable (RecepieId, ResourceId, ResourceCount) VALUES
+(4006, 10000001, 10);

@@ -104,6 +104,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CraftedFoundation_FromTheCraftingTable_IsBuiltFromTheContextMenu()
+        {
+            using var run = new GameRun();
+            Play(run);
+            Give(Wood, "Wood", 10);
+            run.Do("call Workbench WorkbenchInteractable Use", "frames 1", "click Recipes/RecipeSlot#4", "frames 1", "click StartButton", "frames 1");
+            System.Threading.Thread.Sleep(1500);
+            run.Do("frames 2", "click TakePanel/TakeButton", "click CraftingMenu/CloseButton", "frames 1");
+            Assert.Equal(1, Count(14010001));
+            run.Do("click InventoryButton", "click InventorySlot#1", "click ContextButton", "seconds 0.5", "click AcceptButton", "seconds 0.5");
+            Assert.Equal(0, Count(14010001));
+            Assert.Null(Placing);
+            Assert.NotNull(GameObject.Find("WoodenFoundation"));
+        }
+
+        [Fact]
         public void Aim_AWallIsRefusedOnTheBareGround_AFoundationSitsOnIt_AndTheWallSnapsToAFreeDot()
         {
             using var run = new GameRun();
