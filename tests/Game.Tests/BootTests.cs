@@ -35,7 +35,7 @@ namespace Game.Tests
             run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 8");
             var copy = Path.Combine(run.DataDir, "BalanceUltimate.db");
             Assert.Equal(File.ReadAllBytes(Streaming("BalanceUltimate.db")), File.ReadAllBytes(copy));
-            Assert.Equal(2, BalanceLoader.CachedVersion);
+            Assert.Equal(3, BalanceLoader.CachedVersion);
             Assert.True(Object.FindObjectOfType<BalanceLoader>().IsFinished);
             Assert.True(DataBaseManager.BalanceDataBase.IsTableExist<UltimateData>());
         }
