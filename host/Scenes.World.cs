@@ -82,12 +82,6 @@ namespace Host
             Set(heal, "_time", 3f);
             Add<EffectApplier>(spring, ("_effect", heal), ("_condition", Add<TriggerCondition>(spring)));
 
-            // A door: used, it turns open on its hinge (its pivot); used again, it closes.
-            var door = Obj("Door", environment);
-            door.transform.position = new Vector3(-19, 0, 13);
-            Add<OutlineEffector>(door);
-            Add<DoorInteractable>(door, ("InteractableList", Interactables));
-
             // The use controllers: a timed use with its progress, and the radial menu of an object's uses.
             var use = Obj("UseController", root);
             var menu = Obj("SmartUseMenu", use.transform);

@@ -179,20 +179,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Door_UsedItTurnsOpenOnItsHinge_UsedAgainItCloses()
-        {
-            using var run = InGame(new Vector3(-19, 0, 12.9f));
-            var door = Find("Door").GetComponent<DoorInteractable>();
-            Assert.Equal("Open", door.MenuName);
-            Do(run, Use + "|seconds 1");
-            Assert.Equal("Close", door.MenuName);
-            Assert.Equal(90, door.transform.eulerAngles.y, 1);
-            Do(run, Use + "|seconds 1");
-            Assert.Equal("Open", door.MenuName);
-            Assert.Equal(0, door.transform.eulerAngles.y, 1);
-        }
-
-        [Fact]
         public void Effect_WalkingIntoTheSpringHealsOverItsDuration()
         {
             using var run = InGame(new Vector3(-11, 0, 12.9f));
