@@ -154,16 +154,13 @@ namespace Game.Tests
             Assert.Equal("GoldSmall", Text(run, "Offers/ShopGroup/ShopSlot/Name"));
             Assert.Equal("", Text(run, "Offers/ShopGroup/ShopSlot/Price"));
 
-            // The first tap connects billing, the next needs a Google Play sign-in, which never connects: the dialog says so.
+            // The first tap connects billing.
             Tap(run, "GoldSmall");
             Assert.True(BillingManager.IsConected);
-            Tap(run, "GoldSmall");
-            run.Do("frames 5");
-            Assert.Equal("Connect with your Google Play Services account to be able to make purchases.", Text(run, "SmallDialog/Panel/Message"));
             // Asked for the purchase, the store answers unpaid; asked to verify one, the verifier refuses and the dialog says so.
             UM_InAppPurchaseManager.Client.Purchase("gold_small");
             BillingManager.Instance.AskVerify("gold_small", "token");
-            run.Do("frames 2");
+            run.Do("frames 5");
             Assert.Equal("Payment Verification", Text(run, "SmallDialog/Panel/Title"));
             Assert.Equal(0, Wallet.GetCurrency("GOLD"));
             Assert.Null(History(2001));

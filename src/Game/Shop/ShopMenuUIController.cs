@@ -167,15 +167,12 @@ namespace Game.Shop
                     }
 
                     // Outside test builds, a Google Play connection is needed before buying. The
-                    // click is dropped while it connects, and the dialog says why.
+                    // click is dropped while it connects.
                     if (!GlobalGameManager.IS_TEST && !GooglePlayConnection.Instance.IsConnected)
                     {
                         Debug.Log("[ShopMenu] !GooglePlayConnection.IsConected ");
 
                         GoogleServicesManager.Instance.Connect();
-                        Action show = () => GameDialog.Instance.DisplayDialog(GameDialog.Instance.GetTitle(GameDialog.ErrorType.ServicesNotConnected),
-                                GameDialog.Instance.GetMessage(GameDialog.ErrorType.ServicesNotConnected));
-                        if (GameDialog.HasInstance) show(); else GameDialog.CreateInstance(this, show);
                         return;
                     }
 
