@@ -9,7 +9,6 @@ using Patterns;
 using Patterns.Bundles_Downloader;
 using Patterns.Portable.Singletons;
 using Patterns.SaveSystems;
-using Plugins.SmartLocalization;
 using SA.Android.App;
 using Services.GooglePlayService;
 using Systems.AdvancedFramesCounter;
@@ -132,11 +131,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Analytics_StartsTheSessionAndRecordsServerSceneAndLanguageEvents()
+        public void Analytics_StartsTheSessionAndRecordsServerAndSceneEvents()
         {
             int before = DevToDev.Analytics.Events.Count;
             using var run = InGame();
-            LocalizationManager.ChangeLocalization("de");
             var events = DevToDev.Analytics.Events.Skip(before).Select(e => e.ToString()).ToList();
             Assert.True(DevToDev.Analytics.IsSessionActive);
             Assert.Contains("StartSession {}", events);
@@ -144,7 +142,6 @@ namespace Game.Tests
             Assert.Contains("Server {Bundles=1}", events);
             Assert.Contains("Scene {Load=MenuScene}", events);
             Assert.Contains("Scene {Load=GameScene}", events);
-            Assert.Equal("Language {SetLanguage=de}", events.Last());
         }
 
         [Fact]

@@ -12,9 +12,6 @@ namespace Game.Attack
     {
         public event Action<bool, int> OnAttackChangeActive;
 
-        public bool IsAttackActive { get; private set; }
-        public int ActiveAttackId { get; private set; }
-
         /// <summary>
         /// Animation event: the hit window of attack collider i opens.
         /// </summary>
@@ -33,8 +30,6 @@ namespace Game.Attack
 
         public void SetAttackActive(bool state, int i)
         {
-            IsAttackActive = state;
-            ActiveAttackId = i;
             OnAttackChangeActive?.Invoke(state, i);
         }
     }

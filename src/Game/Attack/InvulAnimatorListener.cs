@@ -10,8 +10,6 @@ namespace Game.Attack
     {
         public event Action<bool> OnInvulChangeActive;
 
-        public bool IsInvul { get; private set; }
-
         /// <summary>
         /// Animation event: invulnerability starts.
         /// </summary>
@@ -30,7 +28,6 @@ namespace Game.Attack
 
         public void SetInvul(bool state)
         {
-            IsInvul = state;
             OnInvulChangeActive?.Invoke(state);
         }
     }

@@ -41,7 +41,6 @@ namespace Game.Character
         private bool _isGrounded;
 
         public MoveState State => _state;
-        public bool IsGrounded => _isGrounded;
         public Vector3 Velocity { get; private set; }
 
         private void Reset()

@@ -12,11 +12,8 @@ namespace Game.UI
         public Color NormalColor = Color.white;
         public Color TintColor = Color.grey;
 
-        public bool IsTinted { get; private set; }
-
         public void Tint(bool state)
         {
-            IsTinted = state;
             if (_image == null)
             {
                 _image = GetComponent<Image>();

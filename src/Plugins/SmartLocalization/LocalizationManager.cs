@@ -20,11 +20,6 @@ namespace Plugins.SmartLocalization
         /// </summary>
         public static event Action<string> OnLocalizationChanged;
 
-        public static void ChangeLocalization(string languageCode)
-        {
-            OnLocalizationChanged?.Invoke(languageCode);
-        }
-
         public static string GetValueWithinCategory(string category, string name)
         {
             var value = Find(category, name);

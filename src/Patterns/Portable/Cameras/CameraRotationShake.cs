@@ -21,11 +21,6 @@ namespace Patterns.Portable.Cameras
         private float _timeLeft;
         private Quaternion _applied = Quaternion.identity;
 
-        public bool IsShaking
-        {
-            get { return _timeLeft > 0f; }
-        }
-
         public void Shake(float strength, float duration)
         {
             _strength = Mathf.Max(_strength * (_duration > 0 ? _timeLeft / _duration : 0f), strength);

@@ -71,8 +71,6 @@ namespace Patterns.Portable.SQLiteDatabase
 
         public string Path => GetPath(_name);
 
-        public bool IsOpen => _connection != null;
-
         #region Session
 
         /// <summary>

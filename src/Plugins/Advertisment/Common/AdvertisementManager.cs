@@ -18,11 +18,6 @@ namespace Plugins.Advertisment.Common
         /// </summary>
         public static event Action<string, object> OnRewarded;
 
-        /// <summary>
-        /// Raised with the placement when an ad could not be shown.
-        /// </summary>
-        public static event Action<string> OnFailed;
-
         public static bool IsAdsDisabled
         {
             get { return PlayerPrefs.GetInt(ADS_DISABLED_KEY, 0) == 1; }
@@ -54,7 +49,6 @@ namespace Plugins.Advertisment.Common
             {
                 Debug.Log("[AdvertisementManager] No ad network, " + type + " not shown");
                 _rewardCallback = null;
-                OnFailed?.Invoke(placementId);
             }
         }
 

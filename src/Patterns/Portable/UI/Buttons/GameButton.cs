@@ -16,8 +16,6 @@ namespace Patterns.Portable.UI.Buttons
 
         public event Action<GameButton> OnClick;
 
-        public bool IsToggled { get; private set; }
-
         public Button Button
         {
             get
@@ -45,7 +43,6 @@ namespace Patterns.Portable.UI.Buttons
 
         public void SetToggle(bool state)
         {
-            IsToggled = state;
             if (_activeState) _activeState.SetActive(state);
             if (_inactiveState) _inactiveState.SetActive(!state);
         }

@@ -18,11 +18,6 @@ namespace  Patterns.Portable.UI.UISlot.Modules
 
         private Action _onConfirm;
 
-        public bool IsAsking
-        {
-            get { return _onConfirm != null; }
-        }
-
         private void Awake()
         {
             if (_confirmButton) _confirmButton.onClick.AddListener(Confirm);
