@@ -17,22 +17,6 @@ namespace Patterns.Portable.CNControls.Scripts.CnInputSystem
 
         public event Action OnDrag;
         public event Action OnUp;
-
-        public void Drag(Vector2 localPosition)
-        {
-            IsActive = true;
-            LocalPosition = localPosition;
-            OnDrag?.Invoke();
-        }
-
-        /// <summary>Listeners read the last position; then the stick returns to its centre.</summary>
-        public void Release()
-        {
-            IsActive = false;
-            OnUp?.Invoke();
-            Value = 0f;
-            LocalPosition = Vector2.zero;
-        }
     }
 
     public class VirtualButton

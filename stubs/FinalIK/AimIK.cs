@@ -8,7 +8,6 @@ namespace RootMotion.FinalIK
         [System.Serializable]
         public class Bone
         {
-            public Transform transform;
             public float weight = 1f;
         }
 

@@ -266,7 +266,6 @@ namespace Zenject
         public ConcreteBinder<TContract> FromNewComponentOnNewGameObject() { _binding.Kind = BindKind.NewGameObject; return this; }
         public ConcreteBinder<TContract> UnderTransform(Transform parent) { _binding.Parent = parent; return this; }
         public ConcreteBinder<TContract> AsSingle() { _binding.Single = true; return this; }
-        public ConcreteBinder<TContract> AsTransient() { _binding.Single = false; return this; }
         public void NonLazy() { _binding.NonLazy = true; }
     }
 }

@@ -6,7 +6,6 @@ namespace SA.Android.GMS.Common
     /// <summary>A result that carries an object on success.</summary>
     public class AN_LinkedObjectResult<T> : SA_Result
     {
-        public AN_LinkedObjectResult(T data) { Data = data; }
         public AN_LinkedObjectResult(SA_Error error) : base(error) { }
 
         public T Data { get; }

@@ -5,7 +5,6 @@ namespace SA.Android.GMS.Games
 {
     public class AN_SnapshotMetadata
     {
-        public AN_SnapshotMetadata(string title) { Title = title; }
 
         public string Title { get; }
     }
@@ -14,8 +13,6 @@ namespace SA.Android.GMS.Games
     {
         private readonly AN_SnapshotMetadata _metadata;
         private byte[] _data = Array.Empty<byte>();
-
-        public AN_Snapshot(string title) { _metadata = new AN_SnapshotMetadata(title); }
 
         public AN_SnapshotMetadata GetMetadata() => _metadata;
         public void WriteBytes(byte[] data) => _data = (byte[])data.Clone();

@@ -25,7 +25,6 @@ namespace SA.Foundation.Templates
 
         public SA_Error Error { get; }
         public bool IsSucceeded => Error == null;
-        public bool IsFailed => Error != null;
     }
 }
 
@@ -36,7 +35,6 @@ namespace SA.Foundation.Events
         private readonly List<Action<T>> _listeners = new List<Action<T>>();
 
         public void AddListener(Action<T> listener) => _listeners.Add(listener);
-        public void RemoveListener(Action<T> listener) => _listeners.Remove(listener);
 
         public void Invoke(T value)
         {

@@ -5,7 +5,6 @@ namespace SA.CrossPlatform.Notifications
 {
     public class UM_NotificationRequest
     {
-        public UM_NotificationRequest(int identifier) { Identifier = identifier; }
 
         public int Identifier { get; }
     }

@@ -13,8 +13,6 @@ public class AndroidMessage
         Message = message;
     }
 
-    public static IReadOnlyList<AndroidMessage> Shown => _shown;
-
     public string Title { get; }
     public string Message { get; }
 
@@ -30,8 +28,6 @@ public class AndroidMessage
 public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
 {
     private readonly List<string> _toasts = new List<string>();
-
-    public IReadOnlyList<string> Toasts => _toasts;
 
     public void ShowToastNotification(string text)
     {

@@ -15,12 +15,6 @@ public class GooglePlayResult
 
 public class GP_SnapshotMeta
 {
-    public GP_SnapshotMeta(string title, string description, long lastModifiedTimestamp)
-    {
-        Title = title;
-        Description = description;
-        LastModifiedTimestamp = lastModifiedTimestamp;
-    }
 
     public string Title { get; }
     public string Description { get; }
@@ -29,14 +23,8 @@ public class GP_SnapshotMeta
 
 public class GP_Snapshot
 {
-    public GP_Snapshot(GP_SnapshotMeta meta, byte[] bytes)
-    {
-        this.meta = meta;
-        this.bytes = bytes ?? Array.Empty<byte>();
-    }
 
     public GP_SnapshotMeta meta { get; }
-    public byte[] bytes { get; }
 }
 
 public class GP_SpanshotLoadResult : GooglePlayResult
@@ -48,11 +36,6 @@ public class GP_SpanshotLoadResult : GooglePlayResult
 
 public class GP_SnapshotConflict
 {
-    public GP_SnapshotConflict(GP_Snapshot snapshot, GP_Snapshot conflictingSnapshot)
-    {
-        Snapshot = snapshot;
-        ConflictingSnapshot = conflictingSnapshot;
-    }
 
     public GP_Snapshot Snapshot { get; }
     public GP_Snapshot ConflictingSnapshot { get; }
@@ -63,7 +46,6 @@ public class GP_SnapshotConflict
 
 public class GooglePlayerTemplate
 {
-    public GooglePlayerTemplate(string name) { this.name = name; }
 
     public string name { get; }
 }

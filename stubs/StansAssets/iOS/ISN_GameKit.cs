@@ -7,12 +7,6 @@ namespace SA.iOS.GameKit
 {
     public class ISN_GKSavedGame
     {
-        public ISN_GKSavedGame(string name, string deviceName, DateTime modificationDate)
-        {
-            Name = name;
-            DeviceName = deviceName;
-            ModificationDate = modificationDate;
-        }
 
         public string Name { get; }
         public string DeviceName { get; }

@@ -51,9 +51,6 @@ namespace SA.iOS.UserNotifications
         /// <summary>The options granted by the last authorization request.</summary>
         public static int AuthorizedOptions { get; private set; }
 
-        /// <summary>The pending requests, in the order they were added.</summary>
-        public static IReadOnlyList<ISN_UNNotificationRequest> PendingRequests => _pending;
-
         public static void RequestAuthorization(int options, Action<SA_Result> callback)
         {
             AuthorizedOptions = options;

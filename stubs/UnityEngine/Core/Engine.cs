@@ -243,7 +243,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat) =>
             _invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = UnityEngine.Time.time + delay, Repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => _invokes.Any(i => i.Owner == owner && (method == null || i.Method == method));
         static void RunInvokes()
         {
             foreach (var entry in _invokes.ToArray())
@@ -299,12 +298,6 @@ namespace UnityEngine
         {
             foreach (var c in LiveComponents()) if (c is MonoBehaviour) CallMessage(c, "OnApplicationQuit");
             QuitRequested = true;
-        }
-
-        /// <summary>Sends a message such as OnApplicationPause(true) to every live script, as the platform does.</summary>
-        public static void Broadcast(string message, object arg = null)
-        {
-            foreach (var c in LiveComponents()) if (c is MonoBehaviour && c._awoken) CallMessage(c, message, arg);
         }
 
         /// <summary>Forgets all objects, scenes, coroutines and time: a fresh start (used between tests).</summary>

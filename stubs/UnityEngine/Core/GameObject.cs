@@ -36,10 +36,8 @@ namespace UnityEngine
         internal static void Forget(GameObject go) => _all.Remove(go);
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public Scene scene => new Scene(transform.root.gameObject._scene);
         public bool CompareTag(string t) => tag == t;
 
@@ -93,11 +91,7 @@ namespace UnityEngine
         static bool Live(Component c) => !c._destroyed;
         public T GetComponent<T>() { foreach (var c in ComponentList) if (c is T t && Live(c)) return t; return default; }
         public Component GetComponent(Type type) => ComponentList.FirstOrDefault(c => type.IsInstanceOfType(c) && Live(c));
-        public Component GetComponent(string type) => ComponentList.FirstOrDefault(c => c.GetType().Name == type && Live(c));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => ComponentList.Where(Live).OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => ComponentList.Where(c => type.IsInstanceOfType(c) && Live(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
@@ -128,10 +122,6 @@ namespace UnityEngine
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in SelfAndDescendants(false).ToArray()) go.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
         public static GameObject Find(string name)
         {
@@ -147,9 +137,6 @@ namespace UnityEngine
             }
             return AllLive().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => AllLive().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input: keys, mouse buttons and touches set by the host from typed commands.
+// Stand-in for Unity's UnityEngine.Input: keys and mouse buttons set by the host from typed commands.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,14 +12,9 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2,
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input
@@ -29,7 +24,6 @@ namespace UnityEngine
         static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static Vector3 mousePosition { get; set; }
 
         /// <summary>Host side: a key (or mouse button as Mouse0..2) goes down or up; the edge counts in the next frame.</summary>
         public static void SetKey(KeyCode key, bool down)
@@ -40,8 +34,6 @@ namespace UnityEngine
         }
         /// <summary>Host side: sets a named axis for GetAxis.</summary>
         public static void SetAxis(string name, float value) => _axes[name] = value;
-        /// <summary>Host side: the touches on the screen from now on.</summary>
-        public static void SetTouches(params Touch[] touches) { _touches.Clear(); _touches.AddRange(touches); }
         internal static void BeginFrame() { }
         /// <summary>A fresh start: no key, touch or axis held (their edges count by frame, and the frame count starts over).</summary>
         internal static void Reset() { _keys.Clear(); _touches.Clear(); _axes.Clear(); }
@@ -50,17 +42,9 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => _keys.TryGetValue(key, out var k) && k.downFrame == Time.frameCount;
         public static bool GetKeyUp(KeyCode key) => _keys.TryGetValue(key, out var k) && k.upFrame == Time.frameCount;
         public static bool GetKey(string name) => GetKey(KeyName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyName(name));
         static KeyCode KeyName(string name) => name == "=" ? KeyCode.Equals : name == "-" ? KeyCode.Minus : System.Enum.TryParse<KeyCode>(name, true, out var k) ? k : KeyCode.None;
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button) || (button == 0 && simulateMouseWithTouches && _touches.Count > 0);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => _axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static int touchCount => _touches.Count;
-        public static Touch GetTouch(int index) => _touches[index];
-        public static Touch[] touches => _touches.ToArray();
-        public static bool anyKey { get { foreach (var k in _keys.Values) if (k.held) return true; return _touches.Count > 0; } }
     }
 }

@@ -55,6 +55,5 @@ namespace UnityEngine
             try { return JsonConvert.DeserializeObject(json, type, Settings); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         string _name;
 
         public virtual string name { get => _name ?? GetType().Name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => _id;
 
         public static bool operator ==(Object a, Object b)
@@ -29,12 +28,7 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, position, rotation);
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, position, rotation);
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
@@ -44,7 +38,6 @@ namespace UnityEngine
             else Engine.DelayedDestroy(obj, Time.time + t);
         }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -68,6 +61,4 @@ namespace UnityEngine
             return found.ToArray();
         }
     }
-
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -15,13 +15,7 @@ namespace UnityEngine
         public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? string.Empty); }
         public TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text => Encoding.UTF8.GetString(_bytes);
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 
     public static class Resources
@@ -54,13 +48,5 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object =>
             _registered.Keys.Where(k => k.StartsWith(path.TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase) || k.Equals(path, StringComparison.OrdinalIgnoreCase))
                 .Select(k => Load(k, typeof(T)) as T).Where(x => x != null).ToArray();
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            var request = new ResourceRequest { asset = Load<T>(path) };
-            request.Complete();
-            return request;
-        }
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 }

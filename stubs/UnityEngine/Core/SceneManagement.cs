@@ -23,9 +23,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { Data = data; }
         public string name => Data?.Name;
         public string path => Data == null ? null : "Assets/Scenes/" + Data.Name + ".unity";
-        public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.IsLoaded;
-        public int rootCount => Data?.Roots.Count ?? 0;
         public int handle => Data?.GetHashCode() ?? 0;
         public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects() => Data?.Roots.Where(g => g).ToArray() ?? new GameObject[0];
@@ -46,7 +44,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>Host side: a scene of the build, made by a method that creates its GameObjects.</summary>
         public static void Register(string name, Action build)
@@ -60,7 +57,6 @@ namespace UnityEngine.SceneManagement
             var name = System.IO.Path.GetFileNameWithoutExtension(nameOrPath ?? string.Empty);
             return _registry.FindIndex(p => p.Key == name);
         }
-        public static int sceneCountInBuildSettings => _registry.Count;
         public static int sceneCount => _loaded.Count;
         public static Scene GetSceneAt(int index) => new Scene(_loaded[index]);
 
@@ -77,26 +73,15 @@ namespace UnityEngine.SceneManagement
             }
         }
         public static Scene GetActiveScene() => new Scene(ActiveSceneData);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            var old = GetActiveScene();
-            _active = scene.Data;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
         public static Scene GetSceneByName(string name) => new Scene(_loaded.FirstOrDefault(s => s.Name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(_loaded.FirstOrDefault(s => s.BuildIndex == index));
         public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.MoveToScene(scene.Data);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode, false);
-        public static void LoadScene(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(_registry[index].Key, mode);
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode, false);
         public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(_registry[index].Key, mode);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Queue(sceneName, LoadSceneMode.Additive, true);
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Queue(scene.name, LoadSceneMode.Additive, true);
 
         static AsyncOperation Queue(string name, LoadSceneMode mode, bool unload)
         {

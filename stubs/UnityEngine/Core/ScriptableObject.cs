@@ -15,6 +15,5 @@ namespace UnityEngine
             Engine.CallMessage(so, "OnEnable");
             return so;
         }
-        public void SetDirty() { }
     }
 }

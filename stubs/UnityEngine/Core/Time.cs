@@ -6,12 +6,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - _levelLoadTime;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
-        public static float fixedTime => time;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         static float _levelLoadTime;

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public bool hasChanged { get; set; }
 
         internal void MoveStateTo(Transform other)
         {
@@ -54,16 +53,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => Children[index];
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() => _parent != null ? _parent.Children.IndexOf(this) : 0;
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent.Children.Remove(this);
-            _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in Children.ToArray()) c.SetParent(null); }
         public Transform Find(string path)
         {
             Transform current = this;
@@ -74,7 +63,6 @@ namespace UnityEngine
             }
             return current;
         }
-        public Transform FindChild(string path) => Find(path);
 
         public Vector3 position
         {
@@ -95,15 +83,12 @@ namespace UnityEngine
 
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var local = Quaternion.Inverse(rotation) * (p - position);
             var s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
         public Vector3 InverseTransformVector(Vector3 v)
         {
@@ -111,10 +96,6 @@ namespace UnityEngine
             var s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
-
-        public void Translate(Vector3 t) => Translate(t, Space.Self);
-        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
         public void Rotate(Vector3 euler, Space relativeTo)
         {
@@ -129,20 +110,6 @@ namespace UnityEngine
             var q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var dir = worldPosition - position;
-            if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
         }
     }
 }

@@ -43,21 +43,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Count;
 
-        public Keyframe this[int index] => m_Keys[index];
-
-        // Adds the key unless one exists at that time; returns its index or -1.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-            m_Keys.Insert(i, key);
-            return i;
-        }
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;
@@ -79,12 +64,6 @@ namespace UnityEngine
             float h01 = -2f * s3 + 3f * s2;
             float h11 = s3 - s2;
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
     }
 }

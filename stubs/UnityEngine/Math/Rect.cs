@@ -13,9 +13,6 @@ namespace UnityEngine
         private float m_Height;
 
         public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
         public float x { get => m_XMin; set => m_XMin = value; }
         public float y { get => m_YMin; set => m_YMin = value; }
@@ -28,8 +25,6 @@ namespace UnityEngine
             get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
             set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
         }
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
         public float xMin { get => m_XMin; set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
         public float yMin { get => m_YMin; set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
         public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
@@ -38,11 +33,6 @@ namespace UnityEngine
         public bool Contains(Vector2 point)
             => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
-        public bool Overlaps(Rect other)
-            => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
         public bool Equals(Rect other) => m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height;
         public override bool Equals(object other) => other is Rect r && Equals(r);
         public override int GetHashCode() => HashCode.Combine(m_XMin, m_YMin, m_Width, m_Height);

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     /// <summary>Listener list shared by the UnityEvent forms; Invoke runs a snapshot in order.</summary>
     [Serializable]
@@ -17,7 +15,6 @@ namespace UnityEngine.Events
         readonly List<Delegate> _listeners = new List<Delegate>();
 
         protected void AddDelegate(Delegate d) { if (d != null) _listeners.Add(d); }
-        protected void RemoveDelegate(Delegate d) { int i = _listeners.LastIndexOf(d); if (i >= 0) _listeners.RemoveAt(i); }
         protected Delegate[] Snapshot() => _listeners.ToArray();
 
         public void RemoveAllListeners() => _listeners.Clear();
@@ -27,7 +24,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddDelegate(call);
-        public void RemoveListener(UnityAction call) => RemoveDelegate(call);
         public void Invoke() { foreach (var d in Snapshot()) ((UnityAction)d)(); }
     }
 
@@ -35,31 +31,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddDelegate(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
         public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddDelegate(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveDelegate(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddDelegate(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveDelegate(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddDelegate(call);
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveDelegate(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (var d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3); }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public virtual bool raycastTarget { get; set; } = true;
 
         // Unity fades the renderer's tint (multiplied with color) over the duration; with no renderer
         // here the tint takes its target at once and color is left as it is, as in Unity.

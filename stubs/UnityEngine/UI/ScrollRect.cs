@@ -6,6 +6,5 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content { get; set; }
     }
 }

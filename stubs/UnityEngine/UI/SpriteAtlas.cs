@@ -13,13 +13,6 @@ namespace UnityEngine.U2D
 
         public int spriteCount => _sprites.Count;
 
-        // Like Unity, the atlas hands out copies named "<name>(Clone)".
-        public Sprite GetSprite(string name)
-        {
-            var s = _sprites.Find(x => x.name == name);
-            return s == null ? null : s.Copy(s.name + "(Clone)");
-        }
-
         public int GetSprites(Sprite[] sprites)
         {
             int n = Math.Min(sprites.Length, _sprites.Count);

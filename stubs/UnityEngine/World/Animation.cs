@@ -9,7 +9,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public bool legacy { get; set; }
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
         public void AddEvent(AnimationEvent evt) => events = events.Concat(new[] { evt }).OrderBy(e => e.time).ToArray();
@@ -47,14 +46,6 @@ namespace UnityEngine
         [NonSerialized] float _startTime;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
-
-        public void AddClip(AnimationClip c, string newName)
-        {
-            if (c == null) return;
-            c.name = newName;
-            _clips.Add(c);
-        }
 
         AnimationClip Find(string name) => clip != null && clip.name == name ? clip : _clips.FirstOrDefault(c => c.name == name);
 
@@ -67,10 +58,5 @@ namespace UnityEngine
             _startTime = Time.time;
             return true;
         }
-        public void Stop() => _playing = null;
-        public void Stop(string name) { if (_playing != null && _playing.name == name) _playing = null; }
-
-        public bool isPlaying => enabled && _playing != null && Time.time - _startTime < _playing.length;
-        public bool IsPlaying(string name) => isPlaying && _playing.name == name;
     }
 }

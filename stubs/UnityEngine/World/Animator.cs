@@ -32,8 +32,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool isInitialized => runtimeAnimatorController != null;
-        public int layerCount => _layers.Count;
 
         public static int StringToHash(string name)
         {
@@ -47,23 +45,10 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => _floats[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => _floats[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(StringToHash(name), value, dampTime, deltaTime);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime)
-        {
-            float current = GetFloat(id);
-            _floats[id] = dampTime <= 0f ? value : Mathf.Lerp(current, value, deltaTime / dampTime);
-        }
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
 
         public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => _ints[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => _ints.TryGetValue(id, out var v) ? v : 0;
 
         public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => _bools[id] = value;
         /// <summary>A trigger reads as true while it is set and not yet consumed.</summary>
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => (_bools.TryGetValue(id, out var v) && v) || _triggers.ContainsKey(id);
@@ -81,7 +66,6 @@ namespace UnityEngine
         }
 
         public void SetLayerWeight(int layerIndex, float weight) => Layer(layerIndex).Weight = weight;
-        public float GetLayerWeight(int layerIndex) => Layer(layerIndex).Weight;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
@@ -93,20 +77,6 @@ namespace UnityEngine
             l.NextEvent = 0;
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f)
-        {
-            Play(stateName, layer, normalizedTimeOffset);
-            Layer(layer).TransitionEnd = Time.time + normalizedTransitionDuration * ClipLength(stateName);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            Play(stateName, layer, 0f);
-            var l = Layer(layer);
-            l.StartTime -= fixedTimeOffset;
-            l.TransitionEnd = Time.time + fixedTransitionDuration;
-        }
-
         public bool IsInTransition(int layerIndex) => Time.time < Layer(layerIndex).TransitionEnd;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -114,11 +84,6 @@ namespace UnityEngine
             var l = Layer(layerIndex);
             float length = ClipLength(l.State);
             return new AnimatorStateInfo(l.State, length, (Time.time - l.StartTime) * speed / length, speed);
-        }
-
-        public void Rebind()
-        {
-            _floats.Clear(); _ints.Clear(); _bools.Clear(); _triggers.Clear(); _layers.Clear();
         }
 
         /// <summary>Length of the controller's clip with the state's name, 1 second when there is none.</summary>
@@ -187,8 +152,6 @@ namespace UnityEngine
         public float length { get; }
         public float normalizedTime { get; }
         public float speed { get; }
-        public int shortNameHash => Animator.StringToHash(_name);
-        public int fullPathHash => Animator.StringToHash(_name);
         public bool IsName(string name) => _name == name;
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for Unity's audio: AudioClip (name, length), AudioSource (plays a clip for its length, silently) and
-// AudioListener (global volume and pause).
+// Stand-in for Unity's audio: AudioClip (name, length), AudioSource (plays a clip for its length, silently).
 using System;
 
 namespace UnityEngine
@@ -15,12 +14,6 @@ namespace UnityEngine
             => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
     public class AudioSource : Behaviour
     {
         [NonSerialized] bool _playing, _paused;
@@ -30,12 +23,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
         /// <summary>The last clip given to PlayOneShot and its volume scale.</summary>
         [field: NonSerialized] public AudioClip lastOneShot { get; private set; }
         [field: NonSerialized] public float lastOneShotVolume { get; private set; }
@@ -74,12 +62,6 @@ namespace UnityEngine
             if (!_playing || _paused) return;
             _paused = true;
             _pausedAt = Now;
-        }
-        public void UnPause()
-        {
-            if (!_paused) return;
-            _startTime += Now - _pausedAt;
-            _paused = false;
         }
 
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);

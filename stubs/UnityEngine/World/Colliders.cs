@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
 
         /// <summary>The rigidbody on this object or its nearest parent.</summary>
         public Rigidbody attachedRigidbody => gameObject != null ? GetComponentInParent<Rigidbody>() : null;
@@ -24,9 +23,6 @@ namespace UnityEngine
                 return new Bounds(transform.TransformPoint(center), Physics.RotatedExtents(scaled, transform.rotation) * 2f);
             }
         }
-
-        public Vector3 ClosestPoint(Vector3 position) => ClosestPointInternal(position);
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
@@ -56,28 +52,6 @@ namespace UnityEngine
         internal override void LocalShape(out Vector3 c, out Vector3 half) { c = center; half = size * 0.5f; }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        internal override void LocalShape(out Vector3 c, out Vector3 half) { c = center; half = new Vector3(radius, radius, radius); }
-
-        float WorldRadius
-        {
-            get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
-        }
-
-        internal override Vector3 ClosestPointInternal(Vector3 p)
-        {
-            Vector3 c = transform.TransformPoint(center), d = p - c;
-            float r = WorldRadius;
-            return d.sqrMagnitude <= r * r ? p : c + d.normalized * r;
-        }
-
-        internal override bool IntersectRay(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
-            => Physics.RaySphere(origin, dir, transform.TransformPoint(center), WorldRadius + radius, out t, out normal);
-    }
-
     public class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
@@ -93,23 +67,9 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
-        internal override void LocalShape(out Vector3 c, out Vector3 half)
-        {
-            if (sharedMesh == null) { c = Vector3.zero; half = Vector3.zero; return; }
-            c = sharedMesh.bounds.center; half = sharedMesh.bounds.extents;
-        }
-    }
-
     public struct ContactPoint
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float separation { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
     }
 }

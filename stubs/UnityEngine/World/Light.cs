@@ -4,7 +4,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 
     public class Light : Behaviour
     {
@@ -12,9 +11,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
         public int cullingMask { get; set; } = -1;
 
         /// <summary>Enabled lights of the type on active objects whose culling mask takes the layer (any layer when negative).</summary>

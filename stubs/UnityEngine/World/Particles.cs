@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.ParticleSystem, ParticleCollisionEvent and ParticlePhysicsExtensions: a system
-// plays for its duration (forever when looping) and counts what it emits; no particle is simulated, so only
+// plays for its duration (forever when looping); no particle is simulated, so only
 // collisions recorded on it are reported.
 using System;
 using System.Collections.Generic;
@@ -8,40 +8,19 @@ namespace UnityEngine
 {
     public struct ParticleCollisionEvent
     {
-        public ParticleCollisionEvent(Vector3 intersection, Vector3 normal, Vector3 velocity, Component colliderComponent)
-        {
-            this.intersection = intersection;
-            this.normal = normal;
-            this.velocity = velocity;
-            this.colliderComponent = colliderComponent;
-        }
         public Vector3 intersection { get; }
-        public Vector3 normal { get; }
-        public Vector3 velocity { get; }
         public Component colliderComponent { get; }
     }
 
     public class ParticleSystem : Component
     {
-        public struct MainModule
-        {
-            readonly ParticleSystem _system;
-            internal MainModule(ParticleSystem system) { _system = system; }
-            public float duration { get => _system._duration; set => _system._duration = value; }
-            public bool loop { get => _system._loop; set => _system._loop = value; }
-            public bool playOnAwake { get => _system._playOnAwake; set => _system._playOnAwake = value; }
-        }
 
         internal float _duration = 5f;
         internal bool _loop = true;
         internal bool _playOnAwake = true;
         [NonSerialized] bool _playing, _paused;
         [NonSerialized] float _startTime, _pausedAt;
-        [NonSerialized] int _particleCount;
         [NonSerialized] internal readonly List<ParticleCollisionEvent> _collisions = new List<ParticleCollisionEvent>();
-
-        public MainModule main => new MainModule(this);
-        public int particleCount => _particleCount;
         public float time => _playing ? ((_paused ? _pausedAt : Time.time) - _startTime) % Math.Max(_duration, 1e-6f) : 0f;
 
         public bool isPlaying
@@ -54,8 +33,6 @@ namespace UnityEngine
                 return false;
             }
         }
-        public bool isPaused => _playing && _paused;
-        public bool isStopped => !isPlaying && !_paused;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -65,14 +42,6 @@ namespace UnityEngine
             _playing = true;
             _paused = false;
             if (withChildren) ForChildren(p => p.Play(false));
-        }
-
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren)
-        {
-            _playing = false;
-            _paused = false;
-            if (withChildren) ForChildren(p => p.Stop(false));
         }
 
         public void Pause() => Pause(true);
@@ -85,12 +54,9 @@ namespace UnityEngine
         public void Clear() => Clear(true);
         public void Clear(bool withChildren)
         {
-            _particleCount = 0;
             _collisions.Clear();
             if (withChildren) ForChildren(p => p.Clear(false));
         }
-
-        public void Emit(int count) => _particleCount += Math.Max(0, count);
 
         void ForChildren(Action<ParticleSystem> action)
         {

@@ -46,20 +46,13 @@ namespace UnityEngine
         // ---- SphereCast ----
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => First(Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction, null), out hitInfo);
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => First(Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, null), out hitInfo);
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction, null).ToArray();
-        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, null).ToArray();
 
         // ---- Overlaps ----
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Candidates(layerMask, queryTriggerInteraction, null)
                 .Where(c => (c.ClosestPointInternal(position) - position).sqrMagnitude <= radius * radius).ToArray();
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
 
         /// <summary>The query box is turned into its world axis-aligned bounds and tested against each collider's bounds.</summary>
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -73,7 +66,6 @@ namespace UnityEngine
                 return bmin.x <= max.x && bmax.x >= min.x && bmin.y <= max.y && bmax.y >= min.y && bmin.z <= max.z && bmax.z >= min.z;
             }).ToArray();
         }
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
 
         // ---- trigger messages ----
         static readonly HashSet<(int, int)> _touching = new HashSet<(int, int)>();
@@ -169,18 +161,6 @@ namespace UnityEngine
             }
             t = tEnter;
             return tEnter <= tExit && tEnter > 0f;
-        }
-
-        internal static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 center, float radius, out float t, out Vector3 normal)
-        {
-            Vector3 m = origin - center;
-            float b = Vector3.Dot(m, dir), c = m.sqrMagnitude - radius * radius;
-            float disc = b * b - c;
-            t = 0f; normal = Vector3.zero;
-            if (c <= 0f || disc < 0f || b > 0f) return false;
-            t = -b - (float)Math.Sqrt(disc);
-            normal = (origin + dir * t - center).normalized;
-            return t > 0f;
         }
     }
 }

@@ -12,9 +12,6 @@ namespace UnityEngine
         [NonSerialized] readonly HashSet<Material> _instanced = new HashSet<Material>();
 
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool receiveShadows { get; set; } = true;
 
         public Material sharedMaterial
         {
@@ -81,22 +78,6 @@ namespace UnityEngine
             half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z));
             return new Bounds(transform.TransformPoint(local.center), Physics.RotatedExtents(half, transform.rotation) * 2f);
         }
-
-        /// <summary>True while enabled on an active object whose bounds' center some enabled camera has in view.</summary>
-        public bool isVisible
-        {
-            get
-            {
-                if (!enabled || !gameObject.activeInHierarchy) return false;
-                Vector3 c = bounds.center;
-                foreach (var cam in Object.FindObjectsOfType<Camera>())
-                {
-                    Vector3 v = cam.WorldToViewportPoint(c);
-                    if (v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f && v.z >= cam.nearClipPlane && v.z <= cam.farClipPlane) return true;
-                }
-                return false;
-            }
-        }
     }
 
     public class MeshRenderer : Renderer { }
@@ -110,23 +91,8 @@ namespace UnityEngine
     public class Mesh : Object
     {
         Vector3[] _vertices = new Vector3[0];
-
-        public Vector3[] vertices
-        {
-            get => (Vector3[])_vertices.Clone();
-            set { _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); }
-        }
         public int[] triangles { get; set; } = new int[0];
-        public int vertexCount => _vertices.Length;
         public Bounds bounds { get; set; }
-
-        public void RecalculateBounds()
-        {
-            if (_vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-            var b = new Bounds(_vertices[0], Vector3.zero);
-            foreach (var v in _vertices) b.Encapsulate(v);
-            bounds = b;
-        }
 
         public void Clear() { _vertices = new Vector3[0]; triangles = new int[0]; bounds = new Bounds(Vector3.zero, Vector3.zero); }
     }
@@ -137,11 +103,6 @@ namespace UnityEngine
 
         public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
 
         public int positionCount
         {
@@ -153,17 +114,8 @@ namespace UnityEngine
                 _positions = resized;
             }
         }
-
-        public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
         /// <summary>Copies as many points as positionCount holds.</summary>
         public void SetPositions(Vector3[] positions) => Array.Copy(positions, _positions, Math.Min(positions.Length, _positions.Length));
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, _positions.Length);
-            Array.Copy(_positions, positions, n);
-            return n;
-        }
 
         internal override Bounds WorldBounds()
         {

@@ -24,10 +24,8 @@ namespace UnityEngine
         public bool detectCollisions { get; set; } = true;
         [field: NonSerialized] public Vector3 velocity { get; set; }
         [field: NonSerialized] public Vector3 angularVelocity { get; set; }
-        public bool IsSleeping() => _sleeping;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -40,26 +38,10 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: velocity += force; break;
             }
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            _sleeping = false;
-            switch (mode)
-            {
-                case ForceMode.Force: angularVelocity += torque / Mathf.Max(mass, 1e-6f) * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: angularVelocity += torque * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: angularVelocity += torque / Mathf.Max(mass, 1e-6f); break;
-                case ForceMode.VelocityChange: angularVelocity += torque; break;
-            }
-        }
 
         /// <summary>Moves the body to the position at the next physics step.</summary>
         public void MovePosition(Vector3 target) { _hasMove = true; _movePosition = target; }
-        public void MoveRotation(Quaternion target) { _hasTurn = true; _moveRotation = target; }
         public void Sleep() { _sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() => _sleeping = false;
 
         /// <summary>One physics step, called by the engine loop each frame.</summary>
         void FixedUpdate()

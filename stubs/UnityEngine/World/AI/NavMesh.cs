@@ -17,9 +17,6 @@ namespace UnityEngine.AI
 
     public struct OffMeshLinkData
     {
-        public bool valid { get; set; }
-        public bool activated { get; set; }
-        public Vector3 startPos { get; set; }
         public Vector3 endPos { get; set; }
     }
 
@@ -28,18 +25,10 @@ namespace UnityEngine.AI
         internal Vector3[] _corners = new Vector3[0];
         public Vector3[] corners => (Vector3[])_corners.Clone();
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public void ClearCorners() { _corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int n = System.Math.Min(results.Length, _corners.Length);
-            System.Array.Copy(_corners, results, n);
-            return n;
-        }
     }
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
 
         /// <summary>Every point is on the mesh: the hit is the source position itself, except that the Walkable area
         /// (mask bit 1) is baked on the ground: within maxDistance above or below, a point lands on the highest top of
@@ -54,13 +43,6 @@ namespace UnityEngine.AI
                 if (ground.Length > 0) position = ground[0].point;
             }
             hit = new NavMeshHit { position = position, normal = Vector3.up, distance = Vector3.Distance(position, sourcePosition), mask = areaMask, hit = true };
-            return true;
-        }
-
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
-        {
-            path._corners = new[] { sourcePosition, targetPosition };
-            path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
     }

@@ -14,34 +14,19 @@ namespace UnityEngine.AI
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float baseOffset { get; set; }
-        public bool autoBraking { get; set; } = true;
-        public bool autoTraverseOffMeshLink { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public int avoidancePriority { get; set; } = 50;
-        public int areaMask { get; set; } = NavMesh.AllAreas;
         public bool isStopped { get; set; }
         [field: NonSerialized] public Vector3 velocity { get; set; }
 
         public bool isOnNavMesh => isActiveAndEnabled;
-        public bool hasPath => _hasPath;
         public bool pathPending => false;
-        public bool isPathStale => false;
         public bool isOnOffMeshLink => false;
         public OffMeshLinkData currentOffMeshLinkData => default;
-        public void CompleteOffMeshLink() { }
-        public NavMeshPathStatus pathStatus => _hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid;
-
-        public Vector3 nextPosition
-        {
-            get => CurrentPosition;
-            set { _simPosition = value; _simValid = true; }
-        }
 
         Vector3 CurrentPosition => updatePosition || !_simValid ? transform.position : _simPosition;
 
@@ -50,8 +35,6 @@ namespace UnityEngine.AI
             get => _hasPath ? _destination : CurrentPosition;
             set => SetDestination(value);
         }
-
-        public Vector3 steeringTarget => _hasPath ? _destination : CurrentPosition;
 
         public NavMeshPath path
         {
@@ -99,8 +82,6 @@ namespace UnityEngine.AI
             _hasPath = true;
             return true;
         }
-
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath newPath) => NavMesh.CalculatePath(CurrentPosition, targetPosition, areaMask, newPath);
 
         public void ResetPath()
         {
