@@ -30,42 +30,24 @@ namespace PG.Billing.Verification
         {
             ProductID = productId;
             Token = token;
-            Account = account;
-            PurchaseType = purchaseType;
-            StoreType = storeType;
         }
 
         public string ProductID { get; }
         public string Token { get; }
-        public string Account { get; }
-        public PurchaseType PurchaseType { get; }
-        public StoreType StoreType { get; }
     }
 
     public class VerificationTimers
     {
         public VerificationTimers(float delay, float maxVerificationTime, float reconnectionTime)
         {
-            Delay = delay;
-            MaxVerificationTime = maxVerificationTime;
-            ReconnectionTime = reconnectionTime;
         }
-
-        public float Delay { get; }
-        public float MaxVerificationTime { get; }
-        public float ReconnectionTime { get; }
     }
 
     public class ConnectionInfo
     {
         public ConnectionInfo(string address, int port)
         {
-            Address = address;
-            Port = port;
         }
-
-        public string Address { get; }
-        public int Port { get; }
     }
 
     /// <summary>Names a certificate in Resources; it is never loaded, as nothing is sent.</summary>
@@ -73,11 +55,6 @@ namespace PG.Billing.Verification
     {
         public ResourcesCertificateStorage(string path, string password)
         {
-            Path = path;
-            Password = password;
         }
-
-        public string Path { get; }
-        public string Password { get; }
     }
 }

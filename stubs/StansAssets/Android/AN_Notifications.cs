@@ -10,10 +10,9 @@ namespace SA.Android.App
         public class Builder
         {
             public string ContentTitle { get; private set; }
-            public string ContentText { get; private set; }
 
             public void SetContentTitle(string title) => ContentTitle = title;
-            public void SetContentText(string text) => ContentText = text;
+            public void SetContentText(string text) { }
         }
     }
 

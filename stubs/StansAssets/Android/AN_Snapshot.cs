@@ -5,7 +5,6 @@ namespace SA.Android.GMS.Games
 {
     public class AN_SnapshotMetadata
     {
-
         public string Title { get; }
     }
 
@@ -22,14 +21,13 @@ namespace SA.Android.GMS.Games
     public class AN_SnapshotMetadataChange
     {
         public string Description { get; private set; }
-        public long PlayedTimeMillis { get; private set; }
 
         public class Builder
         {
             private readonly AN_SnapshotMetadataChange _change = new AN_SnapshotMetadataChange();
 
             public Builder SetDescription(string description) { _change.Description = description; return this; }
-            public Builder SetPlayedTimeMillis(long millis) { _change.PlayedTimeMillis = millis; return this; }
+            public Builder SetPlayedTimeMillis(long millis) { return this; }
             public AN_SnapshotMetadataChange Build() => _change;
         }
     }

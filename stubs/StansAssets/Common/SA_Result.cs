@@ -35,11 +35,5 @@ namespace SA.Foundation.Events
         private readonly List<Action<T>> _listeners = new List<Action<T>>();
 
         public void AddListener(Action<T> listener) => _listeners.Add(listener);
-
-        public void Invoke(T value)
-        {
-            foreach (var listener in _listeners.ToArray())
-                listener(value);
-        }
     }
 }

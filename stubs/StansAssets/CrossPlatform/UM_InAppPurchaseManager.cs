@@ -40,11 +40,9 @@ public class UM_BillingConnectionResult
     public UM_BillingConnectionResult(bool isSuccess, string message)
     {
         this.isSuccess = isSuccess;
-        this.message = message;
     }
 
     public bool isSuccess { get; }
-    public string message { get; }
 }
 
 public class UM_InAppClient

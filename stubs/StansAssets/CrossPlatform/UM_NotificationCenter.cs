@@ -5,7 +5,6 @@ namespace SA.CrossPlatform.Notifications
 {
     public class UM_NotificationRequest
     {
-
         public int Identifier { get; }
     }
 

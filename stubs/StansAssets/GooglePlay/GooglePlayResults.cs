@@ -15,7 +15,6 @@ public class GooglePlayResult
 
 public class GP_SnapshotMeta
 {
-
     public string Title { get; }
     public string Description { get; }
     public long LastModifiedTimestamp { get; }
@@ -23,7 +22,6 @@ public class GP_SnapshotMeta
 
 public class GP_Snapshot
 {
-
     public GP_SnapshotMeta meta { get; }
 }
 
@@ -36,16 +34,13 @@ public class GP_SpanshotLoadResult : GooglePlayResult
 
 public class GP_SnapshotConflict
 {
-
     public GP_Snapshot Snapshot { get; }
     public GP_Snapshot ConflictingSnapshot { get; }
-    public GP_Snapshot Resolved { get; private set; }
 
-    public void Resolve(GP_Snapshot snapshot) => Resolved = snapshot;
+    public void Resolve(GP_Snapshot snapshot) { }
 }
 
 public class GooglePlayerTemplate
 {
-
     public string name { get; }
 }

@@ -7,7 +7,6 @@ namespace SA.iOS.GameKit
 {
     public class ISN_GKSavedGame
     {
-
         public string Name { get; }
         public string DeviceName { get; }
         public DateTime ModificationDate { get; }

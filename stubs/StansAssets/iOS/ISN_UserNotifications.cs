@@ -23,11 +23,9 @@ namespace SA.iOS.UserNotifications
         public ISN_UNTimeIntervalNotificationTrigger(int timeInterval, bool repeats)
         {
             TimeInterval = timeInterval;
-            Repeats = repeats;
         }
 
         public int TimeInterval { get; }
-        public bool Repeats { get; }
     }
 
     public class ISN_UNNotificationRequest
@@ -48,12 +46,8 @@ namespace SA.iOS.UserNotifications
     {
         private static readonly List<ISN_UNNotificationRequest> _pending = new List<ISN_UNNotificationRequest>();
 
-        /// <summary>The options granted by the last authorization request.</summary>
-        public static int AuthorizedOptions { get; private set; }
-
         public static void RequestAuthorization(int options, Action<SA_Result> callback)
         {
-            AuthorizedOptions = options;
             callback?.Invoke(new SA_Result());
         }
 

@@ -26,10 +26,8 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
         public static string identifier => "com.brilavioltd.survival.clans";
-        public static string version => "1.0";
         public static string productName => "Game";
 
         public static bool CanStreamedLevelBeLoaded(string levelName) => SceneManagement.SceneManager.IsRegistered(levelName);
-        public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
     }
 }

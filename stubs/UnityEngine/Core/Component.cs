@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (coroutines, Invoke, messages).
+// Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (coroutines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,12 +23,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Behaviour : Component
     {
@@ -48,7 +43,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -59,16 +53,7 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine, null);
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-            var routine = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
-            return Engine.StartCoroutine(this, routine, methodName);
-        }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.Root == routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
-
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
     }
 }

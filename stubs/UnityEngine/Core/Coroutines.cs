@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour Owner;
         internal readonly IEnumerator Root;
-        internal readonly string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal bool Done, WaitEndOfFrame;
         internal object Waiting;
@@ -19,7 +18,7 @@ namespace UnityEngine
         internal float WaitUntilTime;
         internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
         {
-            Owner = owner; Root = root; MethodName = methodName; Stack.Push(root);
+            Owner = owner; Root = root; Stack.Push(root);
         }
     }
 

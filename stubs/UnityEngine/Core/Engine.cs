@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: lifecycle calls in Unity's order, the frame loop the host drives,
-// coroutines, Invoke and deferred destruction. Not a Unity API: the host and the other stand-ins call it.
+// coroutines and deferred destruction. Not a Unity API: the host and the other stand-ins call it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace UnityEngine
         static readonly List<Component> _pendingAwake = new List<Component>();
         static int _deferDepth;
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
         static readonly List<Object> _destroyQueue = new List<Object>();
         static readonly List<KeyValuePair<float, Object>> _delayedDestroy = new List<KeyValuePair<float, Object>>();
         internal static SceneData BuildTarget;
@@ -140,7 +139,7 @@ namespace UnityEngine
         static object DefaultOf(Type t) => t.IsValueType ? Activator.CreateInstance(t) : null;
 
         // ---- frame loop ----
-        /// <summary>Runs one frame: scene loads, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, destruction.</summary>
+        /// <summary>Runs one frame: scene loads, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Frame()
         {
             SceneManager.ProcessLoads();
@@ -153,7 +152,6 @@ namespace UnityEngine
             Physics.SimulateTriggers();
             foreach (var c in LiveComponents()) if (c._started && IsRunning(c)) CallMessage(c, "Update");
             RunCoroutines(false);
-            RunInvokes();
             foreach (var c in LiveComponents()) if (c._started && IsRunning(c)) CallMessage(c, "LateUpdate");
             RunCoroutines(true);
             foreach (var pair in _delayedDestroy.Where(p => p.Key <= Time.time).ToArray()) { _delayedDestroy.Remove(pair); QueueDestroy(pair.Value); }
@@ -238,22 +236,6 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-        class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat) =>
-            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = UnityEngine.Time.time + delay, Repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-        static void RunInvokes()
-        {
-            foreach (var entry in _invokes.ToArray())
-            {
-                if (entry.Owner == null) { _invokes.Remove(entry); continue; }
-                if (entry.Time > UnityEngine.Time.time || !entry.Owner.isActiveAndEnabled) continue;
-                if (entry.Repeat > 0f) entry.Time += entry.Repeat; else _invokes.Remove(entry);
-                CallMessage(entry.Owner, entry.Method);
-            }
-        }
-
         // ---- destruction ----
         internal static void QueueDestroy(Object obj) { if (!_destroyQueue.Contains(obj)) _destroyQueue.Add(obj); }
         internal static void DelayedDestroy(Object obj, float time) => _delayedDestroy.Add(new KeyValuePair<float, Object>(time, obj));
@@ -288,7 +270,7 @@ namespace UnityEngine
         {
             if (c._destroyed) return;
             Disable(c);
-            if (c is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) StopCoroutines(mb, x => true);
             if (c._awoken) CallMessage(c, "OnDestroy");
             c._destroyed = true;
         }
@@ -304,7 +286,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in GameObject.AllLive().Where(g => g.transform.parent == null).ToArray()) DestroyNow(go);
-            _coroutines.Clear(); _invokes.Clear(); _destroyQueue.Clear(); _delayedDestroy.Clear(); _pendingAwake.Clear();
+            _coroutines.Clear(); _destroyQueue.Clear(); _delayedDestroy.Clear(); _pendingAwake.Clear();
             _deferDepth = 0; BuildTarget = null; QuitRequested = false;
             SceneManager.ResetScenes();
             Time.Reset();

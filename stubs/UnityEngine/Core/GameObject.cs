@@ -113,16 +113,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (var c in ComponentList.ToArray())
-                if (c is MonoBehaviour && Live(c)) received |= Engine.CallMessage(c, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))

@@ -45,8 +45,5 @@ namespace UnityEngine
             if (result) _loaded[path] = result;
             return result;
         }
-        public static T[] LoadAll<T>(string path) where T : Object =>
-            _registered.Keys.Where(k => k.StartsWith(path.TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase) || k.Equals(path, StringComparison.OrdinalIgnoreCase))
-                .Select(k => Load(k, typeof(T)) as T).Where(x => x != null).ToArray();
     }
 }

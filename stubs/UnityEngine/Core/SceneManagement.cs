@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         public string Name;
-        public int BuildIndex = -1;
         public bool IsLoaded;
         public readonly List<GameObject> Roots = new List<GameObject>();
     }
@@ -22,7 +21,6 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData Data;
         internal Scene(SceneData data) { Data = data; }
         public string name => Data?.Name;
-        public string path => Data == null ? null : "Assets/Scenes/" + Data.Name + ".unity";
         public bool isLoaded => Data != null && Data.IsLoaded;
         public int handle => Data?.GetHashCode() ?? 0;
         public bool IsValid() => Data != null;
@@ -121,7 +119,7 @@ namespace UnityEngine.SceneManagement
         {
             if (mode == LoadSceneMode.Single)
                 foreach (var s in _loaded.ToArray()) Unload(s);
-            var data = new SceneData { Name = name, BuildIndex = IndexOf(name), IsLoaded = true };
+            var data = new SceneData { Name = name, IsLoaded = true };
             _loaded.Add(data);
             if (mode == LoadSceneMode.Single || _active == null || _active.Name == "Untitled") _active = data;
             var build = _registry.First(p => p.Key == name).Value;
@@ -129,7 +127,6 @@ namespace UnityEngine.SceneManagement
             Engine.BuildTarget = data;
             try { Engine.Deferred(build); }
             finally { Engine.BuildTarget = previous; }
-            if (mode == LoadSceneMode.Single) Time.LevelLoaded();
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
 

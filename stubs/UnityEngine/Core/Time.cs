@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        static float _levelLoadTime;
 
         internal static void Advance(float step)
         {
@@ -21,7 +20,6 @@ namespace UnityEngine
             deltaTime = step * timeScale;
             time += deltaTime;
         }
-        internal static void LevelLoaded() => _levelLoadTime = time;
         internal static void Reset() { time = unscaledTime = deltaTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
     }
 }

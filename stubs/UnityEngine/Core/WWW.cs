@@ -33,11 +33,9 @@ namespace UnityEngine
         readonly byte[] _bytes;
         public WWW(string url)
         {
-            this.url = url;
             _bytes = LocalFetch.Read(url, out var err);
             error = err;
         }
-        public string url { get; }
         public bool isDone => true;
         public float progress => 1f;
         public string error { get; }

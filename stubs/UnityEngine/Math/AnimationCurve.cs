@@ -28,20 +28,7 @@ namespace UnityEngine
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get => m_Keys.ToArray();
-            set
-            {
-                m_Keys.Clear();
-                if (value != null) m_Keys.AddRange(value);
-                m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public int length => m_Keys.Count;
+        public AnimationCurve(params Keyframe[] keys) { }
 
         public float Evaluate(float time)
         {

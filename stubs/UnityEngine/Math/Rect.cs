@@ -25,14 +25,6 @@ namespace UnityEngine
             get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
             set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
         }
-        public float xMin { get => m_XMin; set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
-        public float yMin { get => m_YMin; set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
-        public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
-        public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
-
-        public bool Contains(Vector2 point)
-            => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
         public bool Equals(Rect other) => m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height;
         public override bool Equals(object other) => other is Rect r && Equals(r);
         public override int GetHashCode() => HashCode.Combine(m_XMin, m_YMin, m_Width, m_Height);

@@ -9,10 +9,8 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
         public virtual bool IsInteractable() => interactable;
-        /// <summary>True between OnSelect and OnDeselect.</summary>
-        public bool IsSelected { get; private set; }
-        public virtual void OnSelect(BaseEventData eventData) => IsSelected = true;
-        public virtual void OnDeselect(BaseEventData eventData) => IsSelected = false;
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
     /// <summary>A tap (pointer click) on an active, interactable button raises onClick.</summary>

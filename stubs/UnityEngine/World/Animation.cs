@@ -1,5 +1,5 @@
 // Stand-in for Unity's animation assets and the legacy Animation component: clips know their name and length,
-// and an Animation plays a clip for that long. A clip's animation events are called by the Animator that plays it.
+// and an Animation's Play finds its clip (nothing is played). A clip's animation events are called by the Animator that plays it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +9,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public bool legacy { get; set; }
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
         public void AddEvent(AnimationEvent evt) => events = events.Concat(new[] { evt }).OrderBy(e => e.time).ToArray();
     }
@@ -42,8 +41,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly List<AnimationClip> _clips = new List<AnimationClip>();
-        [NonSerialized] AnimationClip _playing;
-        [NonSerialized] float _startTime;
 
         public AnimationClip clip { get; set; }
 
@@ -51,12 +48,6 @@ namespace UnityEngine
 
         public bool Play() => Start(clip);
         public bool Play(string animation) => Start(Find(animation));
-        bool Start(AnimationClip c)
-        {
-            if (c == null) return false;
-            _playing = c;
-            _startTime = Time.time;
-            return true;
-        }
+        bool Start(AnimationClip c) => c != null;
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo: stores parameters and layer weights, tracks
-// the state each layer plays (its "Default" state until Play or CrossFade), and consumes triggers at its next update
+// Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo: stores parameters, tracks
+// the state each layer plays (its "Default" state until Play), and consumes triggers at its next update
 // as a controller's transition would; a trigger the controller gives a clip (RuntimeAnimatorController.AddTriggerClip)
 // plays it on its layer and calls the clip's animation events on the components of the Animator's GameObject.
 using System;
@@ -18,7 +18,6 @@ namespace UnityEngine
             public string State = DefaultStateName;
             public float StartTime;
             public float TransitionEnd = float.NegativeInfinity;
-            public float Weight;
             public AnimationClip Clip;
             public int NextEvent;
         }
@@ -61,11 +60,11 @@ namespace UnityEngine
         LayerState Layer(int index)
         {
             if (index < 0) index = 0;
-            if (!_layers.TryGetValue(index, out var l)) _layers[index] = l = new LayerState { Weight = index == 0 ? 1f : 0f };
+            if (!_layers.TryGetValue(index, out var l)) _layers[index] = l = new LayerState();
             return l;
         }
 
-        public void SetLayerWeight(int layerIndex, float weight) => Layer(layerIndex).Weight = weight;
+        public void SetLayerWeight(int layerIndex, float weight) { }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
@@ -144,14 +143,7 @@ namespace UnityEngine
         public AnimatorStateInfo(string name, float length, float normalizedTime, float speed)
         {
             _name = name;
-            this.length = length;
-            this.normalizedTime = normalizedTime;
-            this.speed = speed;
         }
-
-        public float length { get; }
-        public float normalizedTime { get; }
-        public float speed { get; }
         public bool IsName(string name) => _name == name;
     }
 }

@@ -6,12 +6,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public class AudioSource : Behaviour
@@ -26,7 +25,6 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         /// <summary>The last clip given to PlayOneShot and its volume scale.</summary>
         [field: NonSerialized] public AudioClip lastOneShot { get; private set; }
-        [field: NonSerialized] public float lastOneShotVolume { get; private set; }
 
         static float Now => Time.unscaledTime;
         float Elapsed => ((_paused ? _pausedAt : Now) - _startTime) * Mathf.Abs(pitch);
@@ -41,12 +39,6 @@ namespace UnityEngine
                 _playing = false;
                 return false;
             }
-        }
-
-        public float time
-        {
-            get => clip == null || clip.length <= 0f ? 0f : (loop ? Elapsed % clip.length : Mathf.Min(Elapsed, clip.length));
-            set => _startTime = (_paused ? _pausedAt : Now) - value / Mathf.Max(Mathf.Abs(pitch), 1e-6f);
         }
 
         public void Play()
@@ -68,7 +60,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             lastOneShot = oneShot;
-            lastOneShotVolume = volumeScale;
         }
 
         void OnEnable() { if (playOnAwake) Play(); }

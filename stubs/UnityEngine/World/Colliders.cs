@@ -24,14 +24,6 @@ namespace UnityEngine
             }
         }
 
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            if (!IntersectRay(ray.origin, ray.direction.normalized, 0f, out float t, out Vector3 normal) || t > maxDistance) return false;
-            hitInfo = new RaycastHit { _collider = this, distance = t, normal = normal, point = ray.GetPoint(t) };
-            return true;
-        }
-
         /// <summary>Local center and half size of the shape's box before scale and rotation.</summary>
         internal virtual void LocalShape(out Vector3 center, out Vector3 halfSize) { center = Vector3.zero; halfSize = Vector3.zero; }
 

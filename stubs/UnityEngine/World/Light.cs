@@ -10,7 +10,6 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
         public int cullingMask { get; set; } = -1;
 
         /// <summary>Enabled lights of the type on active objects whose culling mask takes the layer (any layer when negative).</summary>

@@ -14,14 +14,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-
         internal float _duration = 5f;
         internal bool _loop = true;
         internal bool _playOnAwake = true;
         [NonSerialized] bool _playing, _paused;
         [NonSerialized] float _startTime, _pausedAt;
         [NonSerialized] internal readonly List<ParticleCollisionEvent> _collisions = new List<ParticleCollisionEvent>();
-        public float time => _playing ? ((_paused ? _pausedAt : Time.time) - _startTime) % Math.Max(_duration, 1e-6f) : 0f;
 
         public bool isPlaying
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Texture, Texture2D and ImageConversion: textures know their size; loading an image reads
-// the width and height from its PNG or JPEG header and keeps the encoded bytes (nothing is decoded or drawn).
+// the width and height from its PNG or JPEG header (nothing is decoded or drawn).
 namespace UnityEngine
 {
     public class Texture : Object
@@ -15,9 +15,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        /// <summary>The encoded image last loaded into this texture.</summary>
-        public byte[] encodedData { get; internal set; }
     }
 
     public static class ImageConversion
@@ -28,7 +25,6 @@ namespace UnityEngine
             if (tex == null || data == null || !ReadSize(data, out int w, out int h)) return false;
             tex.width = w;
             tex.height = h;
-            tex.encodedData = (byte[])data.Clone();
             return true;
         }
 

@@ -4,15 +4,9 @@ using System.Linq;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
-
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
-        public bool hit { get; set; }
     }
 
     public struct OffMeshLinkData
@@ -24,12 +18,10 @@ namespace UnityEngine.AI
     {
         internal Vector3[] _corners = new Vector3[0];
         public Vector3[] corners => (Vector3[])_corners.Clone();
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
     }
 
     public static class NavMesh
     {
-
         /// <summary>Every point is on the mesh: the hit is the source position itself, except that the Walkable area
         /// (mask bit 1) is baked on the ground: within maxDistance above or below, a point lands on the highest top of
         /// the solid colliders of the Default layer (bodies that move, with a Rigidbody or an agent, are not ground).</summary>
@@ -42,7 +34,7 @@ namespace UnityEngine.AI
                     .Where(h => h.collider.attachedRigidbody == null && h.collider.GetComponentInParent<NavMeshAgent>() == null).ToArray();
                 if (ground.Length > 0) position = ground[0].point;
             }
-            hit = new NavMeshHit { position = position, normal = Vector3.up, distance = Vector3.Distance(position, sourcePosition), mask = areaMask, hit = true };
+            hit = new NavMeshHit { position = position };
             return true;
         }
     }

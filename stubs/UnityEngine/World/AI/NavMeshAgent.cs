@@ -16,7 +16,6 @@ namespace UnityEngine.AI
         public float angularSpeed { get; set; } = 120f;
         public float stoppingDistance { get; set; }
         public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public int avoidancePriority { get; set; } = 50;
@@ -41,7 +40,7 @@ namespace UnityEngine.AI
             get
             {
                 var p = new NavMeshPath();
-                if (_hasPath) { p._corners = (Vector3[])_corners.Clone(); p.status = NavMeshPathStatus.PathComplete; }
+                if (_hasPath) { p._corners = (Vector3[])_corners.Clone(); }
                 return p;
             }
             set => SetPath(value);
