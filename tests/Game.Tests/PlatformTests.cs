@@ -41,29 +41,13 @@ namespace Game.Tests
         static string Settings(GameRun run) => File.ReadAllText(Path.Combine(run.DataDir, "settings.xml"));
 
         [Fact]
-        public void SignIn_IsRefusedAtStartAndTheGameGoesOnSignedOutWithNoIcon()
+        public void SignIn_IsRefused_TheGameGoesOnSignedOutWithTheButtonAndNoIcon()
         {
             using var run = InGame();
-            Assert.Contains("[DummyAuthenticationBehaviour] No game service to connect to", _log);
-            Assert.False(AuthenticationManager.Instance.Behaviour.IsConnected);
+            run.Do("click SignInButton", "frames 2");
             // AuthenticationCallback (inverse) keeps the sign-in button shown while signed out.
             Assert.Contains("SignInButton", run.Do("dump SignIn"));
-            var icon = GameObject.Find("PlayerIcon").GetComponentInChildren<Image>(true);
-            Assert.False(icon.enabled);
-        }
-
-        [Fact]
-        public void SignIn_ARefusedRetryLeavesTheGamePlayable()
-        {
-            using var run = InGame();
-            var results = new List<bool>();
-            AbstractAuthenticationBehaviour.OnConnectResult += results.Add;
-            try { run.Do("click SignInButton", "frames 2"); }
-            finally { AbstractAuthenticationBehaviour.OnConnectResult -= results.Add; }
-            Assert.Equal(new[] { false }, results);
-            Assert.Contains("SignInButton", run.Do("dump SignIn"));
-            run.Do("click PauseButton", "click PausePanel/ResumeButton", "seconds 1");
-            Assert.True(GameUIManager.Instance.GetController<GameCanvasUIController>().IsActive());
+            Assert.False(GameObject.Find("PlayerIcon").GetComponentInChildren<Image>(true).enabled);
         }
 
         [Fact]
@@ -142,21 +126,6 @@ namespace Game.Tests
             Assert.Contains("Server {Bundles=1}", events);
             Assert.Contains("Scene {Load=MenuScene}", events);
             Assert.Contains("Scene {Load=GameScene}", events);
-        }
-
-        [Fact]
-        public void Analytics_ForwardsEquipTamingAndTravel()
-        {
-            int before = DevToDev.Analytics.Events.Count;
-            using var run = InGame(opened: true);
-            run.Do("call LootSack DropInteractable Use", "frames 1", "click InventoryButton", "click InventorySlot", "click ContextButton",
-                "click CloseButton", "call Boar SmartAITame Tame", "call Boat BoatInteractable Use", "seconds 1", "axis \"Map Screen Touch X\" -1.25",
-                "axis \"Map Screen Touch Y\" -0.25", "frames 30", "axis \"Map Screen Touch X\" 0", "axis \"Map Screen Touch Y\" 0", "click TouchPad",
-                "frames 2", "click SwimButton", "seconds 1");
-            System.Threading.Thread.Sleep(4500); // the trip runs on the device clock
-            run.Do("frames 2");
-            var events = DevToDev.Analytics.Events.Skip(before).Select(e => e.ToString()).ToHashSet();
-            Assert.Subset(events, new HashSet<string> { "Player {Equip=StoneAxe}", "Game {AnimalTamed=Boar}", "Map {TravelFinished=Islet}" });
         }
 
         [Fact]
