@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -124,14 +123,10 @@ namespace UnityEngine
         {
             foreach (var c in GetComponents<MonoBehaviour>())
             {
-                var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(x => x.Name == e.functionName && x.GetParameters().Length <= 1);
-                if (m == null) continue;
-                var p = m.GetParameters().Select(x => x.ParameterType).FirstOrDefault();
+                var p = Engine.FindMethod(c.GetType(), e.functionName, 1)?.GetParameters()[0].ParameterType;
                 object arg = p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter : p == typeof(string) ? e.stringParameter
                     : p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
-                try { m.Invoke(c, p == null ? null : new[] { arg }); }
-                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+                Engine.CallMessage(c, e.functionName, arg);
             }
         }
     }
