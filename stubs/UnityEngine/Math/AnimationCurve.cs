@@ -28,7 +28,11 @@ namespace UnityEngine
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { }
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            m_Keys.AddRange(keys);
+            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
+        }
 
         public float Evaluate(float time)
         {
