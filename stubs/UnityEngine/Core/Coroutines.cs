@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour Owner;
         internal readonly IEnumerator Root;
-        internal readonly string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal bool Done, WaitEndOfFrame;
         internal object Waiting;
@@ -19,7 +18,7 @@ namespace UnityEngine
         internal float WaitUntilTime;
         internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
         {
-            Owner = owner; Root = root; MethodName = methodName; Stack.Push(root);
+            Owner = owner; Root = root; Stack.Push(root);
         }
     }
 
@@ -29,7 +28,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -51,19 +49,12 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting => !_predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         bool _isDone;
         public bool isDone => _isDone;
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete()

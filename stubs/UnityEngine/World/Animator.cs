@@ -1,11 +1,10 @@
-// Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo: stores parameters and layer weights, tracks
-// the state each layer plays (its "Default" state until Play or CrossFade), and consumes triggers at its next update
+// Stand-in for Unity's UnityEngine.Animator and AnimatorStateInfo: stores parameters, tracks
+// the state each layer plays (its "Default" state until Play), and consumes triggers at its next update
 // as a controller's transition would; a trigger the controller gives a clip (RuntimeAnimatorController.AddTriggerClip)
 // plays it on its layer and calls the clip's animation events on the components of the Animator's GameObject.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -18,7 +17,6 @@ namespace UnityEngine
             public string State = DefaultStateName;
             public float StartTime;
             public float TransitionEnd = float.NegativeInfinity;
-            public float Weight;
             public AnimationClip Clip;
             public int NextEvent;
         }
@@ -32,8 +30,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool isInitialized => runtimeAnimatorController != null;
-        public int layerCount => _layers.Count;
 
         public static int StringToHash(string name)
         {
@@ -47,23 +43,10 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => _floats[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => _floats[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(StringToHash(name), value, dampTime, deltaTime);
-        public void SetFloat(int id, float value, float dampTime, float deltaTime)
-        {
-            float current = GetFloat(id);
-            _floats[id] = dampTime <= 0f ? value : Mathf.Lerp(current, value, deltaTime / dampTime);
-        }
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
 
         public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => _ints[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => _ints.TryGetValue(id, out var v) ? v : 0;
 
         public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => _bools[id] = value;
         /// <summary>A trigger reads as true while it is set and not yet consumed.</summary>
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => (_bools.TryGetValue(id, out var v) && v) || _triggers.ContainsKey(id);
@@ -76,12 +59,11 @@ namespace UnityEngine
         LayerState Layer(int index)
         {
             if (index < 0) index = 0;
-            if (!_layers.TryGetValue(index, out var l)) _layers[index] = l = new LayerState { Weight = index == 0 ? 1f : 0f };
+            if (!_layers.TryGetValue(index, out var l)) _layers[index] = l = new LayerState();
             return l;
         }
 
-        public void SetLayerWeight(int layerIndex, float weight) => Layer(layerIndex).Weight = weight;
-        public float GetLayerWeight(int layerIndex) => Layer(layerIndex).Weight;
+        public void SetLayerWeight(int layerIndex, float weight) { }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
@@ -93,20 +75,6 @@ namespace UnityEngine
             l.NextEvent = 0;
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f)
-        {
-            Play(stateName, layer, normalizedTimeOffset);
-            Layer(layer).TransitionEnd = Time.time + normalizedTransitionDuration * ClipLength(stateName);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            Play(stateName, layer, 0f);
-            var l = Layer(layer);
-            l.StartTime -= fixedTimeOffset;
-            l.TransitionEnd = Time.time + fixedTransitionDuration;
-        }
-
         public bool IsInTransition(int layerIndex) => Time.time < Layer(layerIndex).TransitionEnd;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -114,11 +82,6 @@ namespace UnityEngine
             var l = Layer(layerIndex);
             float length = ClipLength(l.State);
             return new AnimatorStateInfo(l.State, length, (Time.time - l.StartTime) * speed / length, speed);
-        }
-
-        public void Rebind()
-        {
-            _floats.Clear(); _ints.Clear(); _bools.Clear(); _triggers.Clear(); _layers.Clear();
         }
 
         /// <summary>Length of the controller's clip with the state's name, 1 second when there is none.</summary>
@@ -160,14 +123,10 @@ namespace UnityEngine
         {
             foreach (var c in GetComponents<MonoBehaviour>())
             {
-                var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(x => x.Name == e.functionName && x.GetParameters().Length <= 1);
-                if (m == null) continue;
-                var p = m.GetParameters().Select(x => x.ParameterType).FirstOrDefault();
+                var p = Engine.FindMethod(c.GetType(), e.functionName, 1)?.GetParameters()[0].ParameterType;
                 object arg = p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter : p == typeof(string) ? e.stringParameter
                     : p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
-                try { m.Invoke(c, p == null ? null : new[] { arg }); }
-                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+                Engine.CallMessage(c, e.functionName, arg);
             }
         }
     }
@@ -179,16 +138,7 @@ namespace UnityEngine
         public AnimatorStateInfo(string name, float length, float normalizedTime, float speed)
         {
             _name = name;
-            this.length = length;
-            this.normalizedTime = normalizedTime;
-            this.speed = speed;
         }
-
-        public float length { get; }
-        public float normalizedTime { get; }
-        public float speed { get; }
-        public int shortNameHash => Animator.StringToHash(_name);
-        public int fullPathHash => Animator.StringToHash(_name);
         public bool IsName(string name) => _name == name;
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for Unity's audio: AudioClip (name, length), AudioSource (plays a clip for its length, silently) and
-// AudioListener (global volume and pause).
+// Stand-in for Unity's audio: AudioClip (name, length), AudioSource (plays a clip for its length, silently).
 using System;
 
 namespace UnityEngine
@@ -7,18 +6,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
+            => new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public class AudioSource : Behaviour
@@ -30,15 +22,9 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
         /// <summary>The last clip given to PlayOneShot and its volume scale.</summary>
         [field: NonSerialized] public AudioClip lastOneShot { get; private set; }
-        [field: NonSerialized] public float lastOneShotVolume { get; private set; }
 
         static float Now => Time.unscaledTime;
         float Elapsed => ((_paused ? _pausedAt : Now) - _startTime) * Mathf.Abs(pitch);
@@ -55,12 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get => clip == null || clip.length <= 0f ? 0f : (loop ? Elapsed % clip.length : Mathf.Min(Elapsed, clip.length));
-            set => _startTime = (_paused ? _pausedAt : Now) - value / Mathf.Max(Mathf.Abs(pitch), 1e-6f);
-        }
-
         public void Play()
         {
             if (clip == null || !isActiveAndEnabled) return;
@@ -75,18 +55,11 @@ namespace UnityEngine
             _paused = true;
             _pausedAt = Now;
         }
-        public void UnPause()
-        {
-            if (!_paused) return;
-            _startTime += Now - _pausedAt;
-            _paused = false;
-        }
 
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             lastOneShot = oneShot;
-            lastOneShotVolume = volumeScale;
         }
 
         void OnEnable() { if (playOnAwake) Play(); }
