@@ -29,7 +29,10 @@ namespace Game.Tests
         static void Reset()
         {
             Engine.Reset();
-            SaveController.GlobalSaveId = 99;
+            // No slot and no flag yet: the slot's setter is not run, as it reads the slot's database.
+            typeof(SaveController).GetField("_globalSaveId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 99);
+            SaveController.DropCache();
+            SaveController.IsNewGame = false;
             Patterns.Portable.SQLiteDatabase.DatabasePrefs.DataBasePrefs.PrefsDatabase = null;
             // The player's input flags are static: a new process starts running, with no button held.
             Game.Character.InputData.IsRun = true;

@@ -83,5 +83,29 @@ namespace Game.Tests
             Assert.Single(DataBaseManager.GameDataBase.Table<UltimateKeyValue>(), k => k.Key == "Gold");
             Assert.Single(DataBaseManager.GameDataBase.Table<Game.BuildSystem.SerialObject>());
         }
+
+        /// <summary>Boot on the slot with the opening done, to GameScene: the player's hunger.</summary>
+        static float Hunger(GameRun run, int slot)
+        {
+            run.Do("frames 3", $"call ServerManager ServerManager Initialize {slot}", "frames 2", "click AgreeButton", "seconds 10");
+            Game.Cutscene.Cutscene.Custom.NewGameCutscene.IsDone = true;
+            run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
+            return PlayerObject.Instance.Metrics.Hunger.CurrentValue;
+        }
+
+        [Fact]
+        public void Slots_BesideAPlayedSlot1_Slot2LoadsItsSave_NewSlot3StartsNew()
+        {
+            using var run = new GameRun();
+            var fresh = Hunger(run, 1);
+            run.Restart();
+            Hunger(run, 2);
+            PlayerObject.Instance.Metrics.Hunger.CurrentValue = 500;
+            SaveController.Instance.SaveAll(2);
+            run.Restart();
+            Assert.InRange(Hunger(run, 2), 490, 500);
+            run.Restart();
+            Assert.Equal(fresh, Hunger(run, 3));
+        }
     }
 }
