@@ -70,6 +70,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Opening_LookingSidewaysFirst_TheWalkStillEndsAtTheChest()
+        {
+            using var run = new GameRun();
+            run.ToMenu();
+            ToGame(run);
+            run.Do("key Mouse0 down", "axis \"Mouse X\" 5", "seconds 2.5", "axis \"Mouse X\" 0", "key Mouse0 up", "frames 2");
+            Walk(run);
+            Use(run);
+            Assert.True(NewGameCutscene.IsDone);
+        }
+
+        [Fact]
         public void Opening_SkippedOnceTutorialDone_SecondStartGoesStraightToThePlayer()
         {
             using var run = new GameRun();

@@ -78,6 +78,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Facing_SavedComesBackAfterANewStart()
+        {
+            using var run = Play(out var player);
+            player.Input._controller._targetManager._targetRotation.y = 32;
+            run.Do("frames 2");
+            SaveController.Instance.SaveAll(1);
+            run.Restart();
+            Play(out player, run);
+            Assert.Equal(32, player.transform.eulerAngles.y, 1);
+        }
+
+        [Fact]
         public void Move_StickWalksRunsAndCrouches_JumpLifts_LookTurnsBySensitivity()
         {
             using var run = Play(out var player);

@@ -1,3 +1,4 @@
+using Patterns.SaveSystems;
 using RootMotion.FinalIK;
 using UnityEngine;
 
@@ -68,6 +69,24 @@ namespace Game.Character
             _targetManager._targetRotation.y = transform.eulerAngles.y;
         }
 
+        private void OnEnable()
+        {
+            SaveController.OnLoadFinished += TakeFacing;
+        }
+
+        private void OnDisable()
+        {
+            SaveController.OnLoadFinished -= TakeFacing;
+        }
+
+        /// <summary>
+        /// A facing set by a load (the player's saved rotation) becomes the look's target.
+        /// </summary>
+        private void TakeFacing()
+        {
+            _targetManager._targetRotation.y = transform.eulerAngles.y;
+        }
+
         public void Move(float horizontalInput, float verticalInput, MoveState state)
         {
             _aiDriven = false;
@@ -120,7 +139,8 @@ namespace Game.Character
             }
             else
             {
-                Quaternion yaw = Quaternion.Euler(0f, _targetManager._targetRotation.y, 0f);
+                // Without the additive rotate the body is turned by others and the move follows it.
+                Quaternion yaw = moving.EnableAdditiveRotate ? Quaternion.Euler(0f, _targetManager._targetRotation.y, 0f) : transform.rotation;
                 float speed = _swiming.Enabled ? moving.SwimSpeed : moving.SpeedOf(_state);
                 horizontal = yaw * _input * speed;
                 if (moving.EnableAdditiveRotate)
