@@ -170,6 +170,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TakeAll_WhatDoesNotFitStaysInTheChestWithItsCount()
+        {
+            using var run = InGame(pickUp: false);
+            ItemStorageManager.Instance.inventoryStorage.Add(new[] { new ItemRecord(Wood, "Wood", 1), new ItemRecord(Stone, "Stone", 30 * 10) });
+            run.Do("call Chest ChestInteractable Use", "frames 1");
+            Game.Interaction.GameInteractables.ChestModule.ActiveChest.Storage.Add(new ItemRecord(Wood, "Wood", 30));
+            run.Do("click TakeAllButton", "frames 1");
+            Assert.Equal("0:Woodx30", Items(0).Split(' ').First());
+            Assert.Equal("0:Woodx1", Items(1001));
+        }
+
+        [Fact]
+        public void AfterArmourIsWorn_AnInboxItemShowsInTheOpenGrid()
+        {
+            using var run = InGame();
+            run.Do("click InventoryButton", "click InventorySlot#5", "click ContextButton", "frames 1");
+            Game.InboxStorageManager.Instance.Add(new ItemRecord(Stone, "Stone", 7));
+            run.Do("click InboxButton", "click InboxSlot", "frames 1");
+            Assert.Contains("Text \"7\"", Screen(run, "InventoryGrid"));
+        }
+
+        [Fact]
         public void Pack_OpensFromTheContextMenu_ConsumesOnePack_AndTheRewardGoesThroughTheInbox()
         {
             using var run = InGame();

@@ -74,9 +74,8 @@ namespace Game.Inventory
         }
 
         public void ResizeInventory() {
-            // A fresh storage picks up the new limit, but it gets none of the event forwarding set
-            // up in the getter.
-            _storageDefault = new ItemStorage(0, INVENTORY_LIMIT);
+            // The getter builds a fresh storage with the new limit and its event forwarding.
+            _storageDefault = null;
             if (OnInventoryResized != null) {
                 OnInventoryResized.Invoke();
             }

@@ -3,7 +3,7 @@
  * size comes from the balance database at Initialize. Opening a chest records it in the static
  * ActiveChest, shows the player, inventory and chest panels, and raises OnChestOpened. TakeAll
  * then moves the active chest's records into the player inventory and deletes from the chest only
- * those that fit.
+ * those that fit whole; a part that did not fit stays in the chest.
  */
 using Game.Constants;
 using Game.DataBase;
@@ -150,10 +150,18 @@ namespace Game.Interaction.GameInteractables
             // the chest's handler id rather than through Storage.
             List<ItemRecord> itemRecords = DataBaseManager.GameDataBase.Table<ItemRecord>().Where(x => x.HandlerId == ActiveChest.ConstantInstanceId.HandlerId).ToList();
 
-            // The inventory returns the records it could not take. Removing them leaves only the
-            // moved records, so only those are deleted from the chest and the rest stay inside.
-            List<ItemRecord> destroy = AutoMonoSingleton<ItemStorageManager>.Instance.inventoryStorage.Add(itemRecords);
-            itemRecords.RemoveAll(x => destroy.Contains(x));
+            // Each record goes in on its own: what the inventory hands back stays in the chest with
+            // that count, so only the records that moved whole are deleted from the chest.
+            foreach (var record in itemRecords.ToList())
+            {
+                ItemRecord left = AutoMonoSingleton<ItemStorageManager>.Instance.inventoryStorage.Add(record);
+                if (left != null)
+                {
+                    record.Count = left.Count;
+                    DataBaseManager.GameDataBase.UpdateSingle(record);
+                    itemRecords.Remove(record);
+                }
+            }
 
             ActiveChest.Storage.Delete(itemRecords);
         }
