@@ -129,11 +129,12 @@ namespace Game.Tests
             TapIsland(run, ToIslet);
             run.Do("click SwimButton", "seconds 1", "call SaveController SaveController SaveAll 1");
             Assert.Contains("<Name>Islet</Name>", DataBasePrefs.GetKey<string>("PATH_MANAGER"));
+            var end = Path.Data.EndTime;
 
             run.Restart();
             InGame(run);
-            Assert.NotNull(Path.Data);
             Assert.Equal("Islet", Path.Data.Destination.DisplayName);
+            Assert.Equal(end, Path.Data.EndTime);
             Assert.Matches("Text \"00:00:[0-9]+\"", run.Do("dump Timer"));
             // The boat goes on along the path and the trip ends at the island.
             Wait(run, 4500);

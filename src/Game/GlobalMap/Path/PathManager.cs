@@ -23,7 +23,7 @@ namespace Game.GlobalMap.Path
 {
     /// <summary>
     /// The public fields are what the XML save writes; _speed is private, and EndTime is recomputed
-    /// from it only when Speed is assigned.
+    /// from it and StartTime only when Speed is assigned.
     /// </summary>
     [Serializable]
     public class PathData
@@ -72,13 +72,13 @@ namespace Game.GlobalMap.Path
         public float Speed
         {
             get => _speed;
-            // EndTime is measured from the current time, not from StartTime: for a 500-unit path
-            // at speed 100 it is now plus 5 s. A zero speed gives an infinite number of seconds,
-            // which AddSeconds cannot take.
+            // EndTime is measured from StartTime: for a 500-unit path at speed 100 it is StartTime
+            // plus 5 s, also when a saved trip is read back. A zero speed gives an infinite number
+            // of seconds, which AddSeconds cannot take.
             set
             {
                 _speed = value;
-                EndTime = Systems.TimeManager.TimeManager.CurrentDateTime.AddSeconds(TotalDistance / _speed );
+                EndTime = StartTime.AddSeconds(TotalDistance / _speed );
             }
         }
 
