@@ -88,8 +88,7 @@ namespace Host
             var follow = Add<FollowTarget>(cameraGo, ("Target", lookRoot), ("Offset", Vector3.back * 1200f));
             var look = Add<MapInputModule>(cameraGo, ("LookRoot", lookRoot), ("FollowTarget", follow));
 
-            // The boat of GameScene (built before) is known from the start, so a trip loaded from the save finds it.
-            var boatManager = Add<BoatManager>(Obj("BoatManager", root), ("boatController", Object.FindObjectOfType<BoatController>()));
+            var boatManager = Add<BoatManager>(Obj("BoatManager", root));
 
             // The map screen: back, zoom, trip timer and the island info panel.
             var canvas = Obj("MapCanvas", root).transform;

@@ -136,11 +136,12 @@ namespace Game.Tests
             Assert.Equal("Islet", Path.Data.Destination.DisplayName);
             Assert.Equal(end, Path.Data.EndTime);
             Assert.Matches("Text \"00:00:[0-9]+\"", run.Do("dump Timer"));
-            // The boat goes on along the path and the trip ends at the island.
+            // The boat goes on along the path with the player aboard, and the trip ends at the island.
             Wait(run, 4500);
             Assert.Null(Path.Data);
             Assert.False(DataBasePrefs.HasKey("PATH_MANAGER"));
             Assert.True(Vector3.Distance(GameObject.Find("Boat").transform.position, new Vector3(420, 0, 123)) < 2);
+            Assert.True(Vector3.Distance(PlayerObject.Instance.transform.position, new Vector3(420, 0, 123)) < 5);
         }
 
         [Fact]

@@ -546,8 +546,12 @@ namespace Game.GlobalMap.Path
             }
 
             var obj = Patterns.Base.XmlSerial.SafeParceXML<PathData>(xmlString);
+            // A trip under way goes on with the boat of the world, and the player steps aboard it again.
+            var boat = obj != null ? FindObjectOfType<Game.Interaction.GameInteractables.BoatInteractable>() : null;
+            if (boat) BoatManager.Instance.boatController = boat.Entity;
             Entity.Data = obj;
             Entity.SetActive(obj);
+            if (boat) boat.Board();
         }
 
         public void Delete()

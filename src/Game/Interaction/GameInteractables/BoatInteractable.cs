@@ -17,12 +17,20 @@ namespace Game.Interaction.GameInteractables
         /// </summary>
         public override void Use()
         {
-            PlayerObject.Instance.Input._controller.transform.position = transform.position + transform.up * Entity._boxCollider.size.y;
+            Board();
             AutoMonoSingleton<TipsManager>.Instance.AddTip("Tap the screen to move.", 3, Tip.TipPosition.Center);
             StartCoroutine(SceneLoader.Loading("GlobalMap", () => 
             {
                 GameUIManager.Instance.SetActiveController<GlobalMapUIController>(true);
             }));
+        }
+
+        /// <summary>
+        /// Places the player on the deck, where the boat counts them aboard and carries them.
+        /// </summary>
+        public void Board()
+        {
+            PlayerObject.Instance.Input._controller.transform.position = transform.position + transform.up * Entity._boxCollider.size.y;
         }
     }
 }
