@@ -225,6 +225,9 @@ namespace Game.Tests
             Assert.True(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>().transform.position.z < -50);
             run.Do("click FishingScreen/CancelButton", "seconds 1");
             Assert.Equal(0, Fish());
+            // One end of fishing wears the rod by one.
+            var rod = PlayerObject.Instance.Attack;
+            Assert.Equal(rod.EquipedWeapon.Durability - 1, rod.EquipedWeaponDurability.Durability);
             Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
 
             run.Do("call Fishing FishingSystem StartFishing");

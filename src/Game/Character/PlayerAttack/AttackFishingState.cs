@@ -1,8 +1,8 @@
 /*
  * Fishing version of the ranged-attack state. Entering spawns a float at the spawn point, and the
  * attack throws it. The landing callback starts the fishing system only when the float hits
- * something tagged water that carries a DropInteractable. Exit runs normally or on the fishing
- * system's break event, and it despawns the float and takes one durability from the rod.
+ * something tagged water that carries a DropInteractable. The fishing system's break event despawns
+ * the float, which ends the state; Exit despawns the float and takes one durability from the rod.
  */
 using System;
 using Game.Character.PersonEquip;
@@ -44,8 +44,8 @@ namespace Game.Character.PlayerAttack
         {
             base.Enter();
             // Subscribed on entry and removed again in Exit, so a break raised by the fishing
-            // system forces the state to exit.
-            FishingSystem.OnFishingBreak += Exit;
+            // system ends the state, which the attack state machine then exits once.
+            FishingSystem.OnFishingBreak += DespawnShell;
             _spawnedShell = CorkCreating();
         }
 
@@ -65,7 +65,7 @@ namespace Game.Character.PlayerAttack
         
             SingletonMono<EquipController>.Instance.Disdurable(Entity.EquipedWeaponDurability,
                 Entity.EquipedWeapon, 1);
-            FishingSystem.OnFishingBreak -= Exit;
+            FishingSystem.OnFishingBreak -= DespawnShell;
         }
 
         protected override void ProcessAttackActive(bool state, int i)
