@@ -33,8 +33,9 @@ namespace Host
 
         static partial void RegisterWorld()
         {
-            UseOptionPrefab = Engine.CreateAsset(() => Add<SimpleUISlot>(Add<Button>(Obj("UseOption")).gameObject));
-            UseOptionTextPrefab = Engine.CreateAsset(() => Label("UseOptionText", null));
+            // UI elements, on RectTransforms as the radial menu lays them out.
+            UseOptionPrefab = Engine.CreateAsset(() => Add<SimpleUISlot>(Add<Button>(Add<RectTransform>(Obj("UseOption")).gameObject).gameObject));
+            UseOptionTextPrefab = Engine.CreateAsset(() => Add<Text>(Add<RectTransform>(Obj("UseOptionText")).gameObject));
             // The sack that spills what does not fit is picked up like any interactable near the player.
             var sack = Resources.Load<GameObject>("Items/Sack");
             if (sack != null)
@@ -90,9 +91,10 @@ namespace Host
 
             // The use controllers: a timed use with its progress, and the radial menu of an object's uses.
             var use = Obj("UseController", root);
+            // Its buttons and their labels stand on circles, so the stick's direction picks an option.
             var menu = Obj("SmartUseMenu", use.transform);
-            var useUi = Add<SmartUseUIController>(menu, ("_backgroundsRoot", Obj("Backgrounds", menu.transform).transform),
-                ("_optionsRoot", Obj("Options", menu.transform).transform), ("_backgroundPrefab", UseOptionPrefab),
+            var useUi = Add<SmartUseUIController>(menu, ("_backgroundsRoot", Add<Patterns.RadialLayoutGroup>(Obj("Backgrounds", menu.transform)).transform),
+                ("_optionsRoot", Add<Patterns.RadialLayoutGroup>(Obj("Options", menu.transform)).transform), ("_backgroundPrefab", UseOptionPrefab),
                 ("_optionPrefab", UseOptionTextPrefab));
             Add<SmartUseController>(use, ("_uiController", useUi));
             Add<ScreenUseController>(use);

@@ -164,6 +164,15 @@ namespace Game.Tests
             Assert.Equal(100, tame.Hunger.CurrentValue);
         }
 
+        /// <summary>Beside the animal, the use stick held toward an option of its radial menu (up, right, down, left
+        /// for the first to the fourth), then released: the menu as shown, and the option used.</summary>
+        static string UseMenu(GameRun run, SmartAI ai, int x, int y)
+        {
+            PlayerObject.Instance.transform.position = ai.transform.position + ai.transform.forward * 0.5f;
+            return run.Do("frames 1", $"axis \"Use X Axis\" {x}", $"axis \"Use Y Axis\" {y}", "frames 2", "dump SmartUseMenu",
+                "axis \"Use X Axis\" 0", "axis \"Use Y Axis\" 0", "seconds 0.5");
+        }
+
         [Fact]
         public void Orders_StayDefaultAggressiveAndDefaultAggression_SwitchTheTamedAnimal()
         {
@@ -171,20 +180,17 @@ namespace Game.Tests
             Play(run);
             var boar = Animal("Boar");
             boar.Tame.Tame();
-            var stay = boar.GetComponent<OrderStayTameState>();
-            Assert.True(stay.IsActive);
-            stay.Use();
             run.Do("seconds 1");
+            Assert.Matches("\"Order: Stay\"\\s+UseOptionText \"Order: Agressive\"\\s+UseOptionText \"Take\"\\s+UseOptionText \"Ride\"", UseMenu(run, boar, 0, 1));
+            run.Do("seconds 0.5");
             Assert.IsType<StayBehaviourState>(boar.Behaviour.CurrentState);
-            Assert.False(stay.IsActive);
-            boar.GetComponent<OrderDefaultTameState>().Use();
-            run.Do("seconds 1");
+            Assert.Contains("\"Order: Default\"", UseMenu(run, boar, 0, 1));
+            run.Do("seconds 0.5");
             Assert.IsNotType<StayBehaviourState>(boar.Behaviour.CurrentState);
 
-            boar.GetComponent<OrderAgressionState>().Use();
+            UseMenu(run, boar, 1, 0);
             Assert.Equal(10, boar.Target.Agression);
-            Assert.True(boar.GetComponent<OrderDefaultAgressionState>().IsActive);
-            boar.GetComponent<OrderDefaultAgressionState>().Use();
+            UseMenu(run, boar, 1, 0);
             Assert.Equal(0, boar.Target.Agression);
         }
 
@@ -195,18 +201,18 @@ namespace Game.Tests
             var player = Play(run);
             var boar = Animal("Boar");
             boar.Tame.Tame();
-            boar.GetComponent<RideInteractable>().Use();
+            run.Do("seconds 1");
+            UseMenu(run, boar, -1, 0);
             Assert.Equal(boar.transform.Find("Saddle"), player.transform.parent);
             Assert.IsType<RidedBehaviour>(boar.Behaviour.CurrentState);
             var start = boar.transform.position;
             run.Do("axis Vertical 1", "seconds 1", "axis Vertical 0");
             Assert.True(Vector3.Distance(start, boar.transform.position) > 1);
-            boar.GetComponent<RideInteractable>().Use();
+            Assert.Contains("\"Unride\"", run.Do("axis \"Use X Axis\" -1", "frames 2", "dump SmartUseMenu", "axis \"Use X Axis\" 0", "seconds 0.5"));
             Assert.Null(player.transform.parent);
 
             boar.DamageReciever.Health.CurrentValue = 70;
-            boar.GetComponent<SummonModule>().Use();
-            run.Do("frames 2");
+            UseMenu(run, boar, 0, -1);
             Assert.Equal(70, ItemStorageManager.Instance.inventoryStorage.AllRecords.Single(x => x.Name == "TamedBoar").Durability);
             Assert.False(boar.gameObject.activeInHierarchy);
         }
