@@ -235,7 +235,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Herds_CollectTheirMembersAndALeader_SpawnAiRefillsFromThePool_ResourcesSpawnerSpawnsItsPrefab()
+        public void Herds_CollectTheirMembersAndALeader_RefillFromThePoolAfterTheRespawnTime_ResourcesSpawnerSpawnsItsPrefab()
         {
             using var run = new GameRun();
             Play(run);
@@ -243,11 +243,13 @@ namespace Game.Tests
             Assert.Equal(new[] { "Rabbit", "Rabbit (1)" }, herd.ActiveAIs.Select(x => x.name));
             Assert.Equal(herd.ActiveAIs[0].transform, herd.Leader);
             Assert.Equal(SmartAIGroupPart.SmartAiState.GroupPart, herd.ActiveAIs[1].GroupPart.GroupState);
-            foreach (var rabbit in herd.ActiveAIs.ToArray()) Hit(rabbit, 100);
+            // The herd refills once the dead members' respawn time has passed (a second here).
+            foreach (var rabbit in herd.ActiveAIs.ToArray()) { rabbit.Balance.RespawnTime = 1; Hit(rabbit, 100); }
             Assert.Empty(herd.ActiveAIs);
-
             herd.MaxActiveAIs = 1;
-            herd.SpawnAi(herd.possibleCreeps[0]);
+            run.Do("frames 2");
+            Assert.Empty(herd.ActiveAIs);
+            System.Threading.Thread.Sleep(1100);
             run.Do("frames 2");
             var spawned = herd.ActiveAIs.Single();
             Assert.Equal(herd.transform, spawned.transform.parent);

@@ -5,7 +5,7 @@
  * OnDieHandler is subscribed so that its death removes it from the list. LateUpdate prunes
  * destroyed members and looks for a leader when none is usable. On every save, one record is
  * written per living member. SpawnAi refills the group, reusing existing members and drawing extra
- * ones from the pool.
+ * ones from the pool, once the respawn time of a member that died (or was loaded dead) has passed.
  */
 using Game.Environment;
 using Game.Environment.SmartAI;
@@ -244,6 +244,14 @@ namespace Game.SmartAI
             ActiveAIs.Remove(ai);
             ai.GroupPart.Initialize(this);
             ai.OnDieHandler -= RemoveMember;
+            // A member that died is made up for once the respawn time its death saved has passed.
+            if (!ai.DamageReciever.IsActive) { StartCoroutine(Respawn(TimeManager.CurrentDateTime.AddSeconds(ai.Balance.RespawnTime))); }
+        }
+
+        private System.Collections.IEnumerator Respawn(System.DateTime time)
+        {
+            yield return new WaitUntil(() => System.DateTime.Compare(TimeManager.CurrentDateTime, time) > 0);
+            SpawnAi(CurrentAI);
         }
 
         public bool HasMember(SmartAI ai)
@@ -295,6 +303,7 @@ namespace Game.SmartAI
                     if (System.DateTime.Compare(TimeManager.CurrentDateTime, dt) <= 0)
                     {
                         Destroy(ai.gameObject);
+                        StartCoroutine(Respawn(dt));
                     }
                 }
             }
