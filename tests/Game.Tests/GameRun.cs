@@ -35,6 +35,8 @@ namespace Game.Tests
             Game.Character.InputData.IsRun = true;
             Game.Character.InputData.IsCrouch = Game.Character.InputData.IsJump = Game.Character.InputData.IsBlock = Game.Character.InputData.IsAttack = false;
             typeof(Game.Character.InputData).GetField("_autoAttack", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            // Nor does a new process have a fishing state of an earlier start listening for the end of fishing.
+            typeof(Game.Fishing.FishingSystem).GetField("OnFishingBreak", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             // An auto singleton stops making itself after a quit, which in a real run ends the process.
             foreach (var type in typeof(AutoMonoSingleton<>).Assembly.GetTypes())
                 for (var b = type.BaseType; b != null; b = b.BaseType)

@@ -230,7 +230,7 @@ namespace Game.Tests
             Assert.Equal(rod.EquipedWeapon.Durability - 1, rod.EquipedWeaponDurability.Durability);
             Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
 
-            run.Do("call Fishing FishingSystem StartFishing");
+            run.Do("click AttackButton", "seconds 2");
             var pull = Host.Commands.Find("PullButton").GetComponent<UnityEngine.UI.Button>();
             for (int i = 0; i < 30 * 25 && !pull.interactable; i++) run.Do("frames 1");
             Assert.True(pull.interactable);
