@@ -202,7 +202,9 @@ namespace Game.Tests
             var boar = Animal("Boar");
             boar.Tame.Tame();
             run.Do("seconds 1");
-            UseMenu(run, boar, -1, 0);
+            // Ordered to stay, it does not walk out of reach while the player mounts it, nor later while it is taken.
+            UseMenu(run, boar, 0, 1);
+            Assert.Contains("\"Ride\"", UseMenu(run, boar, -1, 0));
             Assert.Equal(boar.transform.Find("Saddle"), player.transform.parent);
             Assert.IsType<RidedBehaviour>(boar.Behaviour.CurrentState);
             var start = boar.transform.position;
@@ -211,8 +213,9 @@ namespace Game.Tests
             Assert.Contains("\"Unride\"", run.Do("axis \"Use X Axis\" -1", "frames 2", "dump SmartUseMenu", "axis \"Use X Axis\" 0", "seconds 0.5"));
             Assert.Null(player.transform.parent);
 
+            UseMenu(run, boar, 0, 1);
             boar.DamageReciever.Health.CurrentValue = 70;
-            UseMenu(run, boar, 0, -1);
+            Assert.Contains("\"Take\"", UseMenu(run, boar, 0, -1));
             Assert.Equal(70, ItemStorageManager.Instance.inventoryStorage.AllRecords.Single(x => x.Name == "TamedBoar").Durability);
             Assert.False(boar.gameObject.activeInHierarchy);
         }
