@@ -164,6 +164,15 @@ namespace Game.Tests
             Assert.Equal(100, tame.Hunger.CurrentValue);
         }
 
+        /// <summary>Beside the animal, the use stick held toward an option of its radial menu (up, right, down, left
+        /// for the first to the fourth), then released: the menu as shown, and the option used.</summary>
+        static string UseMenu(GameRun run, SmartAI ai, int x, int y)
+        {
+            PlayerObject.Instance.transform.position = ai.transform.position + ai.transform.forward * 0.5f;
+            return run.Do("frames 1", $"axis \"Use X Axis\" {x}", $"axis \"Use Y Axis\" {y}", "frames 2", "dump SmartUseMenu",
+                "axis \"Use X Axis\" 0", "axis \"Use Y Axis\" 0", "seconds 0.5");
+        }
+
         [Fact]
         public void Orders_StayDefaultAggressiveAndDefaultAggression_SwitchTheTamedAnimal()
         {
@@ -171,20 +180,17 @@ namespace Game.Tests
             Play(run);
             var boar = Animal("Boar");
             boar.Tame.Tame();
-            var stay = boar.GetComponent<OrderStayTameState>();
-            Assert.True(stay.IsActive);
-            stay.Use();
             run.Do("seconds 1");
+            Assert.Matches("\"Order: Stay\"\\s+UseOptionText \"Order: Agressive\"\\s+UseOptionText \"Take\"\\s+UseOptionText \"Ride\"", UseMenu(run, boar, 0, 1));
+            run.Do("seconds 0.5");
             Assert.IsType<StayBehaviourState>(boar.Behaviour.CurrentState);
-            Assert.False(stay.IsActive);
-            boar.GetComponent<OrderDefaultTameState>().Use();
-            run.Do("seconds 1");
+            Assert.Contains("\"Order: Default\"", UseMenu(run, boar, 0, 1));
+            run.Do("seconds 0.5");
             Assert.IsNotType<StayBehaviourState>(boar.Behaviour.CurrentState);
 
-            boar.GetComponent<OrderAgressionState>().Use();
+            UseMenu(run, boar, 1, 0);
             Assert.Equal(10, boar.Target.Agression);
-            Assert.True(boar.GetComponent<OrderDefaultAgressionState>().IsActive);
-            boar.GetComponent<OrderDefaultAgressionState>().Use();
+            UseMenu(run, boar, 1, 0);
             Assert.Equal(0, boar.Target.Agression);
         }
 
@@ -195,18 +201,21 @@ namespace Game.Tests
             var player = Play(run);
             var boar = Animal("Boar");
             boar.Tame.Tame();
-            boar.GetComponent<RideInteractable>().Use();
+            run.Do("seconds 1");
+            // Ordered to stay, it does not walk out of reach while the player mounts it, nor later while it is taken.
+            UseMenu(run, boar, 0, 1);
+            Assert.Contains("\"Ride\"", UseMenu(run, boar, -1, 0));
             Assert.Equal(boar.transform.Find("Saddle"), player.transform.parent);
             Assert.IsType<RidedBehaviour>(boar.Behaviour.CurrentState);
             var start = boar.transform.position;
             run.Do("axis Vertical 1", "seconds 1", "axis Vertical 0");
             Assert.True(Vector3.Distance(start, boar.transform.position) > 1);
-            boar.GetComponent<RideInteractable>().Use();
+            Assert.Contains("\"Unride\"", run.Do("axis \"Use X Axis\" -1", "frames 2", "dump SmartUseMenu", "axis \"Use X Axis\" 0", "seconds 0.5"));
             Assert.Null(player.transform.parent);
 
+            UseMenu(run, boar, 0, 1);
             boar.DamageReciever.Health.CurrentValue = 70;
-            boar.GetComponent<SummonModule>().Use();
-            run.Do("frames 2");
+            Assert.Contains("\"Take\"", UseMenu(run, boar, 0, -1));
             Assert.Equal(70, ItemStorageManager.Instance.inventoryStorage.AllRecords.Single(x => x.Name == "TamedBoar").Durability);
             Assert.False(boar.gameObject.activeInHierarchy);
         }
@@ -229,7 +238,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Herds_CollectTheirMembersAndALeader_SpawnAiRefillsFromThePool_ResourcesSpawnerSpawnsItsPrefab()
+        public void Herds_CollectTheirMembersAndALeader_RefillFromThePoolAfterTheRespawnTime_ResourcesSpawnerSpawnsItsPrefab()
         {
             using var run = new GameRun();
             Play(run);
@@ -237,11 +246,13 @@ namespace Game.Tests
             Assert.Equal(new[] { "Rabbit", "Rabbit (1)" }, herd.ActiveAIs.Select(x => x.name));
             Assert.Equal(herd.ActiveAIs[0].transform, herd.Leader);
             Assert.Equal(SmartAIGroupPart.SmartAiState.GroupPart, herd.ActiveAIs[1].GroupPart.GroupState);
-            foreach (var rabbit in herd.ActiveAIs.ToArray()) Hit(rabbit, 100);
+            // The herd refills once the dead members' respawn time has passed (a second here).
+            foreach (var rabbit in herd.ActiveAIs.ToArray()) { rabbit.Balance.RespawnTime = 1; Hit(rabbit, 100); }
             Assert.Empty(herd.ActiveAIs);
-
             herd.MaxActiveAIs = 1;
-            herd.SpawnAi(herd.possibleCreeps[0]);
+            run.Do("frames 2");
+            Assert.Empty(herd.ActiveAIs);
+            System.Threading.Thread.Sleep(1100);
             run.Do("frames 2");
             var spawned = herd.ActiveAIs.Single();
             Assert.Equal(herd.transform, spawned.transform.parent);

@@ -129,17 +129,19 @@ namespace Game.Tests
             TapIsland(run, ToIslet);
             run.Do("click SwimButton", "seconds 1", "call SaveController SaveController SaveAll 1");
             Assert.Contains("<Name>Islet</Name>", DataBasePrefs.GetKey<string>("PATH_MANAGER"));
+            var end = Path.Data.EndTime;
 
             run.Restart();
             InGame(run);
-            Assert.NotNull(Path.Data);
             Assert.Equal("Islet", Path.Data.Destination.DisplayName);
+            Assert.Equal(end, Path.Data.EndTime);
             Assert.Matches("Text \"00:00:[0-9]+\"", run.Do("dump Timer"));
-            // The boat goes on along the path and the trip ends at the island.
+            // The boat goes on along the path with the player aboard, and the trip ends at the island.
             Wait(run, 4500);
             Assert.Null(Path.Data);
             Assert.False(DataBasePrefs.HasKey("PATH_MANAGER"));
             Assert.True(Vector3.Distance(GameObject.Find("Boat").transform.position, new Vector3(420, 0, 123)) < 2);
+            Assert.True(Vector3.Distance(PlayerObject.Instance.transform.position, new Vector3(420, 0, 123)) < 5);
         }
 
         [Fact]
@@ -223,9 +225,12 @@ namespace Game.Tests
             Assert.True(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>().transform.position.z < -50);
             run.Do("click FishingScreen/CancelButton", "seconds 1");
             Assert.Equal(0, Fish());
+            // One end of fishing wears the rod by one.
+            var rod = PlayerObject.Instance.Attack;
+            Assert.Equal(rod.EquipedWeapon.Durability - 1, rod.EquipedWeaponDurability.Durability);
             Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
 
-            run.Do("call Fishing FishingSystem StartFishing");
+            run.Do("click AttackButton", "seconds 2");
             var pull = Host.Commands.Find("PullButton").GetComponent<UnityEngine.UI.Button>();
             for (int i = 0; i < 30 * 25 && !pull.interactable; i++) run.Do("frames 1");
             Assert.True(pull.interactable);
