@@ -92,11 +92,11 @@ namespace Host
 
         static void Click(GameObject go)
         {
-            var button = go.GetComponent<Button>();
-            if (button != null) { button.onClick.Invoke(); return; }
-            var toggle = go.GetComponent<Toggle>();
-            if (toggle != null) { toggle.isOn = !toggle.isOn; return; }
             var data = new PointerEventData(EventSystem.current);
+            var button = go.GetComponent<Button>();
+            if (button != null) { button.OnPointerClick(data); return; }
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null) { toggle.OnPointerClick(data); return; }
             bool handled = false;
             foreach (var handler in go.GetComponents<IPointerClickHandler>()) { handler.OnPointerClick(data); handled = true; }
             if (!handled) throw new ArgumentException(go.name + " has no Button, Toggle or click handler");

@@ -131,6 +131,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Reward_ATapOnTheSwitchedOffButtonOfANewQuestLeavesIt()
+        {
+            using var run = Play();
+            Menu(run, "Inventory");
+            run.Do("click QuestButton", "frames 1", "click RewardButton", "frames 1");
+            Assert.Equal(QuestState.New, Active(1).State);
+        }
+
+        [Fact]
         public void Repeatable_QuestIsGivenAgainFreshAfterItsReward()
         {
             using var run = Play();
