@@ -38,6 +38,9 @@ namespace Host
             public static SimpleUISlot RecipeSlot, ResourceSlot;
         }
 
+        /// <summary>The tag of the ground that foundations and boxes stand on.</summary>
+        public const string GroundTag = "Ground";
+
         static partial void RegisterBuilding()
         {
             // Storey height 4 and two grid cells to a foundation's 4 units: a neighbour foundation is 2 cells away, a
@@ -72,10 +75,10 @@ namespace Host
 
             BuildingAssets.Pieces = ScriptableObject.CreateInstance<GameObjectList>();
             BuildingAssets.Pieces.Initialize(
-                Engine.CreateAsset(() => BuildPiece<BuildData>("WoodenFoundation", BuildType.Foundation, new Vector3(0, 0.25f, 0), new Vector3(4, 0.5f, 4), "Untagged")),
+                Engine.CreateAsset(() => BuildPiece<BuildData>("WoodenFoundation", BuildType.Foundation, new Vector3(0, 0.25f, 0), new Vector3(4, 0.5f, 4), GroundTag)),
                 Engine.CreateAsset(() => BuildPiece<BuildObject>("WoodenWall", BuildType.Wall, new Vector3(0, 2, 0), new Vector3(4, 4, 0.2f))),
                 Engine.CreateAsset(() => BuildPiece<BuildObject>("StoneWall", BuildType.Wall, new Vector3(0, 2, 0), new Vector3(4, 4, 0.2f))),
-                Engine.CreateAsset(() => BuildPiece<BuildObject>("WoodenBox", BuildType.Null, new Vector3(0, 0.5f, 0), Vector3.one, "Untagged")));
+                Engine.CreateAsset(() => BuildPiece<BuildObject>("WoodenBox", BuildType.Null, new Vector3(0, 0.5f, 0), Vector3.one, GroundTag)));
 
             BuildingAssets.ResourceSlot = Engine.CreateAsset(() => BuildSlot("Cost"));
             BuildingAssets.RecipeSlot = Engine.CreateAsset(() =>

@@ -55,7 +55,7 @@ namespace Host
             foreach (var segment in Segments)
             {
                 var name = segment;
-                SceneManager.Register(name, () => Add<BoxCollider>(Obj(name + "Ground"), ("size", new Vector3(100, 1, 100))));
+                SceneManager.Register(name, () => Add<BoxCollider>(Obj(name + "Ground"), ("size", new Vector3(100, 1, 100))).gameObject.tag = GroundTag);
             }
         }
 

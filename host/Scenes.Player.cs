@@ -163,6 +163,7 @@ namespace Host
         {
             // The island's ground under the spawn point, so the player stands.
             var ground = Obj("Ground", root);
+            ground.tag = GroundTag;
             var groundCollider = Add<BoxCollider>(ground);
             groundCollider.center = new Vector3(0f, -0.5f, 0f);
             groundCollider.size = new Vector3(1000f, 1f, 1000f);

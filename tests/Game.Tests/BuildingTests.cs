@@ -28,6 +28,9 @@ namespace Game.Tests
         static int Count(int id) => ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(r => r.Id == id).Sum(r => r.Count);
         static PlacingData Placing => BuildController.Instance.PlacingData;
 
+        /// <summary>A quarter turn to free ground beside what stands ahead.</summary>
+        static void Turn(GameRun run) => run.Do("axis \"Mouse X\" 56.25", "frames 5", "axis \"Mouse X\" 0", "seconds 0.5");
+
         /// <summary>The build menu's recipe: 1 foundation, 2 wall, 3 box.</summary>
         static void Pick(GameRun run, int recipe) => run.Do("click BuildButton", "frames 1", "click BuildRecipe#" + recipe, "seconds 0.5");
 
@@ -94,6 +97,7 @@ namespace Game.Tests
             Near(first.transform.position, row.ParsedPosition);
             Assert.NotSame(first, Placing.BuildObject);
 
+            Turn(run);
             run.Do("click AcceptButton", "seconds 0.5");
             Assert.Equal(0, Count(Box));
             Assert.Null(Placing);
@@ -130,6 +134,23 @@ namespace Game.Tests
             Assert.Equal(PlacingData.DotPosition(foundation, Placing.ConnectionDot), Placing.BuildObject.transform.position);
             run.Do("click AcceptButton", "seconds 0.5");
             Assert.NotEqual("Wall-Z", Placing.ConnectionDot.Name);
+        }
+
+        [Fact]
+        public void Aim_AFoundationIsRefusedOnAnotherFoundationAndOnTheRock()
+        {
+            using var run = new GameRun();
+            Play(run);
+            Give(Wood, "Wood", 20);
+            Pick(run, 1);
+            run.Do("click AcceptButton", "seconds 0.5");
+            Assert.Contains("TipText \"You can't build here.\"", run.Do("click AcceptButton", "frames 2", "dump Tips"));
+            Assert.Single(MatrixManager.Instance.MatrixList);
+
+            run.Do("axis \"Mouse X\" -43.1", "frames 5", "axis \"Mouse X\" 0", "axis \"Mouse Y\" 10", "frames 14", "axis \"Mouse Y\" 0", "seconds 0.5");
+            Assert.Equal(BuildState.Error, Placing.BuildState);
+            run.Do("click AcceptButton", "frames 2");
+            Assert.Single(MatrixManager.Instance.MatrixList);
         }
 
         [Fact]
@@ -236,6 +257,7 @@ namespace Game.Tests
             using var run = new GameRun();
             Play(run);
             var (foundation, wall) = FoundationAndWall(run);
+            Turn(run);
             Pick(run, 3);
             var box = Placing.BuildObject.transform.position;
             run.Do("click AcceptButton", "click CancelButton", "call SaveController SaveController SaveAll 1");
