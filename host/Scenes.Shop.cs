@@ -134,8 +134,8 @@ namespace Host
             // On screen: the shop button, the wallet and the sale's countdown.
             var hud = Obj("ShopHud", root).transform;
             Button("ShopButton", hud, () => uiManager.SetActiveController<ShopCanvasUIController>(true));
-            Add<WalletLabel>(Label("GoldText", hud).gameObject, ("Currency", "GOLD"));
-            Add<WalletLabel>(Label("CrystalsText", hud).gameObject, ("Currency", "SOFT"));
+            Add<WalletUIController>(Label("GoldText", hud).gameObject, ("Currency", "GOLD"));
+            Add<WalletUIController>(Label("CrystalsText", hud).gameObject, ("Currency", "SOFT"));
             var sale = Obj("SaleBanner", hud);
             var saleUi = Add<ShopSaleUIController>(sale, ("_timerText", Label("Countdown", sale.transform)), ("_percentsText", Label("Percents", sale.transform)));
             Add<ShopSaleManager>(sale, ("_uiController", saleUi));
@@ -145,16 +145,8 @@ namespace Host
         static void DailyBonusScene()
         {
             var panel = Obj("DailyBonus").transform;
-            var day = DailyBonusData.WeekDay;
-            var reward = DailyBonusData.GetBalance(day);
-            Label("Day", panel, "Day " + day);
-            Label("Reward", panel, reward == null ? string.Empty : reward.ItemName + " x" + reward.ItemCount);
-            Button("TakeButton", panel, () =>
-            {
-                ShopManager.Activate(DailyBonusData.GetBalance(DailyBonusData.WeekDay));
-                DailyBonusData.NextDay();
-                SceneManager.UnloadSceneAsync("DailyBonus");
-            });
+            var ui = Add<DailyBonusUIController>(panel.gameObject, ("_dayText", Label("Day", panel)), ("_rewardText", Label("Reward", panel)));
+            Button("TakeButton", panel, ui.Take);
         }
 
         /// <summary>The rate-us window that RateUsManager loads additively.</summary>
@@ -166,25 +158,6 @@ namespace Host
             Button("YesButton", window.transform, ui.Btn_Yes);
             Button("NoButton", window.transform, ui.Btn_No);
             Button("LaterButton", window.transform, ui.Btn_Later);
-        }
-
-        /// <summary>A wallet counter on screen (the game's own HUD counter is not in the scripts): one currency's amount.</summary>
-        public class WalletLabel : MonoBehaviour
-        {
-            public string Currency;
-
-            void OnEnable()
-            {
-                Wallet.OnCurrencyChanged += Show;
-                Show(Currency, Wallet.GetCurrency(Currency));
-            }
-
-            void OnDisable() => Wallet.OnCurrencyChanged -= Show;
-
-            void Show(string currency, int amount)
-            {
-                if (currency == Currency) GetComponent<Text>().text = currency + " " + amount;
-            }
         }
     }
 }
