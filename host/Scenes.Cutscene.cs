@@ -8,6 +8,7 @@ using Game;
 using Game.Cutscene.Cutscene.Custom;
 using Game.DataBase.Classes;
 using Game.Character;
+using Game.Character.PersonEquip;
 using Game.Interaction;
 using Game.Interaction.GameInteractables;
 using Game.Tips;
@@ -98,6 +99,8 @@ namespace Host
             characterRoot.localPosition = Vector3.up;
             var prefab = (GameObject)typeof(PlayerSpawn).GetField("_prefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(spawn);
             var character = Object.Instantiate(prefab, characterRoot.position, characterRoot.rotation);
+            // Only a body: the equipment stays with the real player that replaces it.
+            Object.DestroyImmediate(character.GetComponent<EquipController>());
             var controller = character.GetComponent<HumanoidController>();
             if (controller._bodyAim == null) controller._bodyAim = Add<AimIK>(character);
 

@@ -76,7 +76,6 @@ namespace Host
             var managers = Obj("InventoryManagers", root).transform;
             Add<ItemStorageManager>(Obj("ItemStorageManager", managers));
             Add<SmartPool>(Obj("SmartPool", managers));
-            var equip = root.GetComponentInChildren<EquipController>(true) ?? Add<EquipController>(Obj("EquipController", root));
 
             // The game's UI: its manager shows one child at a time (the HUD canvas, the player canvas...).
             var uiManager = root.GetComponentInChildren<GameUIManager>(true) ?? Add<GameUIManager>(Obj("GameUI", root));

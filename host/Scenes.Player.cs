@@ -151,7 +151,7 @@ namespace Host
             fishing._shellSpawnDot = shellDot.transform;
             manager._attackFishing = fishing;
             var attack = Add<HumanoidAttack>(player, ("_animator", animator), ("_staminaModule", stamina), ("AttacksManager", manager));
-            Add<EquipVisualController>(player, ("WeaponRoot", hand.transform));
+            Add<EquipController>(player, ("EquipVisualManager", Add<EquipVisualController>(player, ("WeaponRoot", hand.transform))));
             Add<PersonInput>(player, ("_controller", controller), ("_attackController", attack));
             Add<InteractionTrigger>(player, ("_interactableList", Interactables));
             Add<PlayerObject>(player, ("Metrics", metrics), ("_staminaModule", stamina),
@@ -179,9 +179,6 @@ namespace Host
             Add<PlayerSpawn>(spawn, ("_prefab", PlayerAssets.Prefab));
             Add<PlayerLevelManager>(Obj("PlayerLevelManager", root));
 
-            if (root.GetComponentInChildren<EquipController>(true) == null) Add<EquipController>(Obj("EquipController", root));
-            PlayerObject.OnPlayerStart -= HoldWeaponInHand;
-            PlayerObject.OnPlayerStart += HoldWeaponInHand;
             EquipController.OnRecordEquiped -= AnimateWeapon;
             EquipController.OnRecordEquiped += AnimateWeapon;
             if (root.GetComponentInChildren<PostProcessManager>(true) == null)
@@ -239,18 +236,6 @@ namespace Host
             Button("RespawnHereButton", gameOverPanel.transform, gameOverUi.RespawnHere);
             Add<GameOverManager>(Obj("GameOverManager", root), ("GameOverUIConroller", gameOverUi),
                 ("PlayerHealth", PlayerAssets.Health), ("CorpsePrefab", PlayerAssets.Corpse));
-        }
-
-        /// <summary>The equipment shows the weapon in the player's hand: the player's EquipVisualController, which a scene
-        /// object can only be given once the player is there.</summary>
-        static void HoldWeaponInHand()
-        {
-            var equip = Patterns.Portable.Singletons.SingletonMono<EquipController>.Instance;
-            var hand = PlayerObject.Instance != null ? PlayerObject.Instance.GetComponent<EquipVisualController>() : null;
-            if (equip == null || hand == null || equip.EquipVisualManager == hand) return;
-            equip.EquipVisualManager = hand;
-            var weapon = PlayerObject.Instance.Attack.EquipedWeapon;
-            if (weapon != null && !string.IsNullOrEmpty(weapon.Name)) hand.EquipWeapon(weapon);
         }
 
         /// <summary>The player's attack clips follow the weapon in hand, as an override controller per weapon gives them.</summary>
