@@ -93,6 +93,7 @@ namespace Host
             var spawn = PlayerSpawn.Instance;
             // The stage: a sand bank a metre high at the spawn point, so the character stands at the height of its marks.
             var stage = Obj("Stage", scene.transform);
+            stage.tag = GroundTag;
             stage.transform.SetPositionAndRotation(spawn.transform.position, spawn.transform.rotation);
             Add<BoxCollider>(stage, ("center", new Vector3(0f, 0.5f, 2f)), ("size", new Vector3(12f, 1f, 12f)));
             var characterRoot = Obj("CharacterRoot", stage.transform).transform;
