@@ -8,6 +8,7 @@ using Game;
 using Game.Cutscene.Cutscene.Custom;
 using Game.DataBase.Classes;
 using Game.Character;
+using Game.Character.PersonEquip;
 using Game.Interaction;
 using Game.Interaction.GameInteractables;
 using Game.Tips;
@@ -92,12 +93,15 @@ namespace Host
             var spawn = PlayerSpawn.Instance;
             // The stage: a sand bank a metre high at the spawn point, so the character stands at the height of its marks.
             var stage = Obj("Stage", scene.transform);
+            stage.tag = GroundTag;
             stage.transform.SetPositionAndRotation(spawn.transform.position, spawn.transform.rotation);
             Add<BoxCollider>(stage, ("center", new Vector3(0f, 0.5f, 2f)), ("size", new Vector3(12f, 1f, 12f)));
             var characterRoot = Obj("CharacterRoot", stage.transform).transform;
             characterRoot.localPosition = Vector3.up;
             var prefab = (GameObject)typeof(PlayerSpawn).GetField("_prefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(spawn);
             var character = Object.Instantiate(prefab, characterRoot.position, characterRoot.rotation);
+            // Only a body: the equipment stays with the real player that replaces it.
+            Object.DestroyImmediate(character.GetComponent<EquipController>());
             var controller = character.GetComponent<HumanoidController>();
             if (controller._bodyAim == null) controller._bodyAim = Add<AimIK>(character);
 
