@@ -38,6 +38,10 @@ namespace Game.Tests
             Game.Character.InputData.IsRun = true;
             Game.Character.InputData.IsCrouch = Game.Character.InputData.IsJump = Game.Character.InputData.IsBlock = Game.Character.InputData.IsAttack = false;
             typeof(Game.Character.InputData).GetField("_autoAttack", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            // Nor virtual buttons and axes: an old press's frame number would come round again as a new press.
+            foreach (var field in new[] { "_axes", "_buttons" })
+                ((System.Collections.IDictionary)typeof(Patterns.Portable.CNControls.Scripts.CnInputSystem.CnInputManager)
+                    .GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             // Nor does a new process have a fishing state of an earlier start listening for the end of fishing.
             typeof(Game.Fishing.FishingSystem).GetField("OnFishingBreak", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             // An auto singleton stops making itself after a quit, which in a real run ends the process.
