@@ -77,7 +77,7 @@ namespace HelperSystem
         /// </summary>
         private static bool Shown<T>() where T : UIController
         {
-            return GameUIManager.HasInstance && GameUIManager.Instance.GetComponentInChildren<T>() is T controller && controller.gameObject.activeInHierarchy;
+            return GameUIManager.HasInstance && GameUIManager.Instance.GetControllerRecursive<T>() is T controller && controller.gameObject.activeInHierarchy;
         }
 
         private void OnEnable()
