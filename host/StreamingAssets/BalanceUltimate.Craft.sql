@@ -10,7 +10,8 @@ INSERT INTO CraftPivot (RecepieId, PlayerLevel, WorkbenchType, WorkbenchLevel, T
 (4002, 1, 0, 0, 1, 12009002, 1, 1),
 (4003, 1, 1, 0, 2, 11010001, 1, 1),
 (4004, 5, 1, 0, 120, 11010002, 1, 1),
-(4005, 1, 1, 0, 1, 13010001, 1, 1);
+(4005, 1, 1, 0, 1, 13010001, 1, 1),
+(4006, 1, 1, 0, 1, 14010001, 1, 1);
 
 CREATE TABLE IF NOT EXISTS CraftTable (RecepieId INTEGER NOT NULL DEFAULT 0, ResourceId INTEGER NOT NULL DEFAULT 0, ResourceCount INTEGER NOT NULL DEFAULT 0);
 INSERT INTO CraftTable (RecepieId, ResourceId, ResourceCount) VALUES
@@ -20,13 +21,9 @@ INSERT INTO CraftTable (RecepieId, ResourceId, ResourceCount) VALUES
 (4003, 10000001, 10),
 (4004, 10000001, 8),
 (4004, 10000003, 4),
-(4005, 13000001, 1);
+(4005, 13000001, 1),
+(4006, 10000001, 10);
 
 CREATE TABLE IF NOT EXISTS CraftWorkbenchBalance (Name TEXT, Level INTEGER NOT NULL DEFAULT 0, TimeDiscard REAL NOT NULL DEFAULT 0, WorkbenchType INTEGER NOT NULL DEFAULT 0);
 INSERT INTO CraftWorkbenchBalance (Name, Level, TimeDiscard, WorkbenchType) VALUES
 ('Workbench', 1, 0, 1);
-
-INSERT INTO CraftPivot (RecepieId, PlayerLevel, WorkbenchType, WorkbenchLevel, Time, ResultId, ResultCount, ResultChance) VALUES
-(4006, 1, 1, 0, 1, 14010001, 1, 1);
-INSERT INTO CraftTable (RecepieId, ResourceId, ResourceCount) VALUES
-(4006, 10000001, 10);
