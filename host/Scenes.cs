@@ -61,6 +61,8 @@ namespace Host
         static void GameScene()
         {
             var root = Obj("GameRoot").transform;
+            // First, so that its OnEnable reads the slot's new-game flag before the session writes it.
+            Add<SaveController>(Obj("SaveController", root));
             AddInventory(root); AddCraft(root); AddBuilding(root); AddWorld(root); AddQuests(root);
             AddShop(root); AddMap(root); AddPlatform(root); AddCutscene(root); AddAnimals(root);
             AddPlayer(root);
@@ -74,7 +76,6 @@ namespace Host
         {
             var managers = Obj("Managers");
             Add<ServerManager>(Obj("ServerManager", managers.transform));
-            Add<SaveController>(Obj("SaveController", managers.transform));
             Add<SceneLoader>(Obj("SceneLoader", managers.transform));
             Add<SceneLoaderReferencies>(Obj("SceneLoaderReferencies", managers.transform));
             Add<DataBaseManager>(Obj("DataBaseManager", managers.transform));

@@ -17,7 +17,7 @@ namespace Game.Tests
         public void SaveAndLoad_FireTheirEventsInOrder()
         {
             using var run = new GameRun();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "frames 2");
+            Hunger(run, 1);
             var events = new List<string>();
             System.Action<int> save = id => events.Add("save " + id), load = id => events.Add("load " + id);
             System.Action saved = () => events.Add("saved"), loaded = () => events.Add("loaded");
@@ -40,14 +40,13 @@ namespace Game.Tests
         public void PlayerStart_MarksTheSlotLaunchedAndAutosavesEverySaveRate()
         {
             using var run = new GameRun();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "frames 2");
+            Hunger(run, 1);
             Assert.True(SaveController.IsNewGame);
             int saves = 0;
             System.Action<int> count = id => saves++;
             SaveController.OnSave += count;
             try
             {
-                ((System.Action)typeof(PlayerObject).GetField("OnPlayerStart", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))();
                 Assert.True(DataBasePrefs.HasKey(SaveController.IsNewGameKey));
                 run.Do($"seconds {SaveController.SAVE_RATE + 1}");
                 Assert.Equal(1, saves);
@@ -56,7 +55,7 @@ namespace Game.Tests
             finally { SaveController.OnSave -= count; }
 
             run.Restart();
-            run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "frames 2");
+            Hunger(run, 1);
             Assert.False(SaveController.IsNewGame);
         }
 
@@ -94,14 +93,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Slots_BesideAPlayedSlot1_Slot2LoadsItsSave_NewSlot3StartsNew()
+        public void Slots_BesideAPlayedSlot1_Slot2LoadsItsSaveAlsoInTheRunThatBeganIt_NewSlot3StartsNew()
         {
             using var run = new GameRun();
             var fresh = Hunger(run, 1);
             run.Restart();
             Hunger(run, 2);
             PlayerObject.Instance.Metrics.Hunger.CurrentValue = 500;
-            SaveController.Instance.SaveAll(2);
+            // The new game exited to the menu and entered again in the same run comes back as saved.
+            run.Do("click PauseButton", "click PausePanel/ExitButton", "seconds 2", "call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
+            Assert.InRange(PlayerObject.Instance.Metrics.Hunger.CurrentValue, 490, 500);
             run.Restart();
             Assert.InRange(Hunger(run, 2), 490, 500);
             run.Restart();

@@ -86,9 +86,6 @@ namespace Patterns.SaveSystems
                 {
                     OnSaveIdSetted.Invoke(value);
                 }
-                // Read once the slot's database is open and before anything writes the flag, so it
-                // reflects the chosen slot's state before this session.
-                IsNewGame = DataBasePrefs.HasKey(IsNewGameKey) == false;
             }
         }
 
@@ -111,8 +108,13 @@ namespace Patterns.SaveSystems
         public static string IsNewGameKey = "IsLaunched";
         [SerializeField] public static bool IsNewGame;
 
+        /// <summary>
+        /// The flag is read before anything writes it, so it reflects the state before this
+        /// session.
+        /// </summary>
         void OnEnable()
         {
+            IsNewGame = DataBasePrefs.HasKey(IsNewGameKey) == false;
             PlayerObject.OnPlayerStart += OnPlayerStart;
         }
         void OnDisable()
