@@ -217,17 +217,21 @@ namespace Game.Tests
             int Fish() => Inventory.ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(r => r.Name == "Fish").Sum(r => r.Count);
             // The animals out of the way, so that none crosses the walk to the shore or the cast.
             Object.DestroyImmediate(GameObject.Find("Animals"));
-            // The rod and its corks from the sack by the shore, equipped; turned south and walked to the water's edge.
+            // The rod and its corks from the sack by the shore, equipped; a cast onto land (the cork falls through the
+            // ground and its flight times out) ends fishing and leaves the rod ready; turned south and walked to the water's edge.
             run.Do("call WeaponSack DropInteractable Use", "frames 2", "click InventoryButton", "click InventorySlot#4", "click ContextButton",
-                "frames 1", "click CloseButton", "axis \"Mouse X\" 112.5", "frames 5", "axis \"Mouse X\" 0", "axis Vertical 1", "seconds 11", "axis Vertical 0");
+                "frames 1", "click CloseButton", "click AttackButton", "seconds 12");
+            // One end of fishing wears the rod by one.
+            var rod = PlayerObject.Instance.Attack;
+            Assert.Equal(rod.EquipedWeapon.Durability - 1, rod.EquipedWeaponDurability.Durability);
+            Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
+            run.Do("axis \"Mouse X\" 112.5", "frames 5", "axis \"Mouse X\" 0", "axis Vertical 1", "seconds 11", "axis Vertical 0");
             run.Do("click AttackButton", "seconds 2");
             Assert.Contains("Title \"Wait for the bite.\"", run.Do("dump FishingScreen"));
             Assert.True(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>().transform.position.z < -50);
             run.Do("click FishingScreen/CancelButton", "seconds 1");
             Assert.Equal(0, Fish());
-            // One end of fishing wears the rod by one.
-            var rod = PlayerObject.Instance.Attack;
-            Assert.Equal(rod.EquipedWeapon.Durability - 1, rod.EquipedWeaponDurability.Durability);
+            Assert.Equal(rod.EquipedWeapon.Durability - 2, rod.EquipedWeaponDurability.Durability);
             Assert.Null(Object.FindObjectOfType<Game.Character.PlayerAttack.CorkBehaviour>());
 
             run.Do("click AttackButton", "seconds 2");

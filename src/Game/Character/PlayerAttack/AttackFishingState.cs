@@ -92,6 +92,7 @@ namespace Game.Character.PlayerAttack
             if (transform == null || transform.CompareTag("Water") == false)
             {
                 WaterFound = null;
+                DespawnShell();
                 return;
             }
             
