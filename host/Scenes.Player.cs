@@ -80,7 +80,7 @@ namespace Host
             });
 
             // Weapons held in hand and the shells they shoot (SmartPool spawns "Items/<name>").
-            foreach (var weapon in new[] { "Spear", "Torch", "Bucket" })
+            foreach (var weapon in new[] { "StoneAxe", "Spear", "Torch", "Bucket" })
             {
                 var name = weapon;
                 Resources.Register("Items/" + name, () => Engine.CreateAsset(() => Obj(name)));

@@ -115,6 +115,7 @@ namespace Game.Tests
             run.Do("click InventoryButton", "click InventorySlot#1", "click ContextButton", "frames 1");
             var equip = EquipController.Instance;
             var axe = equip.equipStorage.AllRecords.Single();
+            Assert.NotNull(equip.EquipVisualManager._weaponEquiped); // the axe in the hand
             Assert.False(equip.Disdurable(axe));
             Assert.Equal(2, Records(1).Single().Durability);
             Assert.False(equip.Disdurable(axe));
