@@ -6,6 +6,7 @@ using Game.Player;
 using Game.ShipWreck;
 using Patterns.Portable.Cameras;
 using Patterns.Portable.SQLiteDatabase.DatabasePrefs;
+using Patterns.SaveSystems;
 using Systems.CustomLight;
 using Systems.SoundSystem;
 using UnityEngine;
@@ -17,6 +18,7 @@ namespace Game.Tests
     public class WorldTests
     {
         const string ToNorthIsland = "axis \"Map Screen Touch X\" -1|frames 105|axis \"Map Screen Touch X\" 0|axis \"Map Screen Touch Y\" -1|frames 155|axis \"Map Screen Touch Y\" 0";
+        const string ToWestIsland = "axis \"Map Screen Touch X\" 1|frames 15|axis \"Map Screen Touch X\" 0|axis \"Map Screen Touch Y\" -1|frames 85|axis \"Map Screen Touch Y\" 0";
         const string ToIslet = "axis \"Map Screen Touch X\" -1.25|axis \"Map Screen Touch Y\" -0.25|frames 30|axis \"Map Screen Touch X\" 0|axis \"Map Screen Touch Y\" 0";
 
         /// <summary>Menu, then GameScene with the opening cutscene already seen, so the player spawns.</summary>
@@ -126,22 +128,27 @@ namespace Game.Tests
         public void BoatTrip_UnderWayIsSavedAndResumesAfterANewStart()
         {
             using var run = InGame();
-            TapIsland(run, ToIslet);
+            // A trip of about ten seconds, so that it is still under way when a new start on a busy machine has finished.
+            TapIsland(run, ToWestIsland);
             run.Do("click SwimButton", "seconds 1", "call SaveController SaveController SaveAll 1");
-            Assert.Contains("<Name>Islet</Name>", DataBasePrefs.GetKey<string>("PATH_MANAGER"));
+            Assert.Contains("<Name>WestIsland</Name>", DataBasePrefs.GetKey<string>("PATH_MANAGER"));
             var end = Path.Data.EndTime;
 
             run.Restart();
-            InGame(run);
-            Assert.Equal("Islet", Path.Data.Destination.DisplayName);
+            // A slow frame after the load, as on a busy device: the boat goes on with the clock meanwhile, and carries the player.
+            System.Action slow = () => System.Threading.Thread.Sleep(100);
+            SaveController.OnLoadFinished += slow;
+            try { InGame(run); }
+            finally { SaveController.OnLoadFinished -= slow; }
+            Assert.Equal("West Island", Path.Data.Destination.DisplayName);
             Assert.Equal(end, Path.Data.EndTime);
             Assert.Matches("Text \"00:00:[0-9]+\"", run.Do("dump Timer"));
             // The boat goes on along the path with the player aboard, and the trip ends at the island.
-            Wait(run, 4500);
+            Wait(run, (int)(end - System.DateTime.Now).TotalMilliseconds + 500);
             Assert.Null(Path.Data);
             Assert.False(DataBasePrefs.HasKey("PATH_MANAGER"));
-            Assert.True(Vector3.Distance(GameObject.Find("Boat").transform.position, new Vector3(420, 0, 123)) < 2);
-            Assert.True(Vector3.Distance(PlayerObject.Instance.transform.position, new Vector3(420, 0, 123)) < 5);
+            Assert.True(Vector3.Distance(GameObject.Find("Boat").transform.position, new Vector3(-49, 0, 940)) < 2);
+            Assert.True(Vector3.Distance(PlayerObject.Instance.transform.position, new Vector3(-49, 0, 940)) < 5);
         }
 
         [Fact]

@@ -26,11 +26,15 @@ namespace Game.Interaction.GameInteractables
         }
 
         /// <summary>
-        /// Places the player on the deck, where the boat counts them aboard and carries them.
+        /// Places the player on the deck as the boat's rider at once, parented to it as the boat's
+        /// DetectColliders does for a rider, so a boat already under way carries them from the start.
         /// </summary>
         public void Board()
         {
             PlayerObject.Instance.Input._controller.transform.position = transform.position + transform.up * Entity._boxCollider.size.y;
+            var rider = PlayerObject.Instance.Input._controller.transform;
+            if (!Entity._nearTransforms.Contains(rider)) Entity._nearTransforms.Add(rider);
+            rider.SetParent(transform);
         }
     }
 }
