@@ -144,7 +144,8 @@ namespace Host
             return go;
         }
 
-        /// <summary>A herd: SmartAIGroup with its id and members (named "Name", "Name (1)"...).</summary>
+        /// <summary>A herd: SmartAIGroup with its id and members (named "Name", "Name (1)"...), and the animal's prefab
+        /// it refills from (its _currentAI, as the inspector sets it).</summary>
         static SmartAIGroup Herd(string name, Transform root, Vector3 position, int id, string animal, int count)
         {
             var herd = Obj(name, root);
@@ -152,7 +153,7 @@ namespace Host
             Add<ConstantInstanceID>(herd, ("_handlerId", id), ("_scene", AnimalsSegment));
             for (int i = 0; i < count; i++)
                 Animal(i == 0 ? animal : animal + " (" + i + ")", herd.transform, position + new Vector3(i, 0, 0), id + 1 + i);
-            return Add<SmartAIGroup>(herd);
+            return Add<SmartAIGroup>(herd, ("_currentAI", Engine.CreateAsset(() => Animal(animal, null, Vector3.zero, 0))));
         }
 
         static partial void AddAnimals(Transform root)

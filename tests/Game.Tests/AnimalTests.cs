@@ -106,12 +106,23 @@ namespace Game.Tests
             run.Do("seconds 1.5");
             Assert.Equal(1, ItemStorageManager.Instance.inventoryStorage.AllRecords.Where(x => x.Name == "Meat").Sum(x => x.Count));
             Assert.False(rabbit.gameObject.activeInHierarchy);
+            // The boar, alone in its herd, dies too, due back ten seconds later.
+            var boar = Animal("Boar");
+            boar.Balance.RespawnTime = 10;
+            Hit(boar, 100);
+            var due = System.DateTime.Now.AddSeconds(10);
             SaveController.Instance.SaveAll(1);
 
             run.Restart();
             Play(run);
             run.Do("frames 1");
             Assert.Equal("Rabbit (1)", GameObject.Find("RabbitHerd").GetComponent<SmartAIGroup>().ActiveAIs.Single().name);
+            var boars = GameObject.Find("BoarHerd").GetComponent<SmartAIGroup>();
+            Assert.Empty(boars.ActiveAIs);
+            // Once its respawn time has passed, the herd refills from the animal's prefab.
+            System.Threading.Thread.Sleep(due - System.DateTime.Now);
+            run.Do("frames 2");
+            Assert.True(boars.ActiveAIs.Single().gameObject.activeInHierarchy);
         }
 
         [Fact]
