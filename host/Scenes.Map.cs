@@ -177,10 +177,11 @@ namespace Host
             Add<ParticleSystem>(fireflies);
             Add<FireflyParticleCollision2>(fireflies, ("instantiateOnParticleCollision", SparkPrefab()));
 
-            // The boat at the shore of the home island, and the water that follows it.
+            // The boat at the shore of the home island, a body the water bears (no gravity, or it sinks off the island), and the
+            // water that follows it.
             var boat = Obj("Boat", world);
             boat.transform.position = new Vector3(60, 0, -70);
-            Add<Rigidbody>(boat);
+            Add<Rigidbody>(boat, ("useGravity", false));
             var box = Add<BoxCollider>(boat, ("size", new Vector3(3, 1, 6)));
             Add<NavMeshAgent>(boat);
             Add<BoatController>(boat, ("_boxCollider", box), ("_agent", boat.GetComponent<NavMeshAgent>()));

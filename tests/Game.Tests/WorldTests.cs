@@ -143,8 +143,8 @@ namespace Game.Tests
             Assert.Equal("West Island", Path.Data.Destination.DisplayName);
             Assert.Equal(end, Path.Data.EndTime);
             Assert.Matches("Text \"00:00:[0-9]+\"", run.Do("dump Timer"));
-            // The boat goes on along the path with the player aboard, and the trip ends at the island.
-            Wait(run, (int)(end - System.DateTime.Now).TotalMilliseconds + 500);
+            // The boat goes on along the path frame after frame with the player aboard, and the trip ends at the island.
+            while (Path.Data != null && System.DateTime.Now < end.AddSeconds(5)) run.Do("frames 1");
             Assert.Null(Path.Data);
             Assert.False(DataBasePrefs.HasKey("PATH_MANAGER"));
             Assert.True(Vector3.Distance(GameObject.Find("Boat").transform.position, new Vector3(-49, 0, 940)) < 2);
