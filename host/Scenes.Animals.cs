@@ -29,12 +29,13 @@ namespace Host
     public static partial class Scenes
     {
         /// <summary>Assets the animals share: the list of damage receivers they look for targets in (the player joins it),
-        /// their behaviour asset, and the boar prefab the tame manager restores tamed boars from.</summary>
+        /// their behaviour asset, and each animal's prefab (the herds refill from it, the tame manager restores tamed boars
+        /// from the boar's).</summary>
         static class AnimalAssets
         {
             public static DamageRecieverList Damagables;
             public static SmartAIBehaviour Behaviour;
-            public static GameObject Boar;
+            public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
         }
 
         /// <summary>The island segment the herds stand in: their saves name it, and its load (LocationManager) restores
@@ -45,7 +46,8 @@ namespace Host
         {
             AnimalAssets.Damagables = ScriptableObject.CreateInstance<DamageRecieverList>();
             AnimalAssets.Behaviour = BehaviourAsset();
-            AnimalAssets.Boar = Engine.CreateAsset(() => Animal("Boar", null, Vector3.zero, 0));
+            foreach (var animal in new[] { "Rabbit", "Wolf", "Boar" })
+                AnimalAssets.Prefabs[animal] = Engine.CreateAsset(() => Animal(animal, null, Vector3.zero, 0));
             // The player is a target the animals find: its damage receiver joins their list, as the prefab references it.
             if (PlayerAssets.Prefab != null)
                 Set(PlayerAssets.Prefab.GetComponent<DamageReciever>(), "_damagableList", AnimalAssets.Damagables);
@@ -153,7 +155,7 @@ namespace Host
             Add<ConstantInstanceID>(herd, ("_handlerId", id), ("_scene", AnimalsSegment));
             for (int i = 0; i < count; i++)
                 Animal(i == 0 ? animal : animal + " (" + i + ")", herd.transform, position + new Vector3(i, 0, 0), id + 1 + i);
-            return Add<SmartAIGroup>(herd, ("_currentAI", Engine.CreateAsset(() => Animal(animal, null, Vector3.zero, 0))));
+            return Add<SmartAIGroup>(herd, ("_currentAI", AnimalAssets.Prefabs[animal]));
         }
 
         static partial void AddAnimals(Transform root)
@@ -165,7 +167,7 @@ namespace Host
             Herd("BoarHerd", animals, new Vector3(16, 0.5f, 10), 13300, "Boar", 1);
 
             var tamed = Obj("TamedAnimals", animals);
-            Add<SmartAITameManager>(tamed, ("avalibleAnimals", new[] { AnimalAssets.Boar.GetComponent<SmartAI>() }));
+            Add<SmartAITameManager>(tamed, ("avalibleAnimals", new[] { AnimalAssets.Prefabs["Boar"].GetComponent<SmartAI>() }));
         }
     }
 
