@@ -39,7 +39,7 @@ internal class AndroidCloudBehaviour : CloudBehaviour
 
                 string descriptionString = "Modified: " + DateTime.Now.ToString("MM/dd/yyyy H:mm:ss");
                 builder.SetDescription(descriptionString);
-                builder.SetPlayedTimeMillis(DateTime.Now.Ticks);
+                builder.SetPlayedTimeMillis((long)(Time.realtimeSinceStartup * 1000));
                 AN_SnapshotMetadataChange metadataChange = builder.Build();
 
                 client.CommitAndClose(snapshot, metadataChange, (commitResult) =>
@@ -78,9 +78,17 @@ internal class AndroidCloudBehaviour : CloudBehaviour
                 var snapshot = result.Data;
                 var data = snapshot.ReadFully();
                 Debug.Log("[AndroidCloudBehaviour] Snapshot Loaded. Data Length: " + data.Length);
+                var title = snapshot.GetMetadata().Title;
+                client.DiscardAndClose(snapshot, (discardResult) =>
+                {
+                    if (!discardResult.IsSucceeded)
+                    {
+                        Debug.LogError("[AndroidCloudBehaviour] DiscardAndClose Snapshots Failed: " + discardResult.Error.FullMessage);
+                    }
+                });
 
                 if (callback != null)
-                    callback(snapshot.GetMetadata().Title, data);
+                    callback(title, data);
             }
             else
             {

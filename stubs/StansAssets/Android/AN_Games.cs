@@ -26,6 +26,11 @@ namespace SA.Android.GMS.Games
             callback?.Invoke(new SA_Result(AN_Errors.SignInRequired));
         }
 
+        public void DiscardAndClose(AN_Snapshot snapshot, Action<SA_Result> callback)
+        {
+            callback?.Invoke(new SA_Result(AN_Errors.SignInRequired));
+        }
+
         public void ShowSelectSnapshotIntent(string title, bool allowAddButton, bool allowDelete, int maxSnapshots, Action<SA_Result> callback)
         {
             callback?.Invoke(new SA_Result(AN_Errors.SignInRequired));
