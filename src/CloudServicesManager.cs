@@ -15,6 +15,7 @@ public class CloudServicesManager : Patterns.Portable.Singletons.AutoMonoSinglet
 {
     public static Action<bool> OnStateChanged;
     private bool _isActive;
+    private Texture2D _snapshotCover;
 
     public Dictionary<string, Action<GP_Snapshot>> callbackActions = new Dictionary<string, Action<GP_Snapshot>>();
 
@@ -57,7 +58,8 @@ public class CloudServicesManager : Patterns.Portable.Singletons.AutoMonoSinglet
         Debug.Log("[CloudServicesManager] -> SaveData " + saveKey);
         SA_StatusBar.text = "New  Game SaveGameFiles Requested, Creating new save..";
         string desc = "Modified: " +  TimeManager.CurrentDateTime.ToString("MM/dd/yyyy H:mm:ss");
-        Texture2D sshot = new Texture2D(1, 1);
+        if (_snapshotCover == null) _snapshotCover = new Texture2D(1, 1);
+        Texture2D sshot = _snapshotCover;
 
         Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(saveKey, desc, sshot, data, 0);
     }
