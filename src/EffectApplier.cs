@@ -17,7 +17,7 @@ public class EffectApplier : MonoBehaviour
         /// The lookup is cached after first use and searches this object first, then its children.
         /// </summary>
         public AbstractCondition Condition =>
-            _condition ? _condition : (_condition = GetComponent<AbstractCondition>() ??
+            _condition ? _condition : (_condition = GetComponent<AbstractCondition>() is var own && own ? own :
                                                     GetComponentInChildren<AbstractCondition>());
 
         void OnEnable()
