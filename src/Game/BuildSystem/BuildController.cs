@@ -98,9 +98,9 @@ namespace Game.BuildSystem
 
         public void Build(ItemRecord record)
         {
-            // Inventory placement uses TurnOff, which gives no refund, because the item is only
-            // taken from inventory on acceptance.
-            TurnOff();
+            // Any piece still being placed is cancelled first, refunding a crafted recipe; the new
+            // item is only taken from inventory on acceptance.
+            Cancel();
             var _pirefabitem = AutoMonoSingleton<SmartPool>.Instance.Spawn(SingletonMono<PrefabsManager>.Instance.GetPrefab(record.Name));
             if (!_pirefabitem)
             {
