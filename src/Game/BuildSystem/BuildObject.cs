@@ -189,9 +189,8 @@ namespace Game.BuildSystem
 
             if (result != null && result.first != null)
             {
-                // Only the first matching child is hidden, and passing true for state never
-                // re-enables it.
-                result.first.SetActive(false);
+                // Only the first matching child is set to the given state.
+                result.first.SetActive(state);
             }
         }
         /// <summary>
