@@ -285,6 +285,7 @@ namespace Game.BuildSystem.Matrix
             {
                 SingletonMono<SplunkController>.Instance.LogException("[Matrix] Cant Find Root",
                     "New Object: " + newItem + " Root Object: " + rootItem.gameObject.name);
+                return;
             }
 
             var indexes = indexList.FirstOrDefault();
