@@ -47,8 +47,8 @@ namespace Game.Character
 
             // The X and Y factors 16 and 9 give the horizontal axis more turn than the vertical
             // one at the same sensitivity.
-            Look.x = CnInputManager.GetAxis("Mouse X") * 16 * LookSensitivity * Time.deltaTime;
-            Look.y = CnInputManager.GetAxis("Mouse Y") * 9 * LookSensitivity * Time.deltaTime;
+            Look.x = CnInputManager.GetAxis(LookAxisX) * 16 * LookSensitivity * Time.deltaTime;
+            Look.y = CnInputManager.GetAxis(LookAxisY) * 9 * LookSensitivity * Time.deltaTime;
 
             Entity._controller.LookDelta(Look.x, Look.y);
         }
