@@ -174,8 +174,8 @@ namespace Game.Character.PersonEquip
             var record = equipStorage.FilteredRecord(x => x.Id == supply.Id);
             if (record == null)
                 return;
-            // One item is always discarded, whatever the count argument says.
-            ItemStorageManager.Discard(record, 1);
+            // The requested count of items is discarded.
+            ItemStorageManager.Discard(record, count);
             if (record.Count <= 0)
             {
                 var newRec = ItemStorageManager.Instance.inventoryStorage.AllRecords.FirstOrDefault(x => x.Id == record.Id);
@@ -211,10 +211,10 @@ namespace Game.Character.PersonEquip
                 float crushDif = Mathf.Clamp(data.Crush - armourBalance.CrushDefence, 0, 100);
                 float pierceDif = Mathf.Clamp(data.Pierce - armourBalance.PierceDefence, 0, 100);
                 float slashDif = Mathf.Clamp(data.Slash - armourBalance.SlashDefence, 0, 100);
-                // Each difference is clamped to 0..100, so the sum runs from 0 to 3 and (1 -
-                // absorbcion) can go negative. An attack that beats the defences by a wide margin
-                // then adds damage back instead of removing it.
-                float absorbcion = (crushDif + pierceDif + slashDif) / 100f;
+                // Each difference is clamped to 0..100, and the scaled sum is capped at 1, so (1 -
+                // absorbcion) never goes negative. An attack that beats the defences by a wide margin
+                // then gets no proportional reduction, only the flat absorption.
+                float absorbcion = Mathf.Clamp01((crushDif + pierceDif + slashDif) / 100f);
                 data.DamageScores -= partOfScores * (1 - absorbcion) + armourBalance.DamageAbsorption;
                 //Disdurable
                 var record = armourRecords.First(x => x.Name == armourBalance.Source);
@@ -241,7 +241,7 @@ namespace Game.Character.PersonEquip
                 float crushDif = Mathf.Clamp(trueDamage.Crush - armourBalance.CrushDefence, 0, 100);
                 float pierceDif = Mathf.Clamp(trueDamage.Pierce - armourBalance.PierceDefence, 0, 100);
                 float slashDif = Mathf.Clamp(trueDamage.Slash - armourBalance.SlashDefence, 0, 100);
-                float absorbcion = (crushDif + pierceDif + slashDif) / 100f;
+                float absorbcion = Mathf.Clamp01((crushDif + pierceDif + slashDif) / 100f);
                 trueDamage.DamageScores -= partOfScores * (1 - absorbcion) + armourBalance.DamageAbsorption;
             }
             trueDamage.DamageScores = Mathf.Max(0, trueDamage.DamageScores);
