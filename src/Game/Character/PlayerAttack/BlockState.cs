@@ -24,8 +24,7 @@ namespace Game.Character.PlayerAttack
         {
             Entity.Animator.SetBool(AnimatorBlockProperty, true);
             Entity.Entity.DamageReciever.Block.IsActive = true;
-            // Added on every Enter and never removed in Exit, so each re-entry adds one more
-            // handler.
+            // Added on every Enter and removed in Exit.
             Entity.Entity.DamageReciever.Block.OnBlock += ListenOnBlock;
         }
 
@@ -47,6 +46,7 @@ namespace Game.Character.PlayerAttack
         {
             Entity.Animator.SetBool(AnimatorBlockProperty, false);
             Entity.Entity.DamageReciever.Block.IsActive = false;
+            Entity.Entity.DamageReciever.Block.OnBlock -= ListenOnBlock;
         }
     } 
 }
