@@ -234,7 +234,7 @@ namespace Game.Character.PlayerAttack
             T result = null;           
             hit = new RaycastHit();
 
-            if (EquipedWeapon == null)
+            if (EquipedWeapon == null || data == null)
                 return null;
 
             // Debug line one unit long in the ray direction, not the full attack distance.
