@@ -18,7 +18,7 @@ namespace Game.Character.PlayerAttack.Oblolete
     public class FishingAttack : AttackBehaviour
     {
         [SerializeField] private Transform _corkSpawnDot;
-        private Transform _bendTransform;
+        [SerializeField] private Transform _bendTransform;
         private CorkBehaviour _cork;
         public IEnumerator _corkFlying;
         /// <summary>
@@ -176,12 +176,13 @@ namespace Game.Character.PlayerAttack.Oblolete
             // Does nothing without a bend transform.
             if (!_bendTransform)
                 return;
+            var bone = _bendTransform;
             for (int i = 0; i < _bendBones; i++)
             {
-                // Each step moves up one parent, so the loop changes the reference and a later
-                // call starts higher up the chain.
-                _bendTransform.localEulerAngles = Vector3.forward * bendForce;
-                _bendTransform = _bendTransform.parent;
+                // Each step moves up one parent from the bend transform; the field itself is kept,
+                // so every call starts at the same bone.
+                bone.localEulerAngles = Vector3.forward * bendForce;
+                bone = bone.parent;
             }
         }
         #endregion
