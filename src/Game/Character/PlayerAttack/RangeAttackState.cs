@@ -119,6 +119,7 @@ namespace Game.Character.PlayerAttack
             //>At start of attack - just spawn shell
             if (state == true)
             {
+                DespawnShell();
                 SpawnShell();
                 return;
 
