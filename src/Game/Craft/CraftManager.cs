@@ -83,6 +83,12 @@ namespace Game.Craft
                 }
                 else
                 {
+                    if (_crafting != null)
+                    {
+                        StopCoroutine(_crafting);
+                        _crafting = null;
+                        PanelUiController.SetState(CraftPanelUIController.CraftStates.Recipie);
+                    }
                     CurrentMultiplier = 1;
                 }
 
