@@ -192,10 +192,10 @@ namespace Game.Cutscene.Cutscene.Custom
             // HelperController.
             yield return LoadHelper();
             SetFakeCanvasState(true);
-            // The fade runs over 3 seconds without waiting, so the fake canvas is switched off
-            // again on the same frame.
+            // The fade runs over 3 seconds alongside the look phase, and the fake canvas is
+            // switched off once it has finished.
             _background.CrossFadeAlpha(0f, 3f, false);
-            SetFakeCanvasState(false);
+            StartCoroutine(SwitchOffFakeCanvas(3f));
    
             yield return LookTutorial();
             var moveInpyt = PlayerObject.Instance.Input.FirstOrDefault<MoveInputModule>();
@@ -241,6 +241,12 @@ namespace Game.Cutscene.Cutscene.Custom
             {
                 yield return null;
             }
+        }
+
+        private IEnumerator SwitchOffFakeCanvas(float delay)
+        {
+            yield return new WaitForSeconds(delay);
+            SetFakeCanvasState(false);
         }
 
         private IEnumerator LookTutorial()
