@@ -23,6 +23,7 @@ namespace Game.Cutscene
         {
             Cutscenes.Clear();
             Cutscenes.AddRange(gameObject.GetComponents<AbstractCutscene>());
+            Cutscenes.Remove(this);
         }
 
         public override void SetActive(bool state)
@@ -40,15 +41,17 @@ namespace Game.Cutscene
         /// </summary>
         public bool MoveNext()
         {
-            if (_currentCutscene == null || !_currentCutscene.MoveNext())
+            while (_currentCutscene == null || !_currentCutscene.MoveNext())
             {
                 index++;
-                if (index < Cutscenes.Count)
+                if (index >= Cutscenes.Count)
                 {
-                    _currentCutscene = Cutscenes[index].MainCoroutine();
+                    _currentCutscene = null;
+                    return false;
                 }
+                _currentCutscene = Cutscenes[index].MainCoroutine();
             }
-            return _currentCutscene != null && _currentCutscene.MoveNext();
+            return true;
         }
 
         public void Reset()
@@ -58,13 +61,13 @@ namespace Game.Cutscene
         }
 
         /// <summary>
-        /// Gives back the inner enumerator itself, not the value it yielded.
+        /// Gives back the value that the current cutscene yielded.
         /// </summary>
         public object Current
         {
             get
             {
-                return _currentCutscene;
+                return _currentCutscene != null ? _currentCutscene.Current : null;
             }
         }
     }
