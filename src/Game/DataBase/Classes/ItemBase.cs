@@ -146,7 +146,7 @@ namespace Game.DataBase.Classes {
         public ItemRecord(ItemBase copy, int? handlerId, int? slotId, int slotLimit = 0, int durability = 0) : base(copy) {
             _handlerId = handlerId;
             _slotId = slotId;
-            _slotLimit = InitializeStackCount();
+            _slotLimit = slotLimit;
             _durability = durability;
         }
 
@@ -261,15 +261,16 @@ namespace Game.DataBase.Classes {
         }
 
         /// <summary>
-        /// Equality goes through hash codes, so two records in the same handler and slot count as
+        /// Equality compares ComplexId, so two records in the same handler and slot count as
         /// equal whatever item they hold.
         /// </summary>
         public override bool Equals(object obj) {
-            if (obj == null) {
+            ItemRecord other = obj as ItemRecord;
+            if (other == null) {
                 return false;
             }
 
-            return GetHashCode() == obj.GetHashCode();
+            return other.ComplexId == ComplexId;
         }
 
         /// <summary>
@@ -282,10 +283,10 @@ namespace Game.DataBase.Classes {
         }
 
         /// <summary>
-        /// IEqualityComparer form, using the same ComplexId hash rule as the overrides.
+        /// IEqualityComparer form, using the same ComplexId rule as the overrides.
         /// </summary>
         public bool Equals(ItemRecord x, ItemRecord y) {
-            return x.GetHashCode() == y.GetHashCode();
+            return x.ComplexId == y.ComplexId;
         }
 
         public int GetHashCode(ItemRecord obj) {
