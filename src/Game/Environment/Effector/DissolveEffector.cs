@@ -116,10 +116,13 @@ namespace Game.Environment.Effector
             // Stores the callback even while a fade is already running, so the running fade calls
             // the newest callback and the earlier one is dropped.
             _completeAction = callback;
-            // Copies are built again on every call, and the new copies are what the coroutine
-            // fades.
-            CreateInstances();
-            ApplyInstances();
+            // Copies are built only when the renderers do not show them yet, and those copies are
+            // what the coroutine fades.
+            if (_instancedMaterails == null || !_renderers.Any(r => _instancedMaterails.Contains(r.sharedMaterial)))
+            {
+                CreateInstances();
+                ApplyInstances();
+            }
             if (_disolveProgress == null)
             {
                 _disolveProgress = DisolveProgress();
