@@ -25,9 +25,9 @@ namespace Game.Environment.Effector
             get { return _root; }
             private set
             {
-                // Moving to a new root first restores the old root's materials, so no renderer is
+                // Setting the root first restores the old root's materials, so no renderer is
                 // left holding copies.
-                if (value != _root && _root != null)
+                if (_root != null)
                 {
                     SetActive(false);
                 }
@@ -83,6 +83,15 @@ namespace Game.Environment.Effector
         {
             // Index i of the copies matches index i of _sharedMaterials, and RevertToDefault uses
             // this to find each original.
+            if (_instancedMaterails != null)
+            {
+                foreach (var instance in _instancedMaterails)
+                {
+                    if (instance == null) continue;
+                    if (Application.isPlaying) Destroy(instance);
+                    else DestroyImmediate(instance);
+                }
+            }
             _instancedMaterails = new Material[_sharedMaterials.Count];
             for (int i = 0; i < _instancedMaterails.Length; i++)
             {
