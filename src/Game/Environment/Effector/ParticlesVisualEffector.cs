@@ -28,7 +28,7 @@ namespace Game.Environment.Effector
             {
                 // Returns every spawned particle to the pool after 5 seconds, whatever its own
                 // length.
-                AutoMonoSingleton<SmartPool>.Instance.Despawn(AutoMonoSingleton<SmartPool>.Instance.Spawn(Particle, point, Quaternion.LookRotation(Vector3.up, normal)), 5f);
+                AutoMonoSingleton<SmartPool>.Instance.Despawn(AutoMonoSingleton<SmartPool>.Instance.Spawn(Particle, point, Quaternion.FromToRotation(Vector3.forward, normal)), 5f);
             }
         }
     }
