@@ -82,8 +82,8 @@ namespace Game.Environment
             if(mod != null)
             {
                 mod.Initialize(this);
-                // Balance is used here without a null check, unlike the check above.
-                if(Balance.RespawnTime > 0f)
+                // Balance is checked for null here, as in the check above.
+                if(Balance != null && Balance.RespawnTime > 0f)
                 {
                     var respModul = mod.FirstOrCreate<RespawnModule>();
                     respModul.Initialize(Balance.RespawnTime);
