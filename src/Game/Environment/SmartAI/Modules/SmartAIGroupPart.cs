@@ -78,7 +78,7 @@ namespace Game.Environment.SmartAI.Modules
 
         public bool CompareLeader(Transform transform)
         {
-            if (Entity)
+            if (Entity && Group)
             {
                 return Group.Leader == transform;
             }
