@@ -270,7 +270,7 @@ namespace Game.Environment.SmartAI.Modules
 		/// </summary>
 		public void SetSpeed(float targetSpeed)
 		{
-			Animator.SetFloat("Speed", targetSpeed);
+			Animator.SetFloat("Speed", CalculateAnimatorSpeed(targetSpeed));
 			_targetSpeed = targetSpeed;
 			_agent.speed = targetSpeed;
 			if (_lerpingSpeed != null)
@@ -297,6 +297,13 @@ namespace Game.Environment.SmartAI.Modules
 				_lerpingSpeed = LerpingSpeed();
 				StartCoroutine(_lerpingSpeed);
 			}
+		}
+
+		private void OnDisable()
+		{
+			// Deactivation stops the blend coroutine, so its handle goes too and the next
+			// LerpSpeed starts a new one.
+			_lerpingSpeed = null;
 		}
 
 		/// <summary>
