@@ -218,7 +218,7 @@ namespace Game.Environment.SmartAI.Modules
 
 		public bool IsReciverActive()
 		{
-			return !IsTamed;
+			return IsTamable;
 		}
 	}
 
