@@ -214,7 +214,7 @@ namespace Game.Environment.SmartAI
             if (!IsInitialized) { Initialize(); }
             gameObject.SetActive(state);
             FirstOrCreate<SmartAITarget>().SetActive(state);
-            Move.SetActive(state);
+            if (Move != null) { Move.SetActive(state); }
             enabled = state;
             if (state && Behaviour) { Behaviour.Initialize(this); }
         }
