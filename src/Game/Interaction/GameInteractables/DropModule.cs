@@ -240,7 +240,7 @@ namespace Game.Interaction.GameInteractables
                 {
                     // With id -1 the entry list is cleared and the method returns before the
                     // interactable setup below.
-                    Debug.LogWarning("[DropBase] Drop Not Found " + data.SourceName);
+                    Debug.LogWarning("[DropBase] Drop Not Found " + Entity.SourceName);
 
                     DropItems = null;
                     return;
