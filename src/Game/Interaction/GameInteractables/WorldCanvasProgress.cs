@@ -55,7 +55,7 @@ namespace Game.Interaction.GameInteractables
         {
             // Drops the fractional seconds from the TimeSpan text, for example "00:01:05.5000000"
             // becomes "00:01:05".
-            _gameCanvas.SetText(span.ToString().Split('.')[0]);
+            _gameCanvas.SetText(new System.TimeSpan(span.Days, span.Hours, span.Minutes, span.Seconds).ToString());
             // Fill rises as remaining time falls: 30 s left of 120 gives 0.75. A totalTime of zero
             // gives a non-finite fill.
             _gameCanvas.SetFill(1 - (float)span.TotalSeconds / totalTime);
