@@ -52,9 +52,11 @@ namespace Game
         public IEnumerator Clear(IEnumerator link)
         {
             DeltaText.color = DefaultColor;
+            // The last fade left the tint transparent, so it is made opaque again first.
+            DeltaText.CrossFadeAlpha(1f, 0f, false);
             // Subtracting Color.black lowers only the alpha by one, so the text fades to
             // transparent over the same two seconds as the wait below.
-            DeltaText.CrossFadeColor(DefaultColor - Color.black, 2f, false, false);
+            DeltaText.CrossFadeColor(DefaultColor - Color.black, 2f, false, true);
 
             yield return new WaitForSeconds(2f);
             Clear();
