@@ -169,8 +169,8 @@ namespace Game.Player
         public void OnSaveHandler(int id)
         {
             // Vectors are stored as their ToString text and parsed back with ToVector on load.
-            DataBasePrefs.WriteKey("PlayerPosition", DamageReciever.transform.position.ToString());
-            DataBasePrefs.WriteKey("PlayerRotation", DamageReciever.transform.eulerAngles.ToString());
+            DataBasePrefs.WriteKey("PlayerPosition", DamageReciever.transform.position.ToString("R"));
+            DataBasePrefs.WriteKey("PlayerRotation", DamageReciever.transform.eulerAngles.ToString("R"));
         }
 
         public void OnLoadHandler(int id)
