@@ -94,7 +94,7 @@ namespace Game.QuickSlots
         }
 
         public void RemoveSlot(ItemRecord inventoryRecord) {
-            var currentSlot = _spawner.GetSlot(x => (x.OnClickData as ItemRecord).Id == inventoryRecord.Id);
+            var currentSlot = _spawner.GetSlot(x => (x.OnClickData as ItemRecord)?.Id == inventoryRecord.Id);
             if(currentSlot)
                 ClearSlot(currentSlot);
         }
