@@ -247,8 +247,8 @@ namespace Game
             return new SettingsSerializable();
         }
         /// <summary>
-        /// Returns false only when the file is missing. A malformed file throws, and the stream is
-        /// then left open.
+        /// Returns false when the file is missing or cannot be read as settings; the stream is
+        /// closed in either case.
         /// </summary>
         public bool Load()
         {
@@ -260,8 +260,20 @@ namespace Game
             }
 
             FileStream stream = new FileStream(this.Path, FileMode.Open);
-            XmlSerializer serializer = new XmlSerializer(typeof(SettingsSerializable));
-            SettingsSerializable SaveSettings = (SettingsSerializable)serializer.Deserialize( XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit }) );
+            SettingsSerializable SaveSettings;
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(SettingsSerializable));
+                SaveSettings = (SettingsSerializable)serializer.Deserialize( XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit }) );
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+            finally
+            {
+                stream.Close();
+            }
 
             
 
