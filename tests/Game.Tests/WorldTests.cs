@@ -183,8 +183,8 @@ namespace Game.Tests
             NewGameCutscene.IsDone = true;
             run.Do("call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
             var manager = Object.FindObjectOfType<WreckManager>();
-            Assert.Equal(new[] { "FIRST_WRECK" }, manager.Active.Keys);
-            Assert.Single(manager.Awalible, g => g.spawned.Count > 0);
+            Assert.Empty(manager.Active.Keys);
+            Assert.DoesNotContain(manager.Awalible, g => g.spawned.Count > 0);
         }
 
         [Fact]

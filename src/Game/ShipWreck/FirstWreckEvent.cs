@@ -17,7 +17,10 @@ namespace Game.ShipWreck
                 TimeEvent.Initialization(false);
             }
             else
+            {
                 TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 00, 60);
+                TimeEvent.Initialization(false);
+            }
         }
     }
 }
