@@ -101,8 +101,8 @@ namespace Game.ShipWreck
                 {
                     gen.SetActive(true);
                 }
-                // A key is added here but never removed from Active; RemoveEvent only hides the
-                // wreck, so later adds for the same key are ignored.
+                // A key is added here and removed again by RemoveEvent, which also hides the
+                // wreck, so a later add for the same key shows it again.
                 Active.Add(key, gen);
             }
 
@@ -115,7 +115,7 @@ namespace Game.ShipWreck
             {
                 Debug.Log("[WreckManager] SetActive false" + Key);
                 Active[Key].SetActive(false);
-
+                Active.Remove(Key);
             }
         }
 
