@@ -101,7 +101,7 @@ namespace Game
                         var box = obj.GetComponent<BoxCollider>(); 
                         // The piece's own box is filtered out. This first check still includes
                         // triggers; the retries ignore them.
-                        var cols = Physics.OverlapBox(obj.transform.position, box.size/2, obj.transform.rotation).Where(x => x != box).ToArray();
+                        var cols = Physics.OverlapBox(obj.transform.TransformPoint(box.center), Vector3.Scale(box.size, obj.transform.lossyScale)/2, obj.transform.rotation).Where(x => x != box).ToArray();
                       
                         // Up to 10 re-rolls to find a clear spot; after that the piece stays where
                         // the last roll put it, possibly overlapping.
@@ -112,7 +112,7 @@ namespace Game
                             // position is re-rolled.
                             vector = transform.position + Vector3.Scale(Random.insideUnitSphere * radius, Vector3.one - Vector3.up);
                             obj.transform.position = vector + item.additivePosition;
-                            cols = Physics.OverlapBox(obj.transform.position, box.size / 2, obj.transform.rotation,-1, QueryTriggerInteraction.Ignore).Where(x => x != box).ToArray();
+                            cols = Physics.OverlapBox(obj.transform.TransformPoint(box.center), Vector3.Scale(box.size, obj.transform.lossyScale) / 2, obj.transform.rotation,-1, QueryTriggerInteraction.Ignore).Where(x => x != box).ToArray();
                         }
 
                         obj.transform.parent = transform;
