@@ -21,7 +21,7 @@ namespace Game.SmartAI.Behaviour
 
         public AnimalBehaviour(Game.Environment.SmartAI.SmartAI entity) : base(entity)
         {
-            if (entity.BehavourBalance != null)
+            if (entity.BehavourBalance != null && TargetFoundBehaviour != null)
             {
                 // Gives the first attack state in the target-found branch the attack rows whose
                 // AttackSource equals this creature's balance name; with no balance the state
