@@ -70,10 +70,9 @@ namespace Game.SmartAI.Behaviour.AnimalStates
                             Entity.BehavourBalance.ReactionRadius, Entity.BehavourBalance.ReactionRadius);
                     break;
                 
-                // Undefined keeps the previous EscapeDestination, which is positiveInfinity after
-                // an Exit.
+                // Undefined flees away from the attacker the same way a single entity does.
                 case SmartAIGroupPart.SmartAiState.Undefined:
-                    break;
+                    goto case SmartAIGroupPart.SmartAiState.Single;
                 case SmartAIGroupPart.SmartAiState.GroupPart:
                     // Herd members flee toward their leader rather than away from the attacker,
                     // landing within PatrolRadius of the leader.
