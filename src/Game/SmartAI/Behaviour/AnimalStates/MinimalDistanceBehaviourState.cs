@@ -33,11 +33,11 @@ namespace Game.SmartAI.Behaviour.AnimalStates
 
         public bool IsNear => Distance < Entity.BehavourBalance.MinimalDistance;
         /// <summary>
-        /// Checks the target before IsNear reads it. IsEnded does not check, so it relies on a
-        /// target existing while this state runs.
+        /// Checks the target before IsNear reads it. IsEnded also checks, so the state ends
+        /// once the target is gone.
         /// </summary>
         public override bool IsActive => Entity.Target.TargetObject && IsNear;
-        public override bool IsEnded => !IsNear;
+        public override bool IsEnded => !Entity.Target.TargetObject || !IsNear;
 
 
         public override void Enter()
