@@ -59,9 +59,9 @@ namespace Game.SmartAI.Behaviour.Obsolete.CharacterStates
 
         public override bool IsEnded
         {
-            // Ends as soon as a destination exists, so a running escape gives way to any other
-            // active state on the next selection.
-            get { return IsInitialized || SqrMagnitude < (SqrStopingDistance * SqrStopingDistance); }
+            // Ends once a destination exists and the creature has reached it, so a finished
+            // escape gives way to any other active state on the next selection.
+            get { return IsInitialized && SqrMagnitude < (SqrStopingDistance * SqrStopingDistance); }
         }
 
         #endregion
@@ -95,7 +95,7 @@ namespace Game.SmartAI.Behaviour.Obsolete.CharacterStates
                     break;
             }
 
-            // Setting this flag makes IsEnded true from now until Exit.
+            // Setting this flag enables the arrival check in IsEnded until Exit.
             IsInitialized = true;
             Entity.Move.NavAgent.SetDestination(EscapeDestination);
         }
