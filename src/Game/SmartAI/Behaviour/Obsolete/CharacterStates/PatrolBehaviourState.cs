@@ -86,8 +86,8 @@ namespace Game.SmartAI.Behaviour.Obsolete.CharacterStates
             Vector3 point = entity.transform.position;
             float radius = 0;
 
-            // Reads GroupPart without a null check, so a patrolling creature needs one.
-            switch (Entity.GroupPart.GroupState)
+            // A creature without a GroupPart patrols as a single one.
+            switch (Entity.GroupPart != null ? Entity.GroupPart.GroupState : SmartAIGroupPart.SmartAiState.Single)
             {
                 case SmartAIGroupPart.SmartAiState.GroupLeader:
                     radius = entity.BehavourBalance.GroupPatrolRadius;
