@@ -68,7 +68,7 @@ namespace Game.SmartAI.Behaviour.Obsolete.CharacterStates
 
         public override bool IsEnded
         {
-            get { return IsNear; }
+            get { return Entity.Target.TargetObject == false || IsNear; }
         }
 
 
