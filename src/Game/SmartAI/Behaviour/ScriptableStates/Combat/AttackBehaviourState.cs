@@ -253,7 +253,7 @@ namespace Game.SmartAI.Behaviour.ScriptableStates.Combat
             
             // The list keeps a target from being damaged more than once per active window, even if
             // several of its colliders report hits.
-            if (damageReciever != null && damageReciever != Entity && _damageTargets.Contains(damageReciever) == false)
+            if (damageReciever != null && damageReciever != Entity.DamageReciever && _damageTargets.Contains(damageReciever) == false)
             {
                 _damageTargets.Add(damageReciever);
                 damageReciever.ProcessDamage( ActiveAttack, Entity.transform, null);
