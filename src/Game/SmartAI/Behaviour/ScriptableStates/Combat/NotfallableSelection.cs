@@ -9,7 +9,7 @@ namespace Game.SmartAI.Behaviour.ScriptableStates.Combat
     /// highest-indexed active module, or none.
     /// </summary>
     [System.Serializable,
-     CreateAssetMenu(menuName = "ScriptableObjects/Behaviours/StrongerCondition")]
+     CreateAssetMenu(menuName = "ScriptableObjects/Behaviours/NotfallableSelection")]
     public class NotfallableSelection : SmartAiBehaviourModule
     {
         protected override void SelectStates(ScriptableStateMachine<Environment.SmartAI.SmartAI, SmartAiBehaviourModule> stateMachine)
