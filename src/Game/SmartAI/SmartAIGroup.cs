@@ -112,6 +112,9 @@ namespace Game.SmartAI
             ActiveAIs.RemoveAll(x => x == null);
             if (!_leaderAI || !_leaderAI.gameObject.activeInHierarchy)
             {
+                // A leader creature that is switched off gives way; a leader with no SmartAI,
+                // such as the player leading the tamed animals, is kept.
+                if (_leaderAI) { _leader = null; }
                 ChooseLeader();
             }
         }
@@ -321,7 +324,10 @@ namespace Game.SmartAI
             ActiveAIs.Clear();
             SmartAI[] smartAIs = GetComponentsInChildren<SmartAI>(true);
             foreach(SmartAI ai in smartAIs) { AddMember(ai); }
-            possibleCreeps = new GameObject[] { ActiveAIs.PeekRandom().gameObject };
+            if (ActiveAIs.Count > 0)
+            {
+                possibleCreeps = new GameObject[] { ActiveAIs.PeekRandom().gameObject };
+            }
             MaxActiveAIs = smartAIs.Length;
         }
         #endregion
