@@ -103,8 +103,10 @@ namespace Game
             foreach (var tamedAnimalState in saveRecords)
             {
                 Debug.Log("[SmartAITameManager] Load: " + tamedAnimalState.PrefabName + " " + sceneName);
+                var prefab = avalibleAnimals.FirstOrDefault(x => x.gameObject.name == tamedAnimalState.PrefabName.Split(' ')[0]);
+                if (prefab == null) continue;
                 var go = SmartPool.Instance.Spawn
-                        (avalibleAnimals.FirstOrDefault(x => x.gameObject.name == tamedAnimalState.PrefabName.Split(' ')[0]).gameObject);
+                        (prefab.gameObject);
                 
                 
                 go.transform.SetParent(null);
