@@ -114,8 +114,12 @@ namespace Game.Statistic
             float maxTime = allRecords.Max(x => x.Time);
             float deltas = allRecords.Sum(x => x.ExperienceDelta);
 
-            // Rows with the same Time make the span zero, and float division then gives infinity
-            // or NaN.
+            // Rows with the same Time make the span zero, so zero is returned as for a single row.
+            if (maxTime - minTime <= 0)
+            {
+                return 0;
+            }
+
             return Patterns.Base.Round(deltas / (maxTime - minTime), 0.01f);
         }
 
