@@ -30,6 +30,7 @@ namespace Game.UI
         private GameObject _slotPrefab;
 
         private List<SimpleUISlot> _chestSlots = new List<SimpleUISlot>();
+        private ChestModule _listenedChest;
 
         protected override void OnEnable()
         {
@@ -40,6 +41,7 @@ namespace Game.UI
             // storage events are hooked.
             ChestModule.OnChestOpened += OpenedSlots;
             ChestModule.OnChestOpened += ListenChestStorage;
+            ListenChestStorage(ChestModule.ActiveChest);
         }
 
         protected override void OnDisable()
@@ -49,6 +51,18 @@ namespace Game.UI
             ItemStorageManager.OnRecordDelete -= ListenRecordDelete;
             ChestModule.OnChestOpened -= OpenedSlots;
             ChestModule.OnChestOpened -= ListenChestStorage;
+            StopListenChestStorage();
+        }
+
+        private void StopListenChestStorage()
+        {
+            if (_listenedChest)
+            {
+                _listenedChest.Storage.OnStorageChanged -= CreateSlots;
+                _listenedChest.Storage.OnRecordUpdated -= ListenRecordUpdate;
+                _listenedChest.Storage.OnRecordDelete -= ListenRecordDelete;
+            }
+            _listenedChest = null;
         }
 
         /// <summary>
@@ -57,6 +71,7 @@ namespace Game.UI
         /// </summary>
         private void ListenChestStorage(ChestModule chestModule)
         {
+            StopListenChestStorage();
             if (!chestModule)
             {
                 return;
@@ -68,6 +83,7 @@ namespace Game.UI
             chestModule.Storage.OnStorageChanged += CreateSlots;
             chestModule.Storage.OnRecordUpdated += ListenRecordUpdate;
             chestModule.Storage.OnRecordDelete += ListenRecordDelete;
+            _listenedChest = chestModule;
         }
 
         private void ListenRecordDelete(ItemRecord obj)
@@ -94,6 +110,10 @@ namespace Game.UI
 
         public void CreateSlots()
         {
+            if (ChestModule.ActiveChest == null)
+            {
+                return;
+            }
             OpenedSlots(ChestModule.ActiveChest);
         }
 
@@ -213,8 +233,8 @@ namespace Game.UI
                 InitializeSlot(records[i]);
             }
             // The button group is rebuilt after every spawn, so navigation covers each slot.
-            _buttonGroup.Init(_chestSlots.Select(x => x.GetComponent<GameButton>()));
             DespawnExtras(chestInteractable);
+            _buttonGroup.Init(_chestSlots.Select(x => x.GetComponent<GameButton>()));
         }
 
         /// <summary>
