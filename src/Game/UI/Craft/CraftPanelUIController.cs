@@ -170,6 +170,7 @@ namespace Game.UI.Craft
         public void SpawnResults(params CraftPivot[] pivots)
         {
             SmartPool.Instance.DespawnAll(_resultsRoot);
+            _resultSlots.Clear();
 
             if (pivots == null)
             {
@@ -180,7 +181,7 @@ namespace Game.UI.Craft
             {
                 var matSlot = SmartPool.Instance.Spawn(_resourcePrefab, _resultsRoot, Vector3.one);
                 var slot = matSlot.GetComponent<SimpleUISlot>();
-                // Slots are added here on every call and this list is never cleared.
+                // Slots are added here on every call; the list is cleared when slots are despawned.
                 _resultSlots.Add(slot);
                 slot.Clear();
                 slot.Init(pivot.ResultCount * CraftManager.Instance.CurrentMultiplier > 1 ? "x" + pivot.ResultCount * CraftManager.Instance.CurrentMultiplier : string.Empty, pivot.ResultId.ToSprite(), Color.white);
