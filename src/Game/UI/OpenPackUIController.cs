@@ -101,8 +101,8 @@ namespace Game.UI
 			
 			// Adds the reward list twice per pass until there are at least 10 slots, so short
 			// packs still fill the reel: with 3 rewards, two passes give 12 slots. An empty reward
-			// list never ends this loop.
-			while (_uiSlots.Count < 10)
+			// list adds no slots.
+			while (_uiSlots.Count < 10 && ActiveBalances.pairs.pairs.Any())
 			{
 			foreach (var item in ActiveBalances.pairs.pairs)
 			{
@@ -194,8 +194,8 @@ namespace Game.UI
 
 				// Finds a slot holding the picked reward that is still right of the reel's current
 				// position, so the reel only moves left to reach it.
-				var position = FindLocalPosition(rnd,root.position.x);
-				while (Math.Abs(position.position.x - targetDot.position.x) > 25)
+				var position = FindLocalPosition(rnd,root.position.x) ?? FindLocalPosition(rnd,float.MinValue);
+				while (position != null && Math.Abs(position.position.x - targetDot.position.x) > 25)
 				{
 					// Steps shrink with distance, one twenty-fifth of the gap capped at the
 					// current speed, which slows the reel as it nears the marker; it stops within
@@ -303,7 +303,7 @@ namespace Game.UI
 			}
 
 			// Reached only if float rounding leaves the final sum below the roll.
-			return null;
+			return ActiveBalances.pairs.pairs.LastOrDefault();
 		}
 		#endregion
 
