@@ -31,6 +31,7 @@ namespace Game.UI
         /// </summary>
         public void SetTracking(SerializedMetric metric)
         {
+            SetActive(true);
             _uiIndicator.gameObject.SetActive(true);
             _uiIndicator.SetTrackingMetric(metric);
 
