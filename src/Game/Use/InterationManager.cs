@@ -45,7 +45,7 @@ namespace Game.Use
                 {
                     onReturn();
                     Debug.Log("[ScreenUseController] Interaction BREAK " + interactable);
-                    break;
+                    yield break;
                 }
                 timer += Time.deltaTime;
                 OnUseProgress?.Invoke(timer / totalTime);
