@@ -33,9 +33,10 @@ namespace HelperSystem.Data
             // the next call.
             if (false == _cachedResources.TryGetValue(col.GetInstanceID(), out _tempRes))
             {
-                // The null-coalescing operator bypasses Unity's null check, so a destroyed
-                // component returned here is not replaced by the parent lookup.
-                _tempRes = col.GetComponent<T>() ?? col.GetComponentInParent<T>();
+                // Unity's null check is used here, so a destroyed or missing component on the
+                // collider falls through to the parent lookup.
+                _tempRes = col.GetComponent<T>();
+                if (_tempRes == null) _tempRes = col.GetComponentInParent<T>();
                 if (_tempRes == null)
                 {
                     _ignored.Add(col.GetInstanceID());
