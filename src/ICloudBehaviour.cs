@@ -40,6 +40,12 @@ internal class ICloudBehaviour : CloudBehaviour
     {
         
         Fetch(key, (game)=>{
+            if (game == null)
+            {
+                if (callback != null)
+                    callback(key, null);
+                return;
+            }
             LoadProcess(game, callback);
         });
     }
@@ -57,6 +63,8 @@ internal class ICloudBehaviour : CloudBehaviour
             else
             {
                 Debug.Log("Loading game data is failed! Error with code: " + result.Error.Code + " and description: " + result.Error.Message);
+                if (callback != null)
+                    callback(game.Name, null);
             }
         });
 
@@ -72,7 +80,10 @@ internal class ICloudBehaviour : CloudBehaviour
                 foreach (var item in result.SavedGames)
                 {
                     if (item.Name==name && callback != null)
+                    {
                         callback(item);
+                        break;
+                    }
                     Debug.Log(item.Name);
                     Debug.Log(item.DeviceName);
                     Debug.Log(item.ModificationDate);
@@ -81,6 +92,8 @@ internal class ICloudBehaviour : CloudBehaviour
             else
             {
                 Debug.Log("Fetching saved games is failed! With: " + result.Error.Code + " and description: " + result.Error.Message);
+                if (callback != null)
+                    callback(null);
             }
         });
     }
