@@ -183,9 +183,10 @@ namespace Patterns.Bundles_Downloader
             if (_balanceConfig != null)
             {
                 // All files are downloaded again while the version differs. CachedVersion is
-                // written after any single file succeeds.
+                // written only after every file in a pass succeeds.
                 while (IsUpdated == false)
                 {
+                    bool allLoaded = true;
                     for (int i = 0; i < _balanceConfig.BalanceFiles.Length; i++)
                     {
                         var balanceFileName = _balanceConfig.BalanceFiles[i];
@@ -207,9 +208,10 @@ namespace Patterns.Bundles_Downloader
                         string url = FINAL_BALANCE_PATH + balanceFileName;
 
                         yield return Base.WWWLoad(url,
-                        progress => _uiController.UpdateProgress(i / (float)_balanceConfig.BalanceFiles.Length + progress),
+                        progress => _uiController.UpdateProgress((i + progress) / (float)_balanceConfig.BalanceFiles.Length),
                         error =>
                         {
+                            allLoaded = false;
                             _uiController.SetErrorMessage(error);
                             Debug.LogError($"[BalanceLoader] -> Loading Error: {balanceFileName} Error: {error}");
                         },
@@ -218,8 +220,11 @@ namespace Patterns.Bundles_Downloader
                             
                             Debug.Log($"[BalanceLoader] -> Loaded: {balanceFileName}");
                             Base.SaveFile(data, savePath, Base.SaveMode.Rewrite);
-                            CachedVersion = _balanceConfig.version;
                         });
+                    }
+                    if (allLoaded)
+                    {
+                        CachedVersion = _balanceConfig.version;
                     }
                     yield return new WaitForSeconds(3);
                 }
