@@ -62,11 +62,11 @@ namespace Patterns.Modularity {
         public abstract void Destroy<TTarget>() where TTarget : TList, new();
 
         /// <summary>
-        /// Returns the first module of TTarget type, or the default when none is listed.
+        /// Returns the first module of TTarget type that matches the predicate, if given, or the default when none is listed.
         /// </summary>
         public virtual TTarget FirstOrDefault<TTarget>(Func<TList, bool> predicate = null) where TTarget : TList
         {
-            return (TTarget)_modules.FirstOrDefault(x => x is TTarget);
+            return (TTarget)_modules.FirstOrDefault(x => x is TTarget && (predicate == null || predicate(x)));
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Patterns.Modularity {
         /// </summary>
         public TTarget FirstOrCreate<TTarget>(Func<TList, bool> predicate = null) where TTarget : TList, new()
         {
-            TTarget target = FirstOrDefault<TTarget>();
+            TTarget target = FirstOrDefault<TTarget>(predicate);
             if (target == null) {
                 target = Create<TTarget>();
                 Register(target);
