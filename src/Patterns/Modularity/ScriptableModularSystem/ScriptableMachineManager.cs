@@ -117,14 +117,14 @@ namespace Patterns.Modularity.ScriptableModularSystem {
                 }
             }
             // Scans from last to first, so later entries take priority. The first active one is
-            // entered even if it is already current, which re-enters it and runs its conditions
-            // again.
+            // entered unless it is already current and has not ended.
             for (int i = stateMachine._modules.Count - 1; i >= 0; i--) {
                 if (stateMachine[i] == null) {
                     continue;
                 }
                 if (stateMachine[i].IsActive) {
-                    stateMachine.ChangeState(stateMachine[i]);
+                    if (stateMachine[i] != stateMachine.CurrentState || stateMachine[i].IsEnded)
+                        stateMachine.ChangeState(stateMachine[i]);
                     return;
                 }
                 else {
