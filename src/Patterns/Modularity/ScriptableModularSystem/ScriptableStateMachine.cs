@@ -127,7 +127,7 @@ namespace Patterns.Modularity.ScriptableModularSystem {
 
         public override TTarget Create<TTarget>()
         {
-            return Instantiate<TTarget>(null);
+            return (TTarget)(object)ScriptableObject.CreateInstance(typeof(TTarget));
         }
 
         public override void Destroy<TTarget>()
