@@ -17,6 +17,8 @@ namespace Patterns.Modularity.ScriptableModularSystem
             base.Initialize(data);
             // Subscribes to the damage and block events. The finalizer's unsubscribe only runs
             // when the garbage collector finalizes this object.
+            Entity.DamageReciever.OnDamageRecived -= ListenDamageRecived;
+            Entity.DamageReciever.Block.OnBlock -= ListenDamageBlocked;
             Entity.DamageReciever.OnDamageRecived += ListenDamageRecived;
             Entity.DamageReciever.Block.OnBlock += ListenDamageBlocked;
             // Copies balance values into named properties. Each name must already exist on this
