@@ -21,7 +21,10 @@ namespace  Patterns.Portable.UI.UISlot.Modules.uGUI
         /// </summary>
         void OnDisable()
         {
-            OnEndDrag(null);
+            if (_sortingCanvas)
+            {
+                OnEndDrag(null);
+            }
         }
 
 
