@@ -108,7 +108,7 @@ namespace Patterns
                     // A single child sits at the centre instead of on the rim.
                     if (transform.childCount > 1)
                     {
-                        child.localPosition = newPos * Radius;
+                        child.localPosition = new Vector3(newPos.x * Radius, newPos.y * Radius, newPos.z);
                     }
                     else
                     {
