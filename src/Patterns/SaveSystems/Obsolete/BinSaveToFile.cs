@@ -161,19 +161,37 @@ namespace Patterns.SaveSystems.Obsolete
         }
 
         /// <summary>
-        /// Deserialization accepts only types from the core library or this assembly.
+        /// Deserialization accepts only types from this assembly and plain value and collection types from the core library.
         /// </summary>
         private sealed class RestrictedBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
                 Type type = Type.GetType(typeName + ", " + assemblyName);
-                if (type == null ||
-                    (type.Assembly != typeof(object).Assembly && type.Assembly != typeof(BinSaveToFile).Assembly))
+                if (type == null || !IsAllowed(type))
                 {
                     throw new SerializationException("Type not allowed: " + typeName);
                 }
                 return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray) return IsAllowed(type.GetElementType());
+                if (type.Assembly == typeof(BinSaveToFile).Assembly) return true;
+                if (type.Assembly != typeof(object).Assembly || typeof(Delegate).IsAssignableFrom(type)) return false;
+                if (type.IsGenericType)
+                {
+                    if (type.Namespace != "System.Collections.Generic") return false;
+                    foreach (var arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg)) return false;
+                    }
+                    return true;
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) ||
+                       type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) ||
+                       type == typeof(Guid) || type == typeof(Hashtable) || type == typeof(ArrayList);
             }
         }
         #endregion
