@@ -72,6 +72,7 @@ namespace Patterns {
         }
         private void SetActiveObject(GameObject go) {
             foreach (var o in ObjectsToCapture) {
+                if (o == null) continue;
                 o.SetActive(o == go);
             }
         }
