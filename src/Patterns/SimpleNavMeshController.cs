@@ -18,9 +18,9 @@ namespace Patterns
                 return;
             }
 
-            // shift is used as an area index in the mask; the default of -1 shifts by 31 because
-            // C# masks the shift count to five bits.
-            if (NavMesh.SamplePosition(_targeTranform.position, out _navHit, 10, 1 << shift))
+            // shift is used as an area index in the mask; a negative value (the default of -1)
+            // selects all areas.
+            if (NavMesh.SamplePosition(_targeTranform.position, out _navHit, 10, shift < 0 ? NavMesh.AllAreas : 1 << shift))
             {
                 _agent.SetDestination(_navHit.position);
             }

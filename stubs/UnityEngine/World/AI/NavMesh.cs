@@ -22,6 +22,8 @@ namespace UnityEngine.AI
 
     public static class NavMesh
     {
+        public const int AllAreas = -1;
+
         /// <summary>Every point is on the mesh: the hit is the source position itself, except that the Walkable area
         /// (mask bit 1) is baked on the ground: within maxDistance above or below, a point lands on the highest top of
         /// the solid colliders of the Default layer (bodies that move, with a Rigidbody or an agent, are not ground).</summary>
