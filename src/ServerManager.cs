@@ -48,6 +48,7 @@ public class ServerManager : SingletonMono<ServerManager>
                     {
                         Debug.LogError("[BundlesLoader] -> Data damaged! \n" + data);
                     }
+                    if (error != null) error("[BundlesLoader] -> Metadata could not be read: " + filePath);
                 }
             }));
     }
@@ -81,6 +82,7 @@ public class ServerManager : SingletonMono<ServerManager>
                     {
                         Debug.LogError("[BundlesLoader] -> Data damaged! \n" + data);
                     }
+                    error("[BundlesLoader] -> Metadata could not be read: " + filePath);
                 }
 
             });
