@@ -44,7 +44,7 @@ namespace Host
             var auth = Obj("AuthenticationManager", managers);
             Add<AuthenticationManager>(auth, ("_playerData", Add<PlayerDataManager>(auth)),
                 ("_cloud", Add<CloudServicesManager>(Obj("CloudServicesManager", managers))));
-            Add<AuthenticationCaller>(auth);
+            Add<AuthenticationCaller>(auth, ("ConnectOnStart", true));
 
             var leaderBoard = Obj("LeaderBoardManager", managers);
             Add<LeaderBoardManager>(leaderBoard);

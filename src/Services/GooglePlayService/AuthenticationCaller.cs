@@ -9,7 +9,8 @@ namespace Services.GooglePlayService
         public bool ConnectOnStart = false;
         void Start()
         {
-            Entity.Behaviour.Connect();
+            if (ConnectOnStart)
+                Entity.Behaviour.Connect();
         }
     }
 }
