@@ -14,6 +14,7 @@ namespace Services.GooglePlayService
                 if (result.IsSucceeded)
                 {
                     Debug.Log("Authenticate is succeeded!");
+                    IsConnected = true;
                 }
                 else
                 {
