@@ -29,6 +29,12 @@ namespace Systems.QuestSystem.Observers
             _invSignal = signal;
             _invSignal.Listen(OnInventoryHandler);
         }
+
+        private void OnDestroy()
+        {
+            if (_invSignal != null)
+                _invSignal.Unlisten(OnInventoryHandler);
+        }
       
         public override void SetObservableQuest(QuestUnit quest, QuestCondition condition)
         {
