@@ -61,9 +61,9 @@ namespace Systems.QuestSystem.Observers
                 recievedCount += item.Count;
             }
 
-            // The current inventory total is added to the stored value, then clamped. Example:
-            // stored 2 plus 3 held with target 4 gives 4.
-            currentCount = Mathf.Clamp(currentCount + recievedCount, 0, _targetCount);
+            // The current inventory total is clamped to the target. Example:
+            // 5 held with target 4 gives 4.
+            currentCount = Mathf.Clamp(recievedCount, 0, _targetCount);
 
             WritePair(getItemKey, currentCount.ToString());
             WriteProgress($"{currentCount}/{_targetCount}");
