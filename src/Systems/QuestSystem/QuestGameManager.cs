@@ -64,6 +64,7 @@ namespace Systems.QuestSystem
 			}
 
 			QuestHelper.Log("Quest removed");
+			quest.OnValuesUpdateUnit -= OnQuestUpdatedHandler;
 			_activeQuests.Remove(quest);
 			// Its observers go with it, so a quest given again gets observers of its own.
 			for (int i = 0; i < quest.Conditions.Count; i++)
