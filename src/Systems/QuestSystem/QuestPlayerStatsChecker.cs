@@ -48,7 +48,7 @@ namespace Systems.QuestSystem
 					// Every collected key must have at least three '|' parts, an integer in the
 					// second and a bool in the third, or the Check methods throw.
 					if (trigger.Key.Contains("Stats"))
-						_triggers.Add(trigger.Key, trigger.Value);
+						_triggers[trigger.Key] = trigger.Value;
 				}
 			}
 		}
