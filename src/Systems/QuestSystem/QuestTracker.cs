@@ -44,6 +44,7 @@ namespace Systems.QuestSystem
 
 		private List<QuestUnit> _quests = new List<QuestUnit>();
 		private List<IQuestGiver> _givers = new List<IQuestGiver>();
+		private bool _listening;
 
 		/// <summary>
 		/// A set, so a quest counts once however often it is added.
@@ -61,12 +62,23 @@ namespace Systems.QuestSystem
 
 			PrepareConfigData();
 			QuestGameManager.OnQuestRemoved += OnQuestRemoveHandler;
+			_listening = true;
+		}
+
+		private void OnEnable()
+		{
+			if (_eventSignal == null || _listening)
+				return;
+			_eventSignal.Listen(OnRecieveEvent);
+			QuestGameManager.OnQuestRemoved += OnQuestRemoveHandler;
+			_listening = true;
 		}
 
 		private void OnDisable()
 		{
 			QuestGameManager.OnQuestRemoved -= OnQuestRemoveHandler;
 			_eventSignal.Unlisten(OnRecieveEvent);
+			_listening = false;
 		}
 
 		public void AddQuestToComplete(int questID)
