@@ -28,8 +28,8 @@ namespace Systems.QuestSystem
 		private void OnDisable()
 		{
 			QuestGameManager.OnQuestComplete -= UpdateQuestInfo;
-			// OnQuestAdded is subscribed in OnEnable but not removed here, so each enable adds one
-			// more subscription.
+			// OnQuestAdded is subscribed in OnEnable and removed here along with the others.
+			QuestGameManager.OnQuestAdded -= UpdateQuestInfo;
 			QuestGameManager.OnQuestUpdate -= UpdateQuestInfo;
 		}
 
