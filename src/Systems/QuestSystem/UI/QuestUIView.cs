@@ -27,6 +27,10 @@ namespace Systems.QuestSystem.UI
 
 		public void SetQuest(QuestUnit quest)
 		{
+			if(TrackedQuest != null)
+			{
+				TrackedQuest.OnValuesUpdate -= OnQuestUpdate;
+			}
 			TrackedQuest = quest;
 			TrackedQuest.OnValuesUpdate += OnQuestUpdate;
 
