@@ -77,6 +77,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BalanceDownload_WithAListedFileMissingStoresNoVersionAndRetries()
+        {
+            var config = Streaming("BalanceConfig.txt");
+            var shipped = File.ReadAllText(config);
+            File.WriteAllText(config, shipped.Replace("\"BalanceUltimate.db\"", "\"BalanceUltimate.db\",\"Missing.db\""));
+            try
+            {
+                using var run = new GameRun();
+                run.Do("frames 2", "call ServerManager ServerManager Initialize 1", "seconds 8");
+                Assert.Equal(-1, BalanceLoader.CachedVersion);
+                Assert.False(Object.FindObjectOfType<BalanceLoader>().IsFinished);
+            }
+            finally { File.WriteAllText(config, shipped); }
+        }
+
+        [Fact]
         public void Bundles_TheShippedManifestListsNoneSoTheWaitEndsOnceRead()
         {
             using var run = new GameRun();
