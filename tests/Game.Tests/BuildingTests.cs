@@ -108,6 +108,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ContextMenuBuild_WhileACraftedPieceIsPlaced_RefundsItsRecipe()
+        {
+            using var run = new GameRun();
+            Play(run);
+            Give(Box, "WoodenBox", 1);
+            Give(Wood, "Wood", 40);
+            Pick(run, 2);
+            Assert.Equal(34, Count(Wood));
+            run.Do("click InventoryButton", "click InventorySlot#1", "click ContextButton", "seconds 0.5");
+            Assert.Equal(Box, Placing.ItemRecord.Id);
+            Assert.Equal(40, Count(Wood));
+        }
+
+        [Fact]
         public void CraftedFoundation_FromTheCraftingTable_IsBuiltFromTheContextMenu()
         {
             using var run = new GameRun();
