@@ -179,6 +179,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Switch_ABenchWithNoCraftIsNotFinishedByTheHandCraft_WhichIsFoundAgainBack()
+        {
+            using var run = InGame(wood: 2);
+            Open(run, 2);
+            run.Do("click StartButton", "frames 1");
+            Open(run, 1, bench: true);
+            Wait(run, 1100);
+            Assert.DoesNotContain("TakeButton", run.Do("dump CraftPanel"));
+            run.Do("click CraftingMenu/CloseButton", "frames 1");
+            Assert.Contains("TakeButton", Open(run, 2));
+        }
+
+        [Fact]
         public void Multiplier_ChangesTheCountTheNeedsAndTheTime_NeverBelowOne()
         {
             using var run = InGame(wood: 45);
