@@ -174,6 +174,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Settings_APartlyWrittenFileIsReplacedByThePresetOnTheNextStart()
+        {
+            using var run = new GameRun();
+            File.WriteAllText(Path.Combine(run.DataDir, "settings.xml"), Settings(run).Substring(0, 60));
+            run.Restart();
+            Assert.Contains("<AutosavePeriod>60</AutosavePeriod>", Settings(run));
+        }
+
+        [Fact]
         public void Pause_ExitSavesTheSlotAndReturnsToTheMenuSettingsAndPlaySwitchPanels()
         {
             using var run = InGame();
