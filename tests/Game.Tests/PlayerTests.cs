@@ -235,6 +235,7 @@ namespace Game.Tests
             var target = Target(player.Input._controller._firstPersonCamera.Camera.transform.position + player.transform.forward * 2);
             run.Do("click AttackButton", "seconds 1");
             Assert.Equal(30, target.Health.CurrentValue);
+            Assert.Contains("TargetHealth", run.Do("dump TargetInfo")); // the hit target's health shows
             Assert.Equal(99, SingletonMono<EquipController>.Instance.equipStorage.AllRecords.Single().Durability);
             target.Health.CurrentValue = 50;
             run.Do("call AttackButton SimpleButton OnPointerDown", "seconds 1.6", "call AttackButton SimpleButton OnPointerUp", "seconds 1");
