@@ -159,6 +159,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HasItem_ProgressIsTheHeldCount_SoAnotherFiberDoesNotCountTheHeldOnesAgain()
+        {
+            using var run = Play();
+            Drop("Fiber", 2);
+            Drop("Fiber", 1);
+            Assert.Equal(QuestState.InProgress, Active(7).State);
+            Assert.Equal("3/5", Active(7).Conditions[0].GetProgress());
+        }
+
+        [Fact]
         public void Sleep_TheSleepingPlaceUsedCompletesASleepQuest()
         {
             using var run = Play();
