@@ -111,7 +111,7 @@ namespace UnityEngine.AI
                 velocity = Vector3.zero;
                 return;
             }
-            float step = Mathf.Min(speed * dt, dist - stoppingDistance);
+            float step = Mathf.Min(speed * dt, dist);
             Vector3 dir = to / dist;
             Vector3 next = pos + dir * step;
             velocity = dir * (step / dt);
