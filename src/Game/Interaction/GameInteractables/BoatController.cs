@@ -203,8 +203,7 @@ namespace Game.Interaction.GameInteractables
             {
                 OnSetActive(this, !IsActive);
             }
-            // The agent runs only while nobody is aboard; a rider disables it so the push physics
-            // takes over.
+            // The agent runs only while someone is aboard; with nobody aboard it is disabled.
             SetActiveAgent(!IsActive);
         }
 
