@@ -18,7 +18,7 @@ namespace Game.ShipWreck
             }
             else
             {
-                TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 00, 60);
+                TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 00, WreckManager.WRECK_MINUTES_LENGTH);
                 TimeEvent.Initialization(false);
             }
         }

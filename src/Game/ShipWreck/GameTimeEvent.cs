@@ -76,9 +76,8 @@ namespace Game.ShipWreck
             }
             else
             {
-                // Presumably 24*60 = 1440 minutes (a day) and 60 for length, judging by the minute
-                // constants in WreckManager.
-                TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 24*60, 60);
+                // 24*60 = 1440 minutes (a day) until the wreck, which then lasts the wreck length.
+                TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 24*60, WreckManager.WRECK_MINUTES_LENGTH);
                 TimeEvent.Initialization(Notify);
             }
         }
@@ -102,12 +101,12 @@ namespace Game.ShipWreck
                 // 1.5 * 60 = 90.
                 if (!PlayerPrefs.HasKey(EVENT_KEY))
                 {
-                    TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 00, 60);
+                    TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 00, WreckManager.WRECK_MINUTES_LENGTH);
                     TimeEvent.Initialization(false);
                 }
                 else
                 {
-                    TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 1.5f * 60, 60);
+                    TimeEvent = new Systems.TimeManager.TimeEvent(EVENT_KEY, 1.5f * 60, WreckManager.WRECK_MINUTES_LENGTH);
                     TimeEvent.Initialization(false);
                 }
             }
