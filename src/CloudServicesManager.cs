@@ -59,9 +59,8 @@ public class CloudServicesManager : Patterns.Portable.Singletons.AutoMonoSinglet
         SA_StatusBar.text = "New  Game SaveGameFiles Requested, Creating new save..";
         string desc = "Modified: " +  TimeManager.CurrentDateTime.ToString("MM/dd/yyyy H:mm:ss");
         if (_snapshotCover == null) _snapshotCover = new Texture2D(1, 1);
-        Texture2D sshot = _snapshotCover;
 
-        Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(saveKey, desc, sshot, data, 0);
+        Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(saveKey, desc, _snapshotCover, data, 0);
     }
 
     private void ListenGameSaveResult(GP_SpanshotLoadResult result)
