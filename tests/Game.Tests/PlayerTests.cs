@@ -292,6 +292,14 @@ namespace Game.Tests
             Assert.Equal(new Vector3(30, 0, 30), Flat(corpse.transform.position));
             Assert.Equal("Spear", corpse.GetComponent<Game.Interaction.GameInteractables.ChestModule>().Storage.AllRecords.Single().Name);
             Assert.False(DataBasePrefs.HasKey(GameOverManager.GAME_OVER_KEY));
+
+            // Saved and started again: the corpse and its items are back where it lay.
+            SaveController.Instance.SaveAll(1);
+            run.Restart();
+            Play(out _, run);
+            corpse = GameObject.Find("PlayerCorpse");
+            Assert.Equal(new Vector3(30, 0, 30), Flat(corpse.transform.position));
+            Assert.Equal("Spear", corpse.GetComponent<Game.Interaction.GameInteractables.ChestModule>().Storage.AllRecords.Single().Name);
         }
 
         [Fact]

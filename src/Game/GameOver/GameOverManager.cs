@@ -87,19 +87,20 @@ namespace Game.GameOver
             PlayerHealth.Metric.OnBecomeMin += GameOver;
         }
         /// <summary>
-        /// A stored GameOver key after loading means the player died before the save, so the
-        /// corpse, the dead pose and the game over screen are restored.
+        /// A saved corpse is restored whether or not the player has respawned since. A stored
+        /// GameOver key after loading means the player died before the save, so the dead pose and
+        /// the game over screen are restored too.
         /// </summary>
         private void Load()
         {
+            LoadCorpse();
+
             if (IsExist)
             {
                 var dateString = DataBasePrefs.GetKey<string>(GAME_OVER_KEY);
                 // A failed parse leaves _dieTime at default, which DieTime turns into the current
                 // time, so the countdown reads as finished.
                 DateTime.TryParse(dateString, out _dieTime);
-
-                LoadCorpse();
 
                 SetPlayerDead(true);
 
