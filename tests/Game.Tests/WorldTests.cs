@@ -125,6 +125,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BoatTrip_ToAnIslandWithoutIslandDataStartsAlike()
+        {
+            using var run = InGame();
+            TapIsland(run, ToIslet);
+            Path._info.IslandDatas = new IslandData[0];
+            run.Do("click SwimButton", "seconds 1");
+            Assert.NotNull(Path.Data);
+        }
+
+        [Fact]
         public void BoatTrip_UnderWayIsSavedAndResumesAfterANewStart()
         {
             using var run = InGame();

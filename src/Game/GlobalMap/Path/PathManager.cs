@@ -417,10 +417,10 @@ namespace Game.GlobalMap.Path
                 yield return null;
             }
 
-            // The corners are copied into the trip, and the first island entry becomes the
+            // The corners are copied into the trip, and the first island entry, if any, becomes the
             // destination. Speed comes last in the initializer, so EndTime uses the full path: 600
             // units at HighSpeed 100 ends 6 s from now, and drifting uses LowSpeed instead.
-            Data = new PathData(BoatManager.Instance.boatController._agent.path.corners, info.IslandDatas[0])
+            Data = new PathData(BoatManager.Instance.boatController._agent.path.corners, info.IslandDatas.Length > 0 ? info.IslandDatas[0] : default)
             {
                 IsDrift = isDrift,
                 LowSpeed = LowSpeed,
