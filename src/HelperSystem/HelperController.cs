@@ -163,7 +163,8 @@ namespace HelperSystem
             else
             {
                 Debug.Log("[HelperController] Loaded -> " + progress);
-                _showedMessages = XmlSerial.SafeParceXML<List<HelperMessageType>>(progress);
+                // Progress that cannot be read starts afresh, as an empty value does.
+                _showedMessages = XmlSerial.SafeParceXML<List<HelperMessageType>>(progress) ?? new List<HelperMessageType>();
             }
         }
 

@@ -126,6 +126,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Hints_SavedProgressThatCannotBeReadStartsAfresh()
+        {
+            using var run = new GameRun();
+            run.ToMenu();
+            ToGame(run);
+            DataBasePrefs.WriteKey("helperLocalProgress", "<ArrayOfHelperMessageType>");
+            run.Restart();
+            run.ToMenu();
+            ToGame(run);
+            Assert.Contains("Touch the screen and drag to look around", Helper(run));
+        }
+
+        [Fact]
         public void HintsOff_TutorialStillRuns_LaterHintsStayHidden()
         {
             using var run = new GameRun();
