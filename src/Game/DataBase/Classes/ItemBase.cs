@@ -178,8 +178,8 @@ namespace Game.DataBase.Classes {
 
         /// <summary>
         /// HandlerId 3 and SlotId 7 give "3_7". The setter splits on '_' and parses both halves
-        /// back, so both halves must be integers when the key is assigned. A null id leaves its
-        /// half empty, for example "_7".
+        /// back. A null id leaves its half empty, for example "_7", and an empty half reads back
+        /// as null.
         /// </summary>
         [Patterns.Portable.SQLiteDatabase.PrimaryKey]
         public string ComplexId {
@@ -189,8 +189,8 @@ namespace Game.DataBase.Classes {
             }
 
             set {
-                HandlerId = int.Parse(value.Split('_')[0]);
-                SlotId = int.Parse(value.Split('_')[1]);
+                HandlerId = value.Split('_')[0] == string.Empty ? null : int.Parse(value.Split('_')[0]);
+                SlotId = value.Split('_')[1] == string.Empty ? null : int.Parse(value.Split('_')[1]);
             }
         }
 
