@@ -147,6 +147,12 @@ namespace Game.Tests
             Assert.Contains("Text \"00:59:5", run.Do("dump FarmPlot"));
             run.Do("call ItemTransfer ItemTransferUIController HandleDrop InventorySlot ReciverSlot");
             Assert.Equal(1, Count(Seeds)); // growing: it takes no more
+            // Disabled and enabled again, the plot goes on growing: an hour later it has ripened.
+            var plot = GameObject.Find("FarmPlot");
+            plot.SetActive(false);
+            plot.SetActive(true);
+            plot.GetComponent<Game.Interaction.GameInteractables.FarmModule>()._growTime = System.DateTime.Now.AddSeconds(-1);
+            Assert.Contains("Text \"Grown!\"", run.Do("frames 2", "dump FarmPlot"));
 
             DataBasePrefs.WriteKey("FARMING_TIME2001", System.DateTime.Now.AddSeconds(-1).ToString()); // an hour later
             run.Restart();

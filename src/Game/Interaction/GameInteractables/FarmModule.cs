@@ -1,10 +1,10 @@
 /*
  * Turns a seed placed on this plot into a one-hour crop. Receiving seeds writes a ready time into
  * DatabasePrefs under FARM_KEY plus the plot's handler id. While that key exists the plot is
- * growing and takes no more seeds, and Start resumes it after a reload. Each player update
- * refreshes the progress canvas. Once the time has passed, the plot's DropModule is set up so the
- * crop can be collected. When a pickup leaves the drop interactable inactive, the key is deleted
- * and the plot is empty again.
+ * growing and takes no more seeds, and Start resumes it after a reload, OnEnable after the plot
+ * was disabled. Each player update refreshes the progress canvas. Once the time has passed, the
+ * plot's DropModule is set up so the crop can be collected. When a pickup leaves the drop
+ * interactable inactive, the key is deleted and the plot is empty again.
  */
 using Game.Environment;
 using Game.UI;
@@ -95,14 +95,23 @@ namespace Game.Interaction.GameInteractables
             _constantInstanceId = ConstantInstanceId;
         }
 
+        private bool _started;
+
         public void Start()
         {
+            _started = true;
             CheckSavedData();
+        }
+
+        public void OnEnable()
+        {
+            // Resumes the progress updates that OnDisable stopped; the first enable leaves it to Start.
+            if (_started) CheckSavedData();
         }
 
         public void OnDisable()
         {
-            // Stops the progress updates when the plot is disabled.
+            // Stops the progress updates when the plot is disabled; OnEnable resumes them.
             Player.PlayerObject.OnPlayerUpdate -= UpdateProgress;
         }
 
