@@ -289,7 +289,7 @@ namespace Game.BuildSystem.Matrix
                 
                 if (IsStable(matrix, upperBuildData, position)) continue;
                 
-                
+                DropDownElement(matrix, upperBuildData, position);
                 MoveDependencies(upperBuildData, position, matrix);
             }
             
