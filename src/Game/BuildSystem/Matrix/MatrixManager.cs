@@ -169,9 +169,10 @@ namespace Game.BuildSystem.Matrix
             else
             {
                 matrix = FindMatrixById(rootItem.MatrixId);
-                InitialzeElement(matrix, placeItem, rootItem);
                 // The dot offset is truncated to whole cells, so a delta of 1.9 lands on cell 1.
                 matrix.ExpandMatrixWithElement((int)dot.MatrixLocalDelta.x, (int)dot.MatrixLocalDelta.y, (int)dot.MatrixLocalDelta.z, placeItem, rootItem);
+                // Initialized once it stands in the grid, so its neighbours are those of its own cell.
+                InitialzeElement(matrix, placeItem, rootItem);
             }
         }
 
