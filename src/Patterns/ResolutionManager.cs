@@ -110,14 +110,14 @@ namespace Patterns
         }
 
         /// <summary>
-        /// Slider bounds are copied from the range each call, then its value is read as a
-        /// percentage.
+        /// Slider bounds are copied from the range each call, then its value is read as the
+        /// width.
         /// </summary>
         public void UpdateResolution(Slider slider)
         {
             slider.maxValue = _width.MaxValue;
             slider.minValue = _width.MinValue;
-            _width.Percents = slider.value;
+            _width.CurrentValue = slider.value;
             UpdateResolution();
         }
 

@@ -262,6 +262,13 @@ namespace Game.Tests
                 Assert.Equal(1728, Screen.width);
                 run.Do("call ResolutionManager ResolutionManager OnMeasureFps 60");
                 Assert.Equal(1900, Screen.width);
+
+                // A slider given the width's bounds sets the width it is moved to.
+                var slider = new GameObject("ResolutionSlider").AddComponent<Slider>();
+                ResolutionManager.Instance.UpdateResolution(slider);
+                slider.value = 1280;
+                ResolutionManager.Instance.UpdateResolution(slider);
+                Assert.Equal(1280, Screen.width);
             }
             finally
             {
