@@ -255,6 +255,8 @@ namespace Game.Tests
             var pull = Host.Commands.Find("PullButton").GetComponent<UnityEngine.UI.Button>();
             for (int i = 0; i < 30 * 25 && !pull.interactable; i++) run.Do("frames 1");
             Assert.True(pull.interactable);
+            // The pull panel's image stands at a random spot.
+            Assert.NotEqual(Vector2.zero, ((RectTransform)Host.Commands.Find("PullPanel/Rotate").transform).anchoredPosition);
             run.Do("click PullButton", "frames 2");
             Assert.Equal(1, Fish());
             Assert.False(Fishing.FishingSystem.Instance.IsActive);
