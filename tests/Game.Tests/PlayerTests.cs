@@ -160,6 +160,8 @@ namespace Game.Tests
             Assert.Equal("+6000", Text(run, "LevelDelta"));
             Assert.Equal("4 LVL", Text(run, "LevelText"));
             Assert.Equal(3, DataBaseManager.GameDataBase.Table<PlayerLevelStatistic.LevelStatisticData>().Count);
+            // The three gains came in one frame: no span of time, so no rate.
+            Assert.Equal(0, Singleton<GameStatisticManager>.Instance.PlayerLevel.AverageSessionExperience());
             SaveController.Instance.SaveAll(1);
             Assert.Equal(600, DataBasePrefs.GetKey<float>(PlayerLevelManager.EXPERIENCE_KEY));
         }

@@ -156,7 +156,13 @@ namespace Game.Statistic
             float maxTime = allRecords.Max(x => x.Time);
             float deltas = allRecords.Sum(x => x.ExperienceDelta);
 
-            // A single row makes the span zero, so this divides by zero.
+            // A single row, or rows with the same Time, make the span zero, so zero is returned
+            // as AverageLevelExperience does.
+            if (maxTime - minTime <= 0)
+            {
+                return 0;
+            }
+
             return Patterns.Base.Round(deltas / (maxTime - minTime), 0.01f);
         }
     }
