@@ -112,6 +112,12 @@ namespace Game.Tests
             Assert.Equal(ground, player.transform.position.y, 2);
             run.Do("call SettingsController SettingsController SetSensitivity 1.9", "axis \"Mouse X\" 1", "seconds 1", "axis \"Mouse X\" 0");
             Assert.Equal(16 * 2f, player.Input._controller._targetManager._targetRotation.y, 1);
+
+            // Back to the menu and into the game again: a new player, and the look module of the one before is released with it.
+            run.Do("click PauseButton", "click PausePanel/ExitButton", "seconds 3", "call SceneLoader SceneLoader LoadSceneAsync GameScene Single", "seconds 2");
+            var listeners = ((System.Delegate)typeof(SettingsController).GetField("OnSensitivityChange",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).GetInvocationList();
+            Assert.Single(listeners, l => l.Target is LookInputModule);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace Game.Character
 
         /// <summary>
         /// Subscribes to a static event, so the module stays reachable and its finalizer can't run
-        /// while that event holds it.
+        /// while that event holds it; PersonInput releases it when the player is destroyed.
         /// </summary>
         public LookInputModule(Player.Input.PersonInput entity) : base(entity)
         {
@@ -30,7 +30,7 @@ namespace Game.Character
 
         public float LookSensitivity => BaseSensitivity + AdditiveSensitivity;
 
-        private void ChangeSensitivity(float value)
+        internal void ChangeSensitivity(float value)
         {
             AdditiveSensitivity = value;
         }

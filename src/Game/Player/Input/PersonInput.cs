@@ -61,6 +61,13 @@ namespace Game.Player.Input
             );
         }
 
+        void OnDestroy()
+        {
+            // The look module's static subscription would keep it and this input alive after the
+            // player is gone.
+            SettingsController.OnSensitivityChange -= _look.ChangeSensitivity;
+        }
+
         public void OnEnable()
         {
             EquipController.OnRecordEquiped += HandleWeaponEquip;
