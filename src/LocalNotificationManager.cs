@@ -10,7 +10,11 @@ public class LocalNotificationManager : MonoBehaviour
 
     void Initialize()
     {
+#if UNITY_IPHONE && !UNITY_EDITOR
+        Behaviour = new IPhoneNotificationBehaviour();
+#else
         Behaviour = new AndroidNotificationBehaviour();
+#endif
         Behaviour.Initialize();
     }
 }
