@@ -103,7 +103,7 @@ namespace Game.BuildSystem.Matrix
                         Debug.LogException(new Exception("Null Save Data " + this[v].gameObject.name));
                         return;
                     }
-                    BuildObject root = Elements.FirstOrDefault((x) => x != null && x.ConstantInstanceId.HandlerId == buildData.RootInstanceId);
+                    BuildObject root = Elements.FirstOrDefault((x) => x != null && x.ConstantInstanceId && x.ConstantInstanceId.HandlerId == buildData.RootInstanceId);
 
                     if (root) this[v].Parent = root as BuildData;
 
