@@ -189,8 +189,9 @@ namespace Game.DataBase.Classes {
             }
 
             set {
-                HandlerId = value.Split('_')[0] == string.Empty ? null : int.Parse(value.Split('_')[0]);
-                SlotId = value.Split('_')[1] == string.Empty ? null : int.Parse(value.Split('_')[1]);
+                var halves = value.Split('_');
+                HandlerId = halves[0] == string.Empty ? null : int.Parse(halves[0]);
+                SlotId = halves[1] == string.Empty ? null : int.Parse(halves[1]);
             }
         }
 
